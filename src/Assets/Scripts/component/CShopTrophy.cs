@@ -1,0 +1,7 @@
+using UnityEngine;
+using Vectrosity;
+using Effect;
+
+public class CShopTrophy : MonoBehaviour
+{
+}
