@@ -303,12 +303,12 @@ public class CUser
 	{
 		if (key == "exp")
 		{
-			CUserItemOptionContainer item_option_container = item_manager.item_option_container;
+			CItemOptionContainer item_option_container = item_manager.item_option_container;
 			item_option_container.set_option(idx, "exp", (short)add_value);
 		}
 		else if (key == "level")
 		{
-			CUserItemOptionContainer item_option_container2 = item_manager.item_option_container;
+			CItemOptionContainer item_option_container2 = item_manager.item_option_container;
 			item_option_container2.set_option(idx, "level", (short)add_value);
 		}
 	}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Photon;
 
 public class CGameTop : MonoBehaviour {
 	public CGameTopItems use_items { get; private set;}

@@ -9,6 +9,7 @@ public class CMainSide : MonoBehaviour {
 		BONUS,
 		GIFT,
 		RATE_US,
+		COIN = ALL, TROPHY = ALL,	// 무료 선물 보상 후: 광고/선물 버튼 모두 갱신
 	};
 	
 	private CFreeGiftButton button_video_ad;

@@ -224,6 +224,7 @@ public class CPlayManager : CSingletonMonobehaviour<CPlayManager>
 	{
 		BASIC,
 		CONTINUE,
+		NORMAL = BASIC, STANDARD = BASIC, DEFAULT = BASIC,	// 이어하기가 아닌 기본 플레이
 	}
 
 	public enum SPECIAL_PITCHING_TYPE : byte

@@ -270,7 +270,7 @@ public class CPhotonNetworkManager : Photon.PunBehaviour
 			//종료 상태로 만들어 버린다.
 			if(PhotonNetwork.isMasterClient)
 			{
-				byte state = (byte)CPhotonNetworkRoom.NETWORK_STATE.PLAYER_IS_MISSING;
+				byte state = (byte)CPhotonNetworkPlayer.NETWORK_PLAYER_STATE.DISCONNECT;
 				player.photonView.RPC ("user_change_state", PhotonTargets.All, state);
 			}
 		}

@@ -44,7 +44,7 @@ public class CFreeGiftButton : MonoBehaviour
 
 				gift_clock.gameObject.SetActive(false);
 				
-				if(action_type == RefFreeGift.ACTION_TYPE.BONUS)
+				if(action_type == RefFreeGift.ACTION_TYPE.AD)
 				{
 					gift_txt.text = Localization.Get("main_side_bonus_txt");
 				}

@@ -106,7 +106,7 @@ public class CHitState : MonoBehaviour, IPlayState
 		if (homerun)
 		{
 			if (new_longest ||
-				hit_timing == CHittingManager.HIT_TIMING.MIDDLE ||
+				hit_timing == CHittingManager.HIT_TIMING.SECTOR_A ||
 				hit_timing == CHittingManager.HIT_TIMING.SECTOR_B)
 			{
 				if (CSingletonMonobehaviour<CPlayManager>.Instance.mode == CPlayManager.GAME_MODE.CLASSIC ||

@@ -1,0 +1,147 @@
+// The start: does Unity's part for the game's one scene and no more.
+// It builds the scene's objects with their components, runs frames at a fixed step,
+// and turns typed commands (one a line on standard input) into what a player does.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+public static class Program
+{
+	const float STEP = 1f / 60f;
+
+	public static int Main(string[] args)
+	{
+		string data = Environment.GetEnvironmentVariable("HOMERUNKING_DATA");
+		for (int i = 0; i < args.Length - 1; i++)
+			if (args[i] == "--data") data = args[i + 1];
+		if (string.IsNullOrEmpty(data))
+			data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".homerunking");
+		Directory.CreateDirectory(data);
+
+		UnityHost.Setup(null, data);
+		create_scene();
+		frames(STEP);
+
+		string line;
+		while (!UnityHost.quit_requested && (line = Console.ReadLine()) != null)
+		{
+			string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0) continue;
+			string arg = words.Length > 1 ? words[1].Trim() : "";
+			switch (words[0])
+			{
+			case "screen": print_screen(); break;
+			case "click": click(arg); break;
+			case "tap":
+				UnityHost.set_mouse_button(0, true);
+				frames(STEP);
+				UnityHost.set_mouse_button(0, false);
+				frames(STEP);
+				break;
+			case "back":
+				UnityHost.press_key(KeyCode.Escape);
+				frames(STEP * 2);
+				break;
+			case "wait": frames(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
+			case "quit": return 0;
+			default: Console.WriteLine("unknown command: " + words[0]); break;
+			}
+			Console.Out.Flush();
+		}
+		return 0;
+	}
+
+	// 씬이 가진 오브젝트들 (장면 데이터는 프리팹 대역으로 채운다)
+	static void create_scene()
+	{
+		GameObject camera = scene_object("Main Camera");
+		camera.tag = "MainCamera";
+		camera.GetComponent<Camera>();
+		camera.GetComponent<CHitCameraWorking>();
+
+		scene_object("aim").GetComponent<CHitPointArea>();
+		scene_object("UI_3D").GetComponent<CCameraRoot_UI_3D>();
+		scene_object("UI_BACK").GetComponent<CCameraRoot_UI_BACK>();
+		scene_object("CameraViewer").GetComponent<CCameraViewer>();
+		scene_object("EffectManager").GetComponent<CEffectManager>();
+		scene_object("QualityManager").GetComponent<CQualityManager>();
+		scene_object("HittingManager").GetComponent<CHittingManager>();
+		scene_object("PlayManager").AddComponent<CPlayManager>();
+
+		GameObject game = scene_object("GameManager");
+		game.GetComponent<CCameraShake>();
+		game.GetComponent<CCameraAnimation>();
+		game.AddComponent<CGameManager>();
+	}
+
+	static GameObject scene_object(string name)
+	{
+		GameObject obj = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("scene/" + name));
+		obj.name = name;
+		return obj;
+	}
+
+	static void frames(float seconds)
+	{
+		int count = Math.Max(1, (int)Math.Round(seconds / STEP));
+		for (int i = 0; i < count && !UnityHost.quit_requested; i++)
+			UnityHost.Frame(STEP);
+	}
+
+	// 열린 화면: UI 루트 아래 켜진 패널들
+	static IEnumerable<GameObject> open_panels()
+	{
+		foreach (GameObject root in UnityHost.root_objects())
+		{
+			if (!root.activeInHierarchy || root.GetComponent<UIRoot>() == null) continue;
+			Transform anchor = root.transform.Find("Anchor_center");
+			if (anchor == null) continue;
+			foreach (Transform panel in anchor)
+				if (panel.gameObject.activeInHierarchy)
+					yield return panel.gameObject;
+		}
+	}
+
+	static bool is_button(GameObject obj)
+	{
+		return obj.GetComponents<UIButtonMessage>().Length > 0 || obj.GetComponents<UIButton>().Length > 0;
+	}
+
+	static void print_screen()
+	{
+		foreach (GameObject panel in open_panels())
+		{
+			Console.WriteLine("[" + panel.name + "]");
+			foreach (UILabel label in panel.GetComponentsInChildren<UILabel>())
+				if (label.enabled && !string.IsNullOrEmpty(label.text))
+					Console.WriteLine("  " + label.gameObject.name + ": " + label.text.Replace("\n", " "));
+			var buttons = panel.GetComponentsInChildren<Transform>().Select(t => t.gameObject).Where(is_button).Select(g => g.name).Distinct();
+			Console.WriteLine("  buttons: " + string.Join(" ", buttons));
+		}
+	}
+
+	// NGUI가 버튼 탭에 하는 일: OnClick 메시지
+	static void click(string name)
+	{
+		string panel_name = null;
+		int slash = name.IndexOf('/');
+		if (slash > 0) { panel_name = name.Substring(0, slash); name = name.Substring(slash + 1); }
+
+		foreach (GameObject panel in open_panels().Reverse())
+		{
+			if (panel_name != null && panel.name != panel_name) continue;
+			foreach (Transform t in panel.GetComponentsInChildren<Transform>())
+			{
+				if (t.gameObject.name == name && is_button(t.gameObject))
+				{
+					t.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+					frames(STEP * 2);
+					return;
+				}
+			}
+		}
+		Console.WriteLine("no button: " + name);
+	}
+}

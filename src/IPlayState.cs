@@ -1,0 +1,5 @@
+public interface IPlayState
+{
+	void on_enter();
+	void on_swing();
+}

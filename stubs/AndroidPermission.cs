@@ -1,0 +1,27 @@
+// Stand-in for the aoneg Android PermissionCheck plug-in (AndroidPermission, ResultEventArgs).
+// No runtime permissions here: nothing is ever denied; a dialog, if asked for, is kept and answered.
+using System;
+
+public class ResultEventArgs : EventArgs { }
+
+public class AndroidPermission
+{
+	public Action<ResultEventArgs> OnResultAction;
+
+	// The last dialog the game asked to show: permission, request code, title, message.
+	public string[] dialog;
+
+	public void Init() { }
+
+	public string[] DeninedPermissions(string[] permissions)
+	{
+		return new string[0];
+	}
+
+	public void ShowDialog(string permission, int requestCode, string title, string message)
+	{
+		dialog = new string[] { permission, requestCode.ToString(), title, message };
+		if (OnResultAction != null)
+			OnResultAction(new ResultEventArgs());
+	}
+}

@@ -1,0 +1,44 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace Game.Tests
+{
+	// Runs the built host (host/) as a player would: scripted commands on standard input.
+	public static class HostRun
+	{
+		public static string new_data_dir()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "hrk-test-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			return dir;
+		}
+
+		public static string run(string data_dir, string commands)
+		{
+			string host = Path.Combine(AppContext.BaseDirectory, "Host.dll");
+			var info = new ProcessStartInfo("dotnet", "\"" + host + "\" --data \"" + data_dir + "\"")
+			{
+				RedirectStandardInput = true,
+				RedirectStandardOutput = true,
+				RedirectStandardError = true,
+				UseShellExecute = false,
+			};
+			using (var p = Process.Start(info))
+			{
+				var err = p.StandardError.ReadToEndAsync();
+				p.StandardInput.Write(commands.Replace("\r", ""));
+				p.StandardInput.Close();
+				string output = p.StandardOutput.ReadToEnd();
+				if (!p.WaitForExit(240000)) { p.Kill(); throw new TimeoutException(output); }
+				err.Wait();
+				return output;
+			}
+		}
+
+		public static string saved_prefs(string data_dir)
+		{
+			return File.ReadAllText(Path.Combine(data_dir, "playerprefs.json"));
+		}
+	}
+}
