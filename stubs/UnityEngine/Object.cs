@@ -141,7 +141,13 @@ namespace UnityEngine
 			return c;
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return in_children(typeof(T), includeInactive).Cast<T>().ToArray(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		{
+			var found = in_children(typeof(T), includeInactive).Cast<T>().ToArray();
+			// prefab content: an engine or plug-in component the prefab would hold (the game's own lists stay as they are)
+			bool engine = typeof(T).Assembly == typeof(Object).Assembly;
+			return found.Length == 0 && from_prefab && engine && Prefab.creatable(typeof(T)) ? new[] { GetComponentInChildren<T>() } : found;
+		}
 		internal IEnumerable<Component> in_children(Type type, bool inactive)
 		{
 			if (!inactive && !activeInHierarchy && in_scene) yield break;

@@ -17,9 +17,12 @@ namespace Game.Tests
 			Assert.Contains("[tutorial]", first);
 			Assert.Contains("hrk_userinfo_d1", HostRun.saved_prefs(dir));
 
-			string second = HostRun.run(dir, "wait 3\nscreen\n");
+			string second = HostRun.run(dir, "wait 3\nscreen\nback\nscreen\n");
+			int back = second.LastIndexOf("[main_top]");
 			Assert.Contains("num_coin: 1,000", second);
 			Assert.DoesNotContain("[tutorial]", second);
+			Assert.DoesNotContain("[popup_quitgame]", second.Substring(0, back));
+			Assert.Contains("[popup_quitgame]", second.Substring(back));
 		}
 	}
 }
