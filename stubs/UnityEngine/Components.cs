@@ -112,6 +112,7 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		public readonly TextureFormat format;
+		Texture2D() { } // a texture asset (Resources.Load): blank
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { this.width = width; this.height = height; this.format = format; }
 		public void ReadPixels(Rect source, int destX, int destY) { }
