@@ -1,0 +1,85 @@
+using System;
+using System.Text.Json;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	[Collection("host")]
+	public class LobbyExtrasTests
+	{
+		static JsonElement saved_user(string dir)
+		{
+			string prefs = HostRun.saved_prefs(dir);
+			string user = JsonDocument.Parse(prefs).RootElement.GetProperty("strings").GetProperty("hrk_userinfo_d1").GetString();
+			return JsonDocument.Parse(user).RootElement;
+		}
+
+		[Fact]
+		public void free_gift_rate_us_daily_popup_back_key_and_sound_option_from_the_lobby()
+		{
+			string dir = HostRun.new_data_dir();
+
+			// free gift: a video, 10 trophies, then the cooldown refuses a second touch; rate us opens the store
+			string first = HostRun.run(dir, "wait 3\nclick gift\nwait 1\nscreen\nclick gift\nwait 1\nclick rateus\n");
+			Assert.Contains("[main_trophy]\n  no: 10", first);
+			Assert.Contains("txt: 00:00:5", first);
+			Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.ixdara.homerunking", first);
+			JsonElement user = saved_user(dir);
+			Assert.Equal(10, user.GetProperty("trophy").GetInt32());
+			Assert.Equal(1, user.GetProperty("gift_FREE_GIFT").GetProperty("click_count").GetInt32());
+			Assert.True(user.GetProperty("game_like").GetBoolean());
+
+			// daily missions popup closed by the back key; sound turned off in the options
+			string second = HostRun.run(dir, "wait 3\nclick button_event\nwait 1\nscreen\nback\nwait 1\nscreen\nclick button_sound\nclick optioin/button_sound\nscreen\n");
+			string[] screens = second.Split("[main_top]");
+			Assert.Contains("[popup_daily]", screens[1]);
+			Assert.Contains("title: Classic Slugger", screens[1]);
+			Assert.DoesNotContain("[popup_daily]", screens[2]);
+			Assert.Contains("txt: SOUND ON", second.Substring(second.LastIndexOf("[optioin]")));
+			Assert.False(saved_user(dir).GetProperty("option_sound").GetBoolean());
+		}
+	}
+
+	// In-process: the rules under the lobby extras, by the game's own methods.
+	[Collection("in-process")]
+	public class LobbyExtrasRuleTests
+	{
+		static LobbyExtrasRuleTests()
+		{
+			UnityHost.Setup(null, HostRun.new_data_dir());
+			if (CSingletonMonobehaviour<CTableManager>.Instance.event_daily.Count == 0)
+				CSingletonMonobehaviour<CTableManager>.Instance.initialize();
+		}
+
+		[Fact]
+		public void a_daily_mission_done_pays_its_reward_once_and_is_kept()
+		{
+			PlayerPrefs.DeleteAll();
+			CUser owner = CSingleton<CUserManager>.Instance.owner;
+			owner.initialize(CSingleton<CSaveFileManager>.Instance.load());
+			CLocalEventDailyMissionManager missions = CSingletonMonobehaviour<CLocalEventDailyMissionManager>.Instance;
+
+			missions.daily_mission_data.Total_homerun = 10;	// "Homerun Day": 10 today, 500 coins
+			missions.check_mission_list();
+			Assert.True(missions.current_mission_clear);
+			Assert.Equal(1500, (int)owner.gold);
+
+			missions.check_mission_list();
+			Assert.False(missions.current_mission_clear);
+			Assert.Equal(1500, (int)owner.gold);
+			Assert.Equal(new[] { 4 }, DailyMissionData.load(DateTime.Now.ToString("yyyyMMdd")).complete_list);
+		}
+
+		[Fact]
+		public void a_player_without_video_ads_is_rewarded_without_a_video()
+		{
+			bool rewarded = false;
+			CSingleton<CUserManager>.Instance.owner.game_noad_video = true;
+			CVideoAdManager.OnRewardedVideoFinished = () => rewarded = true;
+			CSingletonMonobehaviour<CVideoAdManager>.Instance.show_video_ad();
+			CSingleton<CUserManager>.Instance.owner.game_noad_video = false;
+			Assert.True(rewarded);
+		}
+	}
+}
