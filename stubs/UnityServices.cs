@@ -82,6 +82,7 @@ namespace UnityEngine.Purchasing
 			new Product("hrk_rune_2", ProductType.Consumable, "$2.99"),
 			new Product("hrk_rune_3", ProductType.Consumable, "$5.99"),
 			new Product("hrk_rune_4", ProductType.Consumable, "$9.99"),
+			new Product("hrk_bat_1", ProductType.NonConsumable, "$2.99"),
 		};
 
 		// Non-consumables this account has paid for (what a restore gives back).
