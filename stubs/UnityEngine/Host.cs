@@ -229,7 +229,7 @@ namespace UnityEngine
 		}
 		static GameObject clone_tree(GameObject src, Dictionary<Object, Object> map, bool prefab)
 		{
-			var g = new GameObject(src.name, true) { tag = src.tag, layer = src.layer, active_self = src.active_self, from_prefab = prefab };
+			var g = new GameObject(src.name, true) { tag = src.tag, layer = src.layer, active_self = src.active_self, from_prefab = prefab, asset_path = src.asset_path };
 			map[src] = g;
 			var st = src.transform;
 			g.transform.localPosition = st.localPosition; g.transform.localRotation = st.localRotation; g.transform.localScale = st.localScale;
@@ -306,6 +306,33 @@ namespace UnityEngine
 			filling.Add(c.GetType());
 			try { fill_object(c, c.GetType(), c.transform, "", from_prefab); }
 			finally { filling.Remove(c.GetType()); }
+		}
+
+		// Prefab data that the code needs (plainest form): <Resources>/<asset path>.prefab.json,
+		// {"children": ["a/b/1", ...], "CType": {"field": value, ...}}: children made in that order, and the serialized
+		// values of a component of that type added to the prefab's root object.
+		static System.Text.Json.JsonElement? data(string asset_path)
+		{
+			string file = asset_path == null ? null : System.IO.Path.Combine(Resources.root, asset_path + ".prefab.json");
+			if (file == null || !System.IO.File.Exists(file)) return null;
+			return System.Text.Json.JsonDocument.Parse(System.IO.File.ReadAllText(file)).RootElement;
+		}
+		internal static void make_children(GameObject asset)
+		{
+			if (data(asset.asset_path) is System.Text.Json.JsonElement d && d.TryGetProperty("children", out var children))
+				foreach (var path in children.EnumerateArray()) asset.transform.FindChild(path.GetString());
+		}
+		internal static void scene_values(Component c)
+		{
+			if (!(data(c.gameObject.asset_path) is System.Text.Json.JsonElement d) || !d.TryGetProperty(c.GetType().Name, out var values)) return;
+			var options = new System.Text.Json.JsonSerializerOptions { IncludeFields = true };
+			foreach (var p in values.EnumerateObject())
+				for (var t = c.GetType(); t != null; t = t.BaseType)
+					if (t.GetField(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f)
+					{
+						f.SetValue(c, System.Text.Json.JsonSerializer.Deserialize(p.Value.GetRawText(), f.FieldType, options));
+						break;
+					}
 		}
 
 		static void fill_object(object target, Type type, Transform owner, string prefix, bool from_prefab)

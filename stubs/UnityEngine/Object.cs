@@ -65,6 +65,7 @@ namespace UnityEngine
 		internal bool active_self = true;
 		internal bool in_scene = true;     // false for prefab assets given by Resources.Load
 		internal bool from_prefab;         // prefab stand-in: children and components made on first ask
+		internal string asset_path;        // Resources path of the prefab it came from (its prefab data: <path>.prefab.json)
 		Transform _transform;
 		public string tag = "Untagged";
 		public int layer;
@@ -111,6 +112,7 @@ namespace UnityEngine
 					if (rt != null && find(rt) == null) AddComponent(rt);
 			var c = make_component(type);
 			Prefab.fill_fields(c, from_prefab);
+			Prefab.scene_values(c);
 			if (c is MonoBehaviour mb)
 			{
 				Scene.behaviours.Add(mb);

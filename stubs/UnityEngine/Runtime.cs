@@ -193,7 +193,7 @@ namespace UnityEngine
 			if (assets.TryGetValue((path, type), out var cached) && cached != null) return cached;
 			string name = path.Substring(path.LastIndexOf('/') + 1);
 			Object o;
-			if (type == typeof(GameObject)) o = new GameObject(name, false) { from_prefab = true };
+			if (type == typeof(GameObject)) Prefab.make_children((GameObject)(o = new GameObject(name, false) { from_prefab = true, asset_path = path }));
 			else if (typeof(Component).IsAssignableFrom(type)) o = ((GameObject)Load(path, typeof(GameObject))).GetComponent(type);
 			else { o = (Object)Activator.CreateInstance(type, true); o.name = name; }
 			return assets[(path, type)] = o;
