@@ -125,16 +125,15 @@ public static class Program
 	// NGUI가 버튼 탭에 하는 일: OnClick 메시지
 	static void click(string name)
 	{
-		string panel_name = null;
-		int slash = name.IndexOf('/');
-		if (slash > 0) { panel_name = name.Substring(0, slash); name = name.Substring(slash + 1); }
-
+		// NAME, or PANEL/NAME, or PANEL/PARENT/NAME when a panel has several buttons of one name
+		string[] path = name.Split('/');
 		foreach (GameObject panel in open_panels().Reverse())
 		{
-			if (panel_name != null && panel.name != panel_name) continue;
+			if (path.Length > 1 && panel.name != path[0]) continue;
 			foreach (Transform t in panel.GetComponentsInChildren<Transform>())
 			{
-				if (t.gameObject.name == name && is_button(t.gameObject))
+				if (t.gameObject.name == path[path.Length - 1] && is_button(t.gameObject)
+					&& (path.Length < 3 || t.parent.name == path[path.Length - 2]))
 				{
 					t.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 					frames(STEP * 2);

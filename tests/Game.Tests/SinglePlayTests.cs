@@ -20,8 +20,7 @@ namespace Game.Tests
 			Assert.Contains("[game_result]", output);
 
 			// calculate_gold: 1 homerun x 10 + 1 perfect x 5 (level 1), doubled in the evening event hours (19-22)
-			int hour = DateTime.Now.Hour;
-			int gold = 15 * (hour >= 19 && hour < 22 ? 2 : 1);
+			int gold = 15 * (CSingletonMonobehaviour<CLocalEventTimeManager>.Instance.is_event_time() ? 2 : 1);
 			Assert.Contains("no: " + gold + "\n", output.Substring(output.LastIndexOf("[game_result]")));
 			using JsonDocument prefs = JsonDocument.Parse(HostRun.saved_prefs(dir));
 			using JsonDocument user = JsonDocument.Parse(prefs.RootElement.GetProperty("strings").GetProperty("hrk_userinfo_d1").GetString());
