@@ -13,14 +13,22 @@ public static class Program
 
 	public static int Main(string[] args)
 	{
+		if (args.Length > 1 && args[0] == "--game-server")
+			return game_server(args);
 		string data = Environment.GetEnvironmentVariable("HOMERUNKING_DATA");
+		string api = Environment.GetEnvironmentVariable("HOMERUNKING_API_URL");
 		for (int i = 0; i < args.Length - 1; i++)
+		{
 			if (args[i] == "--data") data = args[i + 1];
+			if (args[i] == "--api") api = args[i + 1];
+		}
 		if (string.IsNullOrEmpty(data))
 			data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".homerunking");
 		Directory.CreateDirectory(data);
 
 		UnityHost.Setup(null, data);
+		// CMirotraApiManager의 API_SERVER_URL (씬에서 정하는 값)
+		if (!string.IsNullOrEmpty(api)) CSingletonMonobehaviour<CMirotraApiManager>.Instance.API_SERVER_URL = api;
 		create_scene();
 		frames(STEP);
 
@@ -50,6 +58,16 @@ public static class Program
 			}
 			Console.Out.Flush();
 		}
+		return 0;
+	}
+
+	// The game's API server stand-in on 127.0.0.1: --game-server PORT [gm_rewards.json]
+	static int game_server(string[] args)
+	{
+		var server = new GameServer { log = true };
+		if (args.Length > 2) server.load_gm_rewards(args[2]);
+		Console.WriteLine("game server: " + server.start(int.Parse(args[1])).url);
+		System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
 		return 0;
 	}
 

@@ -294,8 +294,16 @@ namespace UnityEngine
 			var g = new GameObject(name, parent.gameObject.in_scene) { from_prefab = true, layer = parent.gameObject.layer };
 			g.transform.parent_t = parent;
 			parent.children.Add(g.transform);
+			// a prefab's list of children (Resources/prefab_children.json: {"panel/child": count}), blank ones named child_1..
+			if (children_data.Value.TryGetValue(parent.gameObject.name + "/" + name, out int count))
+				for (int i = 1; i <= count; i++) blank_child(g.transform, name + "_" + i);
 			return g.transform;
 		}
+		static readonly Lazy<Dictionary<string, int>> children_data = new Lazy<Dictionary<string, int>>(() =>
+		{
+			string f = System.IO.Path.Combine(Resources.root, "prefab_children.json");
+			return System.IO.File.Exists(f) ? System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, int>>(System.IO.File.ReadAllText(f)) : new Dictionary<string, int>();
+		});
 
 		// Unity's serializer leaves no serialized array, list, [Serializable] class or string null;
 		// on a prefab object, unset GameObject/Component fields also get a blank child named after the field (before Awake).

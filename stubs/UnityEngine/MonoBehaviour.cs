@@ -51,7 +51,7 @@ namespace UnityEngine
 		{
 			if (done || end_of_frame || Time.frameCount < resume_frame || Time.time < resume_time) return false;
 			if (waiting is Coroutine c) return c.done;
-			if (waiting is WWW w) return w.isDone;
+			if (waiting is WWW w) return w.wait();	// the next frame has the answer: runs don't hang on the machine's speed
 			return true;
 		}
 

@@ -25,8 +25,10 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
-			Task.Run(() => send(postData, headers));
+			task = Task.Run(() => send(postData, headers));
 		}
+		readonly Task task;
+		internal bool wait() { task.Wait(); return true; }
 
 		async Task send(byte[] post, Dictionary<string, string> headers)
 		{

@@ -14,10 +14,10 @@ namespace Game.Tests
 			return dir;
 		}
 
-		public static string run(string data_dir, string commands)
+		public static string run(string data_dir, string commands, string more_args = "")
 		{
 			string host = Path.Combine(AppContext.BaseDirectory, "Host.dll");
-			var info = new ProcessStartInfo("dotnet", "\"" + host + "\" --data \"" + data_dir + "\"")
+			var info = new ProcessStartInfo("dotnet", "\"" + host + "\" --data \"" + data_dir + "\" " + more_args)
 			{
 				RedirectStandardInput = true,
 				RedirectStandardOutput = true,

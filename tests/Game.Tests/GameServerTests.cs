@@ -1,0 +1,119 @@
+using System.Collections;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The game's API server jobs, through the host against the stand-in server started here on a free loopback port.
+	[Collection("host")]
+	public class GameServerTests
+	{
+		// The first game (tutorial) started and left: the lobby comes back and, logged in without a flag, asks for one.
+		const string TO_LOBBY = "wait 3\nclick b_close\nback\nwait 0.5\n";
+
+		static string run(GameServer server, string commands, string data_dir = null)
+		{
+			return HostRun.run(data_dir ?? HostRun.new_data_dir(), commands, "--api " + server.url);
+		}
+
+		[Fact]
+		public void login_through_google_play_then_a_nation_flag_is_selected()
+		{
+			var server = new GameServer().start();
+			try
+			{
+				string output = run(server, TO_LOBBY + "screen\nclick flag_2\nclick main_flag/button_ok\nclick popup_select_flag/button_ok\nwait 0.5\nscreen\n");
+				int after = output.LastIndexOf("[main_top]");
+				Assert.Contains("[main_flag]", output.Substring(0, after));
+				Assert.Contains("name: USA", output.Substring(0, after));
+				Assert.DoesNotContain("[main_flag]", output.Substring(after));
+				var me = server.player("local_player");
+				Assert.Equal("Player", me.nickname);
+				Assert.Equal(2, me.flag_number);
+				Assert.NotNull(me.game_info);	// usergameinfov2 on the lobby refresh, once connected
+			}
+			finally { server.stop(); }
+		}
+
+		[Fact]
+		public void the_single_play_lobby_shows_the_stored_players_in_score_order()
+		{
+			var server = new GameServer().start();
+			try
+			{
+				var alice = server.player("alice", "Alice");
+				alice.flag_number = 1; alice.singleplay_scores[0] = 500;
+				var bob = server.player("bob", "Bob");
+				bob.flag_number = 2; bob.singleplay_scores[0] = 900;
+				server.player("local_player").flag_number = 3;
+
+				string output = run(server, "wait 3\nclick main_mode/button_item\nwait 1\nscreen\n");
+				string lobby = output.Substring(output.IndexOf("[main_mode_pvp]"));
+				int b = lobby.IndexOf("name: Bob"), a = lobby.IndexOf("name: Alice");
+				Assert.True(b > 0 && a > b, lobby);
+				Assert.Contains("point: 900", lobby);
+				Assert.True(lobby.IndexOf("name: USA") < lobby.IndexOf("name: Korea"), lobby);
+			}
+			finally { server.stop(); }
+		}
+
+		[Fact]
+		public void a_gm_reward_is_taken_once_from_the_post_box()
+		{
+			var server = new GameServer().start();
+			try
+			{
+				server.player("local_player").flag_number = 1;
+				server.add_gm_reward("local_player", 300, 8, 0);
+				string dir = HostRun.new_data_dir();
+				string output = run(server, "wait 3\nclick main/post\nwait 0.5\nscreen\nclick popup_gift/button\nwait 0.5\nscreen\n", dir);
+				Assert.Contains("300", output);
+				Assert.Contains("num_coin: 1,300", output.Substring(output.LastIndexOf("[main_top]")));
+				Assert.Null(server.player("local_player").gm_reward);
+			}
+			finally { server.stop(); }
+		}
+	}
+
+	// The transport rules of CMirotraApiManager, called directly against the stand-in server.
+	[Collection("in-process")]
+	public class GameServerTransportTests
+	{
+		static void frames(int n) { for (int i = 0; i < n; i++) UnityHost.Frame(1f / 60f); }
+
+		[Fact]
+		public void a_server_that_is_down_runs_the_error_callback()
+		{
+			var server = new GameServer().start();
+			server.stop();	// its port, now closed
+			var api = CMirotraApiManager.Instance;
+			api.API_SERVER_URL = server.url;
+			bool error = false, answered = false;
+			api.add_error_callback(() => error = true);
+			api.send(new CApiRequest("flags", null, response => answered = true));
+			frames(3);
+			api.clear_requests();
+			Assert.True(error);
+			Assert.False(answered);
+		}
+
+		[Fact]
+		public void an_expired_token_logs_in_again_and_the_request_goes_through()
+		{
+			var server = new GameServer().start();
+			try
+			{
+				SA.Common.Pattern.SA_Singleton<GooglePlayConnection>.Instance.Connect();
+				var api = CMirotraApiManager.Instance;
+				api.API_SERVER_URL = server.url;
+				api.on_testuser_registered("a-token-the-server-forgot", "local_player");
+				server.player(GooglePlayConnection.PlayerId).flag_number = 4;
+				int flag = -1;
+				api.send(new CApiRequest("flags", null, response => flag = int.Parse(response["flag_number"].ToString())));
+				frames(6);
+				Assert.Equal(4, flag);
+			}
+			finally { server.stop(); }
+		}
+	}
+}
