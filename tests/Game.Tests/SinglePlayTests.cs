@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -27,6 +29,53 @@ namespace Game.Tests
 			Assert.Equal(1000 + gold, user.RootElement.GetProperty("gold").GetInt32());
 			Assert.Equal(1, user.RootElement.GetProperty("total_homerun").GetInt32());
 			Assert.Equal((int)(user.RootElement.GetProperty("best_score").GetInt64() * 0.02f), user.RootElement.GetProperty("exp").GetInt32());
+		}
+
+		[Fact]
+		public void the_100_ball_and_one_out_games_end_by_their_rules_and_a_continue_needs_item_700005()
+		{
+			string dir = HostRun.new_data_dir();
+			// 100 ball: game over after the 100th pitch; the continue spends one 700005 (10 -> 9) and gives 10 bonus pitches, then the result
+			string output = HostRun.run(dir, "wait 3\nclick main_mode/mode3/button_item\nwait 12\ntap\nwait 100\nscreen\nwait 25\nscreen\n"
+				+ "click popup_continue/button_item\nwait 5\nscreen\nwait 15\nscreen\n");
+			string[] screens = output.Split("[game_top]");
+			Assert.Matches("no: [1-9][0-9]?\n", screens[1]);
+			Assert.Contains("[game]", screens[1]);
+			Assert.Contains("[popup_continue]", screens[2]);
+			int result = screens[3].IndexOf("[popup_result_two]");	// game_top hidden under the result
+			Assert.Matches("(?s)no: [1-9]\n.*\\[game\\]", screens[3].Substring(0, Math.Max(result, 0)));
+			Assert.Equal(9, user_info(dir).GetProperty("user_inventory").GetProperty("700005").GetInt32());
+
+			// one out, without any 700005: three strikes (no taps) end it long before 20 pitches; the continue does nothing, back gives the result
+			var prefs = JsonNode.Parse(HostRun.saved_prefs(dir));
+			var user = JsonNode.Parse(prefs["strings"]["hrk_userinfo_d1"].GetValue<string>());
+			user["user_inventory"].AsObject().Remove("700005");
+			prefs["strings"]["hrk_userinfo_d1"] = user.ToJsonString();
+			File.WriteAllText(Path.Combine(dir, "playerprefs.json"), prefs.ToJsonString());
+			output = HostRun.run(dir, "wait 3\nclick main_mode/mode2/button_item\nwait 30\nclick popup_continue/button_item\nwait 5\nscreen\n"
+				+ "click popup_continue/button_back\nwait 5\nscreen\n");
+			screens = output.Split("[game_top]");
+			Assert.Contains("[popup_continue]", screens[1]);
+			Assert.Contains("[game_result]", screens[2]);
+		}
+
+		[Fact]
+		public void quitting_a_game_from_the_pause_popup_gives_no_reward()
+		{
+			string dir = HostRun.new_data_dir();
+			string output = HostRun.run(dir, "wait 3\nclick main_mode/button_item\nwait 12\ntap\nwait 3\nscreen\n"
+				+ "click game/button_pause\nwait 1\nclick popup_quitgame/button_ok\nwait 3\nscreen\n");
+			Assert.Contains("num_homerun: 1", output);
+			Assert.Contains("num_coin: 1,000", output.Substring(output.LastIndexOf("[main_top]")));
+			JsonElement user = user_info(dir);
+			Assert.Equal(1000, user.GetProperty("gold").GetInt32());
+			Assert.Equal(0, user.GetProperty("total_homerun").GetInt32());
+		}
+
+		static JsonElement user_info(string dir)
+		{
+			using JsonDocument prefs = JsonDocument.Parse(HostRun.saved_prefs(dir));
+			return JsonDocument.Parse(prefs.RootElement.GetProperty("strings").GetProperty("hrk_userinfo_d1").GetString()).RootElement;
 		}
 	}
 
