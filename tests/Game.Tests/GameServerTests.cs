@@ -36,6 +36,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void a_single_play_game_sends_its_score_and_pays_the_trophies_of_its_rank()
+		{
+			var server = new GameServer().start();
+			try
+			{
+				string dir = HostRun.new_data_dir();
+				server.player("local_player").flag_number = 3;
+				run(server, "wait 3\nclick main_mode/button_item\nwait 1\nclick main_mode_pvp/button_play\nwait 12\ntap\nwait 133\n"
+					+ "click button_back\nwait 3\nclick button_back\nwait 3\n", dir);
+				Assert.True(server.player("local_player").singleplay_scores[0] > 0);
+				using var prefs = System.Text.Json.JsonDocument.Parse(HostRun.saved_prefs(dir));
+				using var user = System.Text.Json.JsonDocument.Parse(prefs.RootElement.GetProperty("strings").GetProperty("hrk_userinfo_d1").GetString());
+				Assert.True(user.RootElement.GetProperty("trophy").GetInt32() > 0);
+			}
+			finally { server.stop(); }
+		}
+
+		[Fact]
 		public void the_single_play_lobby_shows_the_stored_players_in_score_order()
 		{
 			var server = new GameServer().start();
