@@ -116,7 +116,7 @@ public static class Program
 			if (!root.activeInHierarchy || root.GetComponent<UIRoot>() == null) continue;
 			Transform anchor = root.transform.Find("Anchor_center");
 			if (anchor == null) continue;
-			foreach (Transform panel in anchor)
+			foreach (Transform panel in anchor.Cast<Transform>().OrderBy(t => UnityHost.shown_order(t.gameObject)))
 				if (panel.gameObject.activeInHierarchy)
 					yield return panel.gameObject;
 		}

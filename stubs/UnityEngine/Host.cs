@@ -19,6 +19,9 @@ namespace UnityEngine
 			if (persistent_data_path != null) Application.persistentDataPath = persistent_data_path;
 		}
 
+		// the order in which objects were last set active, for showing what is open in the order shown
+		public static int shown_order(GameObject g) { return g.shown_at; }
+
 		public static IEnumerable<GameObject> root_objects()
 		{
 			return Scene.objects.Where(g => !g.destroyed && g.transform.parent_t == null).ToArray();

@@ -87,11 +87,14 @@ namespace UnityEngine
 		public bool activeInHierarchy { get { return in_scene && !destroyed && active_self && (_transform.parent_t == null || _transform.parent_t.gameObject.activeInHierarchy); } }
 		public bool CompareTag(string t) { return tag == t; }
 
+		internal int shown_at;             // when it was last set active (UnityHost.shown_order)
+		static int shown_count;
 		public void SetActive(bool value)
 		{
 			if (active_self == value) return;
 			var before = Scene.snapshot(this);
 			active_self = value;
+			if (value) shown_at = ++shown_count;
 			Scene.apply_activation(before);
 		}
 
