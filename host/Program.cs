@@ -138,6 +138,7 @@ public static class Program
 			var buttons = panel.GetComponentsInChildren<Transform>().Select(t => t.gameObject).Where(is_button).Select(g => g.name).Distinct();
 			Console.WriteLine("  buttons: " + string.Join(" ", buttons));
 		}
+		Console.WriteLine();
 	}
 
 	// NGUI가 버튼 탭에 하는 일: OnClick 메시지

@@ -38,12 +38,12 @@ namespace Game.Tests
 			// 100 ball: game over after the 100th pitch; the continue spends one 700005 (10 -> 9) and gives 10 bonus pitches, then the result
 			string output = HostRun.run(dir, "wait 3\nclick main_mode/mode3/button_item\nwait 12\ntap\nwait 100\nscreen\nwait 25\nscreen\n"
 				+ "click popup_continue/button_item\nwait 5\nscreen\nwait 15\nscreen\n");
-			string[] screens = output.Split("[game_top]");
-			Assert.Matches("no: [1-9][0-9]?\n", screens[1]);
-			Assert.Contains("[game]", screens[1]);
-			Assert.Contains("[popup_continue]", screens[2]);
-			int result = screens[3].IndexOf("[popup_result_two]");	// game_top hidden under the result
-			Assert.Matches("(?s)no: [1-9]\n.*\\[game\\]", screens[3].Substring(0, Math.Max(result, 0)));
+			string[] screens = output.Split("\n\n");
+			Assert.Matches("no: [1-9][0-9]?\n", screens[0]);
+			Assert.Contains("[game]", screens[0]);
+			Assert.Contains("[popup_continue]", screens[1]);
+			Assert.Matches("(?s)\\[game\\].*no: [1-9]\n", screens[2]);
+			Assert.Contains("[popup_result_two]", screens[3]);
 			Assert.Equal(9, user_info(dir).GetProperty("user_inventory").GetProperty("700005").GetInt32());
 
 			// one out, without any 700005: three strikes (no taps) end it long before 20 pitches; the continue does nothing, back gives the result
@@ -54,9 +54,9 @@ namespace Game.Tests
 			File.WriteAllText(Path.Combine(dir, "playerprefs.json"), prefs.ToJsonString());
 			output = HostRun.run(dir, "wait 3\nclick main_mode/mode2/button_item\nwait 30\nclick popup_continue/button_item\nwait 5\nscreen\n"
 				+ "click popup_continue/button_back\nwait 5\nscreen\n");
-			screens = output.Split("[game_top]");
-			Assert.Contains("[popup_continue]", screens[1]);
-			Assert.Contains("[game_result]", screens[2]);
+			screens = output.Split("\n\n");
+			Assert.Contains("[popup_continue]", screens[0]);
+			Assert.Contains("[game_result]", screens[1]);
 		}
 
 		[Fact]
