@@ -92,3 +92,23 @@ namespace Game.Tests
 		}
 	}
 }
+
+namespace Game.Tests
+{
+	[Collection("in-process")]
+	public class HomerunRuleTests
+	{
+		// CHitState's judgement: the ball's flight against the fence (120 m) and the stands beyond it
+		[Fact]
+		public void a_hit_is_judged_by_where_its_flight_meets_the_fence()
+		{
+			CTrajectoryLine line = new GameObject("hit").AddComponent<CTrajectoryLine>();
+			Vector3 plate = new Vector3(0f, 0.7f, 0f);
+			Vector3 up_45 = new Vector3(0f, 1f, 1f).normalized;
+			Assert.Equal(HIT_RESULT_TYPE.HOMERUN, line.get_hit_result_type(up_45 * 60f, plate));
+			Assert.Equal(HIT_RESULT_TYPE.COLLIDE_ON_FENSE, line.get_hit_result_type(new Vector3(0f, 0.1736f, 0.9848f) * 60f, plate));
+			Assert.NotEqual(HIT_RESULT_TYPE.HOMERUN, line.get_hit_result_type(up_45 * 20f, plate));
+			Assert.True(CTrajectoryUtility.calculate_position_to_arrive(up_45 * 20f).magnitude < 120f);
+		}
+	}
+}
