@@ -1,7 +1,7 @@
 // Stand-in for the ad SDKs: Stan's Google Mobile Ad (AdMob: GoogleMobileAd, GoogleMobileAdBanner, GADBannerSize),
 // AdColony (legacy 2.x), Vungle (legacy) and UnityEngine.Advertisements.ShowResult (the enum only).
 // Plain stand-ins: a video ad is always available and reports "watched to the end" on the next frame;
-// banners and interstitials only keep whether they are loaded/shown and raise their events.
+// banners and interstitials only keep whether they are loaded/shown and raise their events (a shown interstitial is logged).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -133,6 +133,7 @@ public static class GoogleMobileAd
 			return;
 		}
 		IsInterstitialReady = false;
+		Debug.Log("AdMob: interstitial shown");
 		OnInterstitialOpened?.Invoke();
 		OnInterstitialClosed?.Invoke();
 	}

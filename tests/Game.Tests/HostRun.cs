@@ -14,6 +14,8 @@ namespace Game.Tests
 			return dir;
 		}
 
+		public static string last_errors;	// the last run's standard error (the stand-ins' Debug.Log lines)
+
 		public static string run(string data_dir, string commands, string more_args = "")
 		{
 			string host = Path.Combine(AppContext.BaseDirectory, "Host.dll");
@@ -31,7 +33,7 @@ namespace Game.Tests
 				p.StandardInput.Close();
 				string output = p.StandardOutput.ReadToEnd();
 				if (!p.WaitForExit(240000)) { p.Kill(); throw new TimeoutException(output); }
-				err.Wait();
+				last_errors = err.Result;
 				return output;
 			}
 		}

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -38,6 +40,39 @@ namespace Game.Tests
 			Assert.DoesNotContain("[popup_daily]", screens[2]);
 			Assert.Contains("txt: SOUND ON", second.Substring(second.LastIndexOf("[optioin]")));
 			Assert.False(saved_user(dir).GetProperty("option_sound").GetBoolean());
+		}
+
+		[Fact]
+		public void pvp_asks_a_level_5_player_to_update_when_playfab_has_a_newer_version()
+		{
+			string dir = HostRun.new_data_dir();
+			File.WriteAllText(Path.Combine(dir, "playfab_title_data.json"), "{\"latest_version\":\"99999\"}");
+			HostRun.run(dir, "wait 3\n");	// a new player's save, then level 5 (PvP's level)
+			var prefs = JsonNode.Parse(HostRun.saved_prefs(dir));
+			var user = JsonNode.Parse(prefs["strings"]["hrk_userinfo_d1"].GetValue<string>());
+			user["level"] = 5;
+			prefs["strings"]["hrk_userinfo_d1"] = user.ToJsonString();
+			File.WriteAllText(Path.Combine(dir, "playerprefs.json"), prefs.ToJsonString());
+			var server = new GameServer().start();
+			try
+			{
+				server.player("local_player").flag_number = 3;
+				string output = HostRun.run(dir, "wait 3\nclick main_mode/mode4/button_item\nwait 1\nscreen\nclick popup_update/button_ok\n", "--api " + server.url);
+				Assert.Contains("[popup_update]", output);
+				Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.ixdara.homerunking", output);
+			}
+			finally { server.stop(); }
+		}
+
+		[Fact]
+		public void an_interstitial_shows_after_every_second_game()
+		{
+			string game = "click main_mode/mode2/button_item\nwait 12\ntap\nwait 30\nclick popup_continue/button_back\nwait 3\nclick button_back\nwait 3\nclick button_home\nwait 1\n";
+			HostRun.run(HostRun.new_data_dir(), "wait 3\n" + game + game);
+			string[] games = HostRun.last_errors.Split("[Analytics] game_mode");
+			Assert.Equal(3, games.Length);
+			Assert.DoesNotContain("AdMob: interstitial shown", games[1]);
+			Assert.Contains("AdMob: interstitial shown", games[2]);
 		}
 	}
 
