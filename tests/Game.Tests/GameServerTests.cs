@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -63,14 +64,37 @@ namespace Game.Tests
 				alice.flag_number = 1; alice.singleplay_scores[0] = 500;
 				var bob = server.player("bob", "Bob");
 				bob.flag_number = 2; bob.singleplay_scores[0] = 900;
+				bob.game_info = new[] { "account_level", "best_char_level", "best_bat_level", "current_char_idx", "current_char_level", "current_bat_idx", "current_bat_level", "total_homerun_count" }
+					.ToDictionary(k => k, k => k == "total_homerun_count" ? "1234" : "7");
 				server.player("local_player").flag_number = 3;
 
-				string output = run(server, "wait 3\nclick main_mode/button_item\nwait 1\nscreen\n");
+				// a touch on the top player's row loads his game info (usergameinfo) into the user info panel
+				string output = run(server, "wait 3\nclick main_mode/button_item\nwait 1\nscreen\nclick ranking1\nwait 1\nscreen\n");
+				string info = output.Substring(output.LastIndexOf("[user_info]"));
+				Assert.Contains("name: Bob", info);
+				Assert.Contains("total_homerun: 1,234", info);
 				string lobby = output.Substring(output.IndexOf("[main_mode_pvp]"));
 				int b = lobby.IndexOf("name: Bob"), a = lobby.IndexOf("name: Alice");
 				Assert.True(b > 0 && a > b, lobby);
 				Assert.Contains("point: 900", lobby);
 				Assert.True(lobby.IndexOf("name: USA") < lobby.IndexOf("name: Korea"), lobby);
+			}
+			finally { server.stop(); }
+		}
+
+		[Fact]
+		public void scratch()
+		{
+			var server = new GameServer().start();
+			try
+			{
+				var alice = server.player("alice", "Alice");
+				alice.flag_number = 1; alice.singleplay_scores[0] = 500;
+				alice.game_info = new[] { "account_level", "best_char_level", "best_bat_level", "current_char_idx", "current_char_level", "current_bat_idx", "current_bat_level", "total_homerun_count" }
+					.ToDictionary(k => k, k => k == "total_homerun_count" ? "1234" : "7");
+				server.player("local_player").flag_number = 3;
+				string output = run(server, System.IO.File.ReadAllText("/tmp/issue9-cmds.txt"));
+				System.IO.File.WriteAllText("/tmp/issue9-out.txt", output);
 			}
 			finally { server.stop(); }
 		}
