@@ -83,35 +83,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void scratch()
-		{
-			var server = new GameServer().start();
-			try
-			{
-				var alice = server.player("alice", "Alice");
-				alice.flag_number = 1; alice.singleplay_scores[0] = 500;
-				alice.game_info = new[] { "account_level", "best_char_level", "best_bat_level", "current_char_idx", "current_char_level", "current_bat_idx", "current_bat_level", "total_homerun_count" }
-					.ToDictionary(k => k, k => k == "total_homerun_count" ? "1234" : "7");
-				server.player("local_player").flag_number = 3;
-				string output = run(server, System.IO.File.ReadAllText("/tmp/issue9-cmds.txt"));
-				System.IO.File.WriteAllText("/tmp/issue9-out.txt", output);
-			}
-			finally { server.stop(); }
-		}
-
-		[Fact]
-		public void a_gm_reward_is_taken_once_from_the_post_box()
+		public void a_gm_reward_is_taken_once_from_the_post_box_and_its_runes_pay_a_flag_change()
 		{
 			var server = new GameServer().start();
 			try
 			{
 				server.player("local_player").flag_number = 1;
-				server.add_gm_reward("local_player", 300, 8, 0);
+				server.add_gm_reward("local_player", 300, 168, 0);
 				string dir = HostRun.new_data_dir();
-				string output = run(server, "wait 3\nclick main/post\nwait 0.5\nscreen\nclick popup_gift/button\nwait 0.5\nscreen\n", dir);
+				string output = run(server, "wait 3\nclick main/post\nwait 0.5\nscreen\nclick popup_gift/button\nwait 0.5\nscreen\n"
+					+ "click main/button_sound\nclick optioin/button_flag\nclick popup_flag/button_ok\nclick popup_flag_ok/button_ok\n"
+					+ "click flag_5\nclick main_flag/button_ok\nclick popup_select_flag/button_ok\nwait 0.5\nscreen\n", dir);
 				Assert.Contains("300", output);
-				Assert.Contains("num_coin: 1,300", output.Substring(output.LastIndexOf("[main_top]")));
+				Assert.Contains("num_coin: 1,300", output);
 				Assert.Null(server.player("local_player").gm_reward);
+				// the flag change (CPopupFlagOk): 160 of the 168 runes, the new flag stored by the server
+				Assert.Equal(5, server.player("local_player").flag_number);
+				using var prefs = System.Text.Json.JsonDocument.Parse(HostRun.saved_prefs(dir));
+				using var user = System.Text.Json.JsonDocument.Parse(prefs.RootElement.GetProperty("strings").GetProperty("hrk_userinfo_d1").GetString());
+				Assert.Equal(8, user.RootElement.GetProperty("rune").GetInt32());
 			}
 			finally { server.stop(); }
 		}
