@@ -130,6 +130,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void a_normal_request_waits_for_the_urgent_one_and_each_is_answered_once()
+		{
+			var server = new GameServer().start();
+			try
+			{
+				var api = CMirotraApiManager.Instance;
+				api.API_SERVER_URL = server.url;
+				api.clear_requests();
+				var order = new System.Collections.Generic.List<string>();
+				var form = new WWWForm();
+				form.AddField("player_id", "someone");
+				api.send(new CApiRequest("user", form, response => order.Add("urgent")), true);
+				api.send(new CApiRequest("user", form, response => order.Add("normal")));
+				frames(6);
+				Assert.Equal(new[] { "urgent", "normal" }, order);
+			}
+			finally { server.stop(); }
+		}
+
+		[Fact]
 		public void an_expired_token_logs_in_again_and_the_request_goes_through()
 		{
 			var server = new GameServer().start();
