@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -63,9 +64,15 @@ namespace Game.Tests
 				alice.flag_number = 1; alice.singleplay_scores[0] = 500;
 				var bob = server.player("bob", "Bob");
 				bob.flag_number = 2; bob.singleplay_scores[0] = 900;
+				bob.game_info = new[] { "account_level", "best_char_level", "best_bat_level", "current_char_idx", "current_char_level", "current_bat_idx", "current_bat_level", "total_homerun_count" }
+					.ToDictionary(k => k, k => k == "total_homerun_count" ? "1234" : "7");
 				server.player("local_player").flag_number = 3;
 
-				string output = run(server, "wait 3\nclick main_mode/button_item\nwait 1\nscreen\n");
+				// a touch on the top player's row loads his game info (usergameinfo) into the user info panel
+				string output = run(server, "wait 3\nclick main_mode/button_item\nwait 1\nscreen\nclick ranking1\nwait 1\nscreen\n");
+				string info = output.Substring(output.LastIndexOf("[user_info]"));
+				Assert.Contains("name: Bob", info);
+				Assert.Contains("total_homerun: 1,234", info);
 				string lobby = output.Substring(output.IndexOf("[main_mode_pvp]"));
 				int b = lobby.IndexOf("name: Bob"), a = lobby.IndexOf("name: Alice");
 				Assert.True(b > 0 && a > b, lobby);
@@ -76,18 +83,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void a_gm_reward_is_taken_once_from_the_post_box()
+		public void a_gm_reward_is_taken_once_from_the_post_box_and_its_runes_pay_a_flag_change()
 		{
 			var server = new GameServer().start();
 			try
 			{
 				server.player("local_player").flag_number = 1;
-				server.add_gm_reward("local_player", 300, 8, 0);
+				server.add_gm_reward("local_player", 300, 168, 0);
 				string dir = HostRun.new_data_dir();
-				string output = run(server, "wait 3\nclick main/post\nwait 0.5\nscreen\nclick popup_gift/button\nwait 0.5\nscreen\n", dir);
+				string output = run(server, "wait 3\nclick main/post\nwait 0.5\nscreen\nclick popup_gift/button\nwait 0.5\nscreen\n"
+					+ "click main/button_sound\nclick optioin/button_flag\nclick popup_flag/button_ok\nclick popup_flag_ok/button_ok\n"
+					+ "click flag_5\nclick main_flag/button_ok\nclick popup_select_flag/button_ok\nwait 0.5\nscreen\n", dir);
 				Assert.Contains("300", output);
-				Assert.Contains("num_coin: 1,300", output.Substring(output.LastIndexOf("[main_top]")));
+				Assert.Contains("num_coin: 1,300", output);
 				Assert.Null(server.player("local_player").gm_reward);
+				// the flag change (CPopupFlagOk): 160 of the 168 runes, the new flag stored by the server
+				Assert.Equal(5, server.player("local_player").flag_number);
+				using var prefs = System.Text.Json.JsonDocument.Parse(HostRun.saved_prefs(dir));
+				using var user = System.Text.Json.JsonDocument.Parse(prefs.RootElement.GetProperty("strings").GetProperty("hrk_userinfo_d1").GetString());
+				Assert.Equal(8, user.RootElement.GetProperty("rune").GetInt32());
 			}
 			finally { server.stop(); }
 		}
@@ -113,6 +127,26 @@ namespace Game.Tests
 			api.clear_requests();
 			Assert.True(error);
 			Assert.False(answered);
+		}
+
+		[Fact]
+		public void a_normal_request_waits_for_the_urgent_one_and_each_is_answered_once()
+		{
+			var server = new GameServer().start();
+			try
+			{
+				var api = CMirotraApiManager.Instance;
+				api.API_SERVER_URL = server.url;
+				api.clear_requests();
+				var order = new System.Collections.Generic.List<string>();
+				var form = new WWWForm();
+				form.AddField("player_id", "someone");
+				api.send(new CApiRequest("user", form, response => order.Add("urgent")), true);
+				api.send(new CApiRequest("user", form, response => order.Add("normal")));
+				frames(6);
+				Assert.Equal(new[] { "urgent", "normal" }, order);
+			}
+			finally { server.stop(); }
 		}
 
 		[Fact]
