@@ -47,9 +47,7 @@ namespace Game.Tests
 				run(server, "wait 3\nclick main_mode/button_item\nwait 1\nclick main_mode_pvp/button_play\nwait 12\ntap\nwait 133\n"
 					+ "click button_back\nwait 3\nclick button_back\nwait 3\n", dir);
 				Assert.True(server.player("local_player").singleplay_scores[0] > 0);
-				using var prefs = System.Text.Json.JsonDocument.Parse(HostRun.saved_prefs(dir));
-				using var user = System.Text.Json.JsonDocument.Parse(prefs.RootElement.GetProperty("strings").GetProperty("hrk_userinfo_d1").GetString());
-				Assert.True(user.RootElement.GetProperty("trophy").GetInt32() > 0);
+				Assert.True((int)HostRun.saved_user(dir)["trophy"] > 0);
 			}
 			finally { server.stop(); }
 		}
@@ -99,9 +97,7 @@ namespace Game.Tests
 				Assert.Null(server.player("local_player").gm_reward);
 				// the flag change (CPopupFlagOk): 160 of the 168 runes, the new flag stored by the server
 				Assert.Equal(5, server.player("local_player").flag_number);
-				using var prefs = System.Text.Json.JsonDocument.Parse(HostRun.saved_prefs(dir));
-				using var user = System.Text.Json.JsonDocument.Parse(prefs.RootElement.GetProperty("strings").GetProperty("hrk_userinfo_d1").GetString());
-				Assert.Equal(8, user.RootElement.GetProperty("rune").GetInt32());
+				Assert.Equal(8, (int)HostRun.saved_user(dir)["rune"]);
 			}
 			finally { server.stop(); }
 		}

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text.Json.Nodes;
 
 namespace Game.Tests
 {
@@ -41,6 +42,22 @@ namespace Game.Tests
 		public static string saved_prefs(string data_dir)
 		{
 			return File.ReadAllText(Path.Combine(data_dir, "playerprefs.json"));
+		}
+
+		// the player's save (hrk_userinfo_d1) as the game wrote it
+		public static JsonObject saved_user(string data_dir)
+		{
+			return JsonNode.Parse((string)JsonNode.Parse(saved_prefs(data_dir))["strings"]["hrk_userinfo_d1"]).AsObject();
+		}
+
+		// a returning player: the save changed before the next run
+		public static void change_saved_user(string data_dir, Action<JsonObject> change)
+		{
+			JsonNode prefs = JsonNode.Parse(saved_prefs(data_dir));
+			JsonObject user = saved_user(data_dir);
+			change(user);
+			prefs["strings"]["hrk_userinfo_d1"] = user.ToJsonString();
+			File.WriteAllText(Path.Combine(data_dir, "playerprefs.json"), prefs.ToJsonString());
 		}
 	}
 }

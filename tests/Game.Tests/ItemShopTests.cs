@@ -17,18 +17,8 @@ namespace Game.Tests
 		{
 			string dir = HostRun.new_data_dir();
 			HostRun.run(dir, "wait 3\n");
-			string file = Path.Combine(dir, "playerprefs.json");
-			JsonNode prefs = JsonNode.Parse(File.ReadAllText(file));
-			JsonObject user = JsonNode.Parse((string)prefs["strings"]["hrk_userinfo_d1"]).AsObject();
-			change(user);
-			prefs["strings"]["hrk_userinfo_d1"] = user.ToJsonString();
-			File.WriteAllText(file, prefs.ToJsonString());
+			HostRun.change_saved_user(dir, change);
 			return dir;
-		}
-
-		static JsonNode saved(string dir)
-		{
-			return JsonNode.Parse((string)JsonNode.Parse(HostRun.saved_prefs(dir))["strings"]["hrk_userinfo_d1"]);
 		}
 
 		[Fact]
@@ -47,7 +37,7 @@ namespace Game.Tests
 			Assert.Contains("txt: $2.99", parts[1]);
 			Assert.Contains("num_trophy: 2", parts[1]);
 
-			JsonNode user = saved(dir);
+			JsonNode user = HostRun.saved_user(dir);
 			Assert.Equal(2, (int)user["trophy"]);
 			Assert.Equal(0, (int)user["rune"]);
 			Assert.Equal(2, (int)user["user_inventory"]["101009"]);
@@ -72,7 +62,7 @@ namespace Game.Tests
 			Assert.Contains("num_coin: 1,200", parts[1]);
 			Assert.Contains("txt_no: +10%", parts[1]);
 
-			JsonNode user = saved(dir);
+			JsonNode user = HostRun.saved_user(dir);
 			Assert.Equal(3, (int)user["level"]);
 			Assert.Equal(1800, (int)user["gold"]);
 			Assert.Equal(4, (int)user["rune"]);

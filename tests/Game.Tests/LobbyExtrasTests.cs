@@ -10,13 +10,6 @@ namespace Game.Tests
 	[Collection("host")]
 	public class LobbyExtrasTests
 	{
-		static JsonElement saved_user(string dir)
-		{
-			string prefs = HostRun.saved_prefs(dir);
-			string user = JsonDocument.Parse(prefs).RootElement.GetProperty("strings").GetProperty("hrk_userinfo_d1").GetString();
-			return JsonDocument.Parse(user).RootElement;
-		}
-
 		[Fact]
 		public void free_gift_rate_us_daily_popup_back_key_and_sound_option_from_the_lobby()
 		{
@@ -27,10 +20,10 @@ namespace Game.Tests
 			Assert.Contains("[main_trophy]\n  no: 10", first);
 			Assert.Contains("txt: 00:00:5", first);
 			Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.ixdara.homerunking", first);
-			JsonElement user = saved_user(dir);
-			Assert.Equal(10, user.GetProperty("trophy").GetInt32());
-			Assert.Equal(1, user.GetProperty("gift_FREE_GIFT").GetProperty("click_count").GetInt32());
-			Assert.True(user.GetProperty("game_like").GetBoolean());
+			JsonObject user = HostRun.saved_user(dir);
+			Assert.Equal(10, (int)user["trophy"]);
+			Assert.Equal(1, (int)user["gift_FREE_GIFT"]["click_count"]);
+			Assert.True((bool)user["game_like"]);
 
 			// daily missions popup closed by the back key; sound turned off in the options
 			string second = HostRun.run(dir, "wait 3\nclick button_event\nwait 1\nscreen\nback\nwait 1\nscreen\nclick button_sound\nclick optioin/button_sound\nscreen\n");
@@ -39,7 +32,7 @@ namespace Game.Tests
 			Assert.Contains("title: Classic Slugger", screens[1]);
 			Assert.DoesNotContain("[popup_daily]", screens[2]);
 			Assert.Contains("txt: SOUND ON", second.Substring(second.LastIndexOf("[optioin]")));
-			Assert.False(saved_user(dir).GetProperty("option_sound").GetBoolean());
+			Assert.False((bool)HostRun.saved_user(dir)["option_sound"]);
 		}
 
 		[Fact]
@@ -48,11 +41,7 @@ namespace Game.Tests
 			string dir = HostRun.new_data_dir();
 			File.WriteAllText(Path.Combine(dir, "playfab_title_data.json"), "{\"latest_version\":\"99999\"}");
 			HostRun.run(dir, "wait 3\n");	// a new player's save, then level 5 (PvP's level)
-			var prefs = JsonNode.Parse(HostRun.saved_prefs(dir));
-			var user = JsonNode.Parse(prefs["strings"]["hrk_userinfo_d1"].GetValue<string>());
-			user["level"] = 5;
-			prefs["strings"]["hrk_userinfo_d1"] = user.ToJsonString();
-			File.WriteAllText(Path.Combine(dir, "playerprefs.json"), prefs.ToJsonString());
+			HostRun.change_saved_user(dir, user => user["level"] = 5);
 			var server = new GameServer().start();
 			try
 			{

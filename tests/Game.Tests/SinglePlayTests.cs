@@ -24,11 +24,10 @@ namespace Game.Tests
 			// calculate_gold: 1 homerun x 10 + 1 perfect x 5 (level 1), doubled in the evening event hours (19-22)
 			int gold = 15 * (CSingletonMonobehaviour<CLocalEventTimeManager>.Instance.is_event_time() ? 2 : 1);
 			Assert.Contains("no: " + gold + "\n", output.Substring(output.LastIndexOf("[game_result]")));
-			using JsonDocument prefs = JsonDocument.Parse(HostRun.saved_prefs(dir));
-			using JsonDocument user = JsonDocument.Parse(prefs.RootElement.GetProperty("strings").GetProperty("hrk_userinfo_d1").GetString());
-			Assert.Equal(1000 + gold, user.RootElement.GetProperty("gold").GetInt32());
-			Assert.Equal(1, user.RootElement.GetProperty("total_homerun").GetInt32());
-			Assert.Equal((int)(user.RootElement.GetProperty("best_score").GetInt64() * 0.02f), user.RootElement.GetProperty("exp").GetInt32());
+			JsonObject user = HostRun.saved_user(dir);
+			Assert.Equal(1000 + gold, (int)user["gold"]);
+			Assert.Equal(1, (int)user["total_homerun"]);
+			Assert.Equal((int)((long)user["best_score"] * 0.02f), (int)user["exp"]);
 		}
 
 		[Fact]
@@ -44,14 +43,10 @@ namespace Game.Tests
 			Assert.Contains("[popup_continue]", screens[1]);
 			Assert.Matches("(?s)\\[game\\].*no: [1-9]\n", screens[2]);
 			Assert.Contains("[popup_result_two]", screens[3]);
-			Assert.Equal(9, user_info(dir).GetProperty("user_inventory").GetProperty("700005").GetInt32());
+			Assert.Equal(9, (int)HostRun.saved_user(dir)["user_inventory"]["700005"]);
 
 			// one out, without any 700005: three strikes (no taps) end it long before 20 pitches; the continue does nothing, back gives the result
-			var prefs = JsonNode.Parse(HostRun.saved_prefs(dir));
-			var user = JsonNode.Parse(prefs["strings"]["hrk_userinfo_d1"].GetValue<string>());
-			user["user_inventory"].AsObject().Remove("700005");
-			prefs["strings"]["hrk_userinfo_d1"] = user.ToJsonString();
-			File.WriteAllText(Path.Combine(dir, "playerprefs.json"), prefs.ToJsonString());
+			HostRun.change_saved_user(dir, user => user["user_inventory"].AsObject().Remove("700005"));
 			output = HostRun.run(dir, "wait 3\nclick main_mode/mode2/button_item\nwait 30\nclick popup_continue/button_item\nwait 5\nscreen\n"
 				+ "click popup_continue/button_back\nwait 5\nscreen\n");
 			screens = output.Split("\n\n");
@@ -67,15 +62,9 @@ namespace Game.Tests
 				+ "click game/button_pause\nwait 1\nclick popup_quitgame/button_ok\nwait 3\nscreen\n");
 			Assert.Contains("num_homerun: 1", output);
 			Assert.Contains("num_coin: 1,000", output.Substring(output.LastIndexOf("[main_top]")));
-			JsonElement user = user_info(dir);
-			Assert.Equal(1000, user.GetProperty("gold").GetInt32());
-			Assert.Equal(0, user.GetProperty("total_homerun").GetInt32());
-		}
-
-		static JsonElement user_info(string dir)
-		{
-			using JsonDocument prefs = JsonDocument.Parse(HostRun.saved_prefs(dir));
-			return JsonDocument.Parse(prefs.RootElement.GetProperty("strings").GetProperty("hrk_userinfo_d1").GetString()).RootElement;
+			JsonObject user = HostRun.saved_user(dir);
+			Assert.Equal(1000, (int)user["gold"]);
+			Assert.Equal(0, (int)user["total_homerun"]);
 		}
 	}
 
