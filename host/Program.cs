@@ -15,12 +15,15 @@ public static class Program
 	{
 		if (args.Length > 1 && args[0] == "--game-server")
 			return game_server(args);
+		if (args.Length > 1 && args[0] == "--photon-relay")
+			return photon_relay(args);
 		string data = Environment.GetEnvironmentVariable("HOMERUNKING_DATA");
 		string api = Environment.GetEnvironmentVariable("HOMERUNKING_API_URL");
 		for (int i = 0; i < args.Length - 1; i++)
 		{
 			if (args[i] == "--data") data = args[i + 1];
 			if (args[i] == "--api") api = args[i + 1];
+			if (args[i] == "--photon") PhotonNetwork.server_address = args[i + 1];
 		}
 		if (string.IsNullOrEmpty(data))
 			data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".homerunking");
@@ -71,6 +74,14 @@ public static class Program
 		return 0;
 	}
 
+	// Photon's cloud stand-in on 127.0.0.1: --photon-relay PORT
+	static int photon_relay(string[] args)
+	{
+		Console.WriteLine("photon relay: " + new PhotonRelay { log = true }.start(int.Parse(args[1])).address);
+		System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
+		return 0;
+	}
+
 	// 씬이 가진 오브젝트들 (장면 데이터는 프리팹 대역으로 채운다)
 	static void create_scene()
 	{
@@ -87,6 +98,7 @@ public static class Program
 		scene_object("QualityManager").GetComponent<CQualityManager>();
 		scene_object("HittingManager").GetComponent<CHittingManager>();
 		scene_object("PlayManager").AddComponent<CPlayManager>();
+		scene_object("PhotonNetworkManager").GetComponent<CPhotonNetworkManager>();
 
 		GameObject game = scene_object("GameManager");
 		game.GetComponent<CCameraShake>();

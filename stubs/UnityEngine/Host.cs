@@ -321,6 +321,10 @@ namespace UnityEngine
 		{
 			if (data(asset.asset_path) is System.Text.Json.JsonElement d && d.TryGetProperty("children", out var children))
 				foreach (var path in children.EnumerateArray()) asset.transform.FindChild(path.GetString());
+			// "components": ["TypeName", ...]: scripts the prefab holds (added in that order)
+			if (data(asset.asset_path) is System.Text.Json.JsonElement e && e.TryGetProperty("components", out var components))
+				foreach (var n in components.EnumerateArray())
+					asset.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(n.GetString())).First(t => t != null));
 		}
 		internal static void scene_values(Component c)
 		{
