@@ -1,0 +1,77 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Xunit;
+
+namespace Game.Tests
+{
+	// PvP through two host processes (two players), the Photon relay and the game server stand-ins started here.
+	[Collection("host")]
+	public class PvPTests
+	{
+		// HostRun.run for several hosts at once: each its own player (GAME_PLAYER_ID / NAME), all started, then all fed.
+		static string[] run_together(string args, params (string dir, string id, string name, string commands)[] hosts)
+		{
+			string host = Path.Combine(AppContext.BaseDirectory, "Host.dll");
+			var runs = hosts.Select(h =>
+			{
+				var info = new ProcessStartInfo("dotnet", "\"" + host + "\" --data \"" + h.dir + "\" " + args)
+				{ RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
+				info.Environment["GAME_PLAYER_ID"] = h.id;
+				info.Environment["GAME_PLAYER_NAME"] = h.name;
+				var p = Process.Start(info);
+				p.ErrorDataReceived += (s, e) => { };
+				p.BeginErrorReadLine();
+				return (p, output: p.StandardOutput.ReadToEndAsync());
+			}).ToArray();
+			for (int i = 0; i < hosts.Length; i++) { runs[i].p.StandardInput.Write(hosts[i].commands); runs[i].p.StandardInput.Close(); }
+			foreach (var r in runs) if (!r.p.WaitForExit(300000)) { r.p.Kill(); throw new TimeoutException(r.output.Result); }
+			return runs.Select(r => r.output.Result).ToArray();
+		}
+
+		// A player's save at level 5 (the PvP entry's level check), written over a fresh one; rooms are CLASSIC (PlayFab odds).
+		static string level5_dir()
+		{
+			string dir = HostRun.new_data_dir();
+			HostRun.run(dir, "wait 3\n");
+			var prefs = JsonNode.Parse(HostRun.saved_prefs(dir));
+			var user = JsonNode.Parse((string)prefs["strings"]["hrk_userinfo_d1"]);
+			user["level"] = 5;
+			prefs["strings"]["hrk_userinfo_d1"] = user.ToJsonString();
+			File.WriteAllText(Path.Combine(dir, "playerprefs.json"), prefs.ToJsonString());
+			File.WriteAllText(Path.Combine(dir, "playfab_title_data.json"), "{\"world_classic_prob\": \"1\", \"world_speed_prob\": \"0\"}");
+			return dir;
+		}
+
+		[Fact]
+		public void two_players_meet_in_a_room_and_play_a_match_to_the_result()
+		{
+			var server = new GameServer().start();
+			var relay = new PhotonRelay().start();
+			try
+			{
+				server.player("alice", "Alice").flag_number = 2;
+				server.player("bob", "Bob").flag_number = 3;
+				const string PVP = "wait 3\nclick main_mode/mode4/button_item\nwait 2\n";
+				const string MATCH = "wait 12\nscreen\ntap\nwait 150\nscreen\n";
+				string[] out_ = run_together("--api " + server.url + " --photon " + relay.address,
+					(level5_dir(), "alice", "Alice", PVP + "click main_mode_pvp/button_play\nwait 3\n" + MATCH),
+					(level5_dir(), "bob", "Bob", PVP + "wait 3\nclick main_mode_pvp/button_play\n" + MATCH));
+				foreach (string o in out_)
+				{
+					// the room, then the match's leaderboard with both players' play, then the result
+					Assert.True(o.Contains("[main_start_pvp]"), o);
+					int result = o.LastIndexOf("[game_result]");
+					Assert.True(result > 0, o);
+					string board = o.Substring(0, result);
+					board = board.Substring(board.LastIndexOf("[game]"));
+					Assert.True(board.Contains("name: Alice") && board.Contains("name: Bob"), board);
+				}
+				Assert.NotEqual(0, server.player("alice").multiplay_score + server.player("bob").multiplay_score);
+			}
+			finally { relay.stop(); server.stop(); }
+		}
+	}
+}
