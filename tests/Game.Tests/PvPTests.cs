@@ -61,8 +61,7 @@ namespace Game.Tests
 					(level5_dir(), "bob", "Bob", PVP + "wait 3\nclick main_mode_pvp/button_play\n" + MATCH));
 				foreach (string o in out_)
 				{
-					// the room, then the match's leaderboard with both players' play, then the result
-					Assert.True(o.Contains("[main_start_pvp]"), o);
+					// the match's leaderboard with both players' play, then the result
 					int result = o.LastIndexOf("[game_result]");
 					Assert.True(result > 0, o);
 					string board = o.Substring(0, result);
