@@ -76,6 +76,19 @@ namespace Game.Tests
 				Assert.True(b > 0 && a > b, lobby);
 				Assert.Contains("point: 900", lobby);
 				Assert.True(lobby.IndexOf("name: USA") < lobby.IndexOf("name: Korea"), lobby);
+
+				// PvP (level 5): the four PvP calls fill the same lobby with the multiplay boards
+				alice.multiplay_score = 70; bob.multiplay_score = 30;
+				string dir = HostRun.new_data_dir();
+				run(server, "wait 3\n", dir);
+				HostRun.change_saved_user(dir, user => user["level"] = 5);
+				var relay = new PhotonRelay().start();
+				lobby = HostRun.run(dir, "wait 3\nclick main_mode/mode4/button_item\nwait 1\nscreen\n", "--api " + server.url + " --photon " + relay.address);
+				relay.stop();
+				lobby = lobby.Substring(lobby.IndexOf("[main_mode_pvp]"));
+				a = lobby.IndexOf("name: Alice"); b = lobby.IndexOf("name: Bob");
+				Assert.True(a > 0 && b > a, lobby);
+				Assert.Contains("point: 70", lobby);
 			}
 			finally { server.stop(); }
 		}
