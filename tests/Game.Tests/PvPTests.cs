@@ -72,5 +72,35 @@ namespace Game.Tests
 			}
 			finally { relay.stop(); server.stop(); }
 		}
+
+		// Room rules: a third player who comes after the match started finds no room to join (the master closed it)
+		// and makes its own; a player who quits mid-match stays on the other's board, whose match goes on to the result.
+		[Fact]
+		public void a_late_player_gets_its_own_room_and_a_match_goes_on_when_a_player_quits()
+		{
+			var server = new GameServer().start();
+			var relay = new PhotonRelay().start();
+			try
+			{
+				server.player("alice", "Alice").flag_number = 2;
+				server.player("bob", "Bob").flag_number = 3;
+				server.player("carol", "Carol").flag_number = 4;
+				const string PVP = "wait 3\nclick main_mode/mode4/button_item\nwait 2\n";
+				string[] out_ = run_together("--api " + server.url + " --photon " + relay.address,
+					(level5_dir(), "alice", "Alice", PVP + "click main_mode_pvp/button_play\nwait 30\nscreen\nwait 125\nscreen\n"),
+					(level5_dir(), "bob", "Bob", PVP + "wait 3\nclick main_mode_pvp/button_play\nwait 12\nscreen\nquit\n"),
+					(level5_dir(), "carol", "Carol", PVP + "wait 14\nclick main_mode_pvp/button_play\nwait 3\nscreen\n"));
+				Assert.True(out_[1].Contains("[game]") && out_[1].Contains("name: Alice"), out_[1]);
+				string alice = out_[0];
+				int result = alice.LastIndexOf("[game_result]");
+				Assert.True(result > 0, alice);
+				string board = alice.Substring(0, result);
+				Assert.Contains("name: Bob", board.Substring(board.LastIndexOf("[game]")));
+				Assert.DoesNotContain("Carol", alice);
+				string carol = out_[2].Substring(out_[2].LastIndexOf("[main_start_pvp]"));
+				Assert.True(carol.Contains("name: Carol") && !carol.Contains("name: Alice") && !carol.Contains("name: Bob"), carol);
+			}
+			finally { relay.stop(); server.stop(); }
+		}
 	}
 }
