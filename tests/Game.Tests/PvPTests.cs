@@ -74,7 +74,8 @@ namespace Game.Tests
 		}
 
 		// Room rules: a third player who comes after the match started finds no room to join (the master closed it)
-		// and makes its own; a player who quits mid-match stays on the other's board, whose match goes on to the result.
+		// and makes its own (and leaves it, then the lobby); a player who quits mid-match stays on the other's board,
+		// whose match goes on to the result.
 		[Fact]
 		public void a_late_player_gets_its_own_room_and_a_match_goes_on_when_a_player_quits()
 		{
@@ -89,7 +90,8 @@ namespace Game.Tests
 				string[] out_ = run_together("--api " + server.url + " --photon " + relay.address,
 					(level5_dir(), "alice", "Alice", PVP + "click main_mode_pvp/button_play\nwait 30\nscreen\nwait 125\nscreen\n"),
 					(level5_dir(), "bob", "Bob", PVP + "wait 3\nclick main_mode_pvp/button_play\nwait 12\nscreen\nquit\n"),
-					(level5_dir(), "carol", "Carol", PVP + "wait 14\nclick main_mode_pvp/button_play\nwait 3\nscreen\n"));
+					(level5_dir(), "carol", "Carol", PVP + "wait 14\nclick main_mode_pvp/button_play\nwait 3\nscreen\n"
+						+ "click button_exit\nwait 2\nscreen\nclick button_cancel\nwait 2\nscreen\n"));
 				Assert.True(out_[1].Contains("[game]") && out_[1].Contains("name: Alice"), out_[1]);
 				string alice = out_[0];
 				int result = alice.LastIndexOf("[game_result]");
@@ -97,8 +99,10 @@ namespace Game.Tests
 				string board = alice.Substring(0, result);
 				Assert.Contains("name: Bob", board.Substring(board.LastIndexOf("[game]")));
 				Assert.DoesNotContain("Carol", alice);
-				string carol = out_[2].Substring(out_[2].LastIndexOf("[main_start_pvp]"));
-				Assert.True(carol.Contains("name: Carol") && !carol.Contains("name: Alice") && !carol.Contains("name: Bob"), carol);
+				// Carol's room alone, then leaving it goes back to the PvP lobby, and leaving that to the main screen
+				string[] carol = out_[2].Split("\n\n");
+				Assert.True(carol[0].StartsWith("[main_start_pvp]") && carol[0].Contains("name: Carol") && !carol[0].Contains("name: Alice") && !carol[0].Contains("name: Bob"), out_[2]);
+				Assert.True(carol[1].StartsWith("[main_mode_pvp]") && carol[2].Contains("[main]\n"), out_[2]);
 			}
 			finally { relay.stop(); server.stop(); }
 		}
