@@ -147,6 +147,9 @@ public static class Program
 			foreach (UILabel label in panel.GetComponentsInChildren<UILabel>())
 				if (label.enabled && !string.IsNullOrEmpty(label.text))
 					Console.WriteLine("  " + label.gameObject.name + ": " + label.text.Replace("\n", " "));
+			var sprites = panel.GetComponentsInChildren<UISprite>().Where(s => s.enabled && !string.IsNullOrEmpty(s.spriteName));
+			if (sprites.Any())
+				Console.WriteLine("  sprites: " + string.Join(" ", sprites.Select(s => s.gameObject.name + "=" + s.spriteName)));
 			var buttons = panel.GetComponentsInChildren<Transform>().Select(t => t.gameObject).Where(is_button).Select(g => g.name).Distinct();
 			Console.WriteLine("  buttons: " + string.Join(" ", buttons));
 		}
