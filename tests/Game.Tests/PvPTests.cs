@@ -36,11 +36,7 @@ namespace Game.Tests
 		{
 			string dir = HostRun.new_data_dir();
 			HostRun.run(dir, "wait 3\n");
-			var prefs = JsonNode.Parse(HostRun.saved_prefs(dir));
-			var user = JsonNode.Parse((string)prefs["strings"]["hrk_userinfo_d1"]);
-			user["level"] = 5;
-			prefs["strings"]["hrk_userinfo_d1"] = user.ToJsonString();
-			File.WriteAllText(Path.Combine(dir, "playerprefs.json"), prefs.ToJsonString());
+			HostRun.change_saved_user(dir, user => user["level"] = 5);
 			File.WriteAllText(Path.Combine(dir, "playfab_title_data.json"), "{\"world_classic_prob\": \"1\", \"world_speed_prob\": \"0\"}");
 			return dir;
 		}
