@@ -78,17 +78,19 @@ namespace Game.Tests
 				Assert.True(lobby.IndexOf("name: USA") < lobby.IndexOf("name: Korea"), lobby);
 
 				// PvP (level 5): the four PvP calls fill the same lobby with the multiplay boards
-				alice.multiplay_score = 70; bob.multiplay_score = 30;
+				alice.multiplay_score = 70; bob.multiplay_score = 30; server.player("local_player").multiplay_score = 10;
 				string dir = HostRun.new_data_dir();
 				run(server, "wait 3\n", dir);
-				HostRun.change_saved_user(dir, user => user["level"] = 5);
+				HostRun.change_saved_user(dir, user => { user["level"] = 5; user["exp"] = 350; });
 				var relay = new PhotonRelay().start();
-				lobby = HostRun.run(dir, "wait 3\nclick main_mode/mode4/button_item\nwait 1\nscreen\n", "--api " + server.url + " --photon " + relay.address);
+				lobby = HostRun.run(dir, "wait 3\nclick main_mode/mode4/button_item\nwait 1\nscreen\nclick main_mode_pvp/button_cancel\nwait 1\nscreen\n", "--api " + server.url + " --photon " + relay.address);
 				relay.stop();
 				lobby = lobby.Substring(lobby.IndexOf("[main_mode_pvp]"));
 				a = lobby.IndexOf("name: Alice"); b = lobby.IndexOf("name: Bob");
 				Assert.True(a > 0 && b > a, lobby);
 				Assert.Contains("point: 70", lobby);
+				// back on the lobby, the tier badge of the player's rank (ref_network_tier: 1-10)
+				Assert.Contains("=g_01", lobby.Substring(lobby.LastIndexOf("[main]")));
 			}
 			finally { server.stop(); }
 		}
