@@ -53,8 +53,10 @@ namespace Game.Tests
 				const string PVP = "wait 3\nclick main_mode/mode4/button_item\nwait 2\n";
 				const string MATCH = "wait 12\nscreen\ntap\nwait 150\nscreen\n";
 				string[] out_ = run_together("--api " + server.url + " --photon " + relay.address,
-					(level5_dir(), "alice", "Alice", PVP + "click main_mode_pvp/button_play\nwait 3\n" + MATCH),
-					(level5_dir(), "bob", "Bob", PVP + "wait 3\nclick main_mode_pvp/button_play\n" + MATCH));
+					(level5_dir(), "alice", "Alice", PVP + "click main_mode_pvp/button_play\nwait 5\nscreen\n" + MATCH),
+					(level5_dir(), "bob", "Bob", PVP + "wait 3\nclick main_mode_pvp/button_play\nwait 1\nclick emoticon3\n" + MATCH));
+				// in the room, Bob's emoticon over his slot on Alice's screen
+				Assert.Contains("=Emo_0003", out_[0].Split("\n\n")[0]);
 				foreach (string o in out_)
 				{
 					// the match's leaderboard with both players' play, then the result
