@@ -80,7 +80,6 @@ public static class GoogleMobileAd
 
 	public static bool IsInitialized { get; private set; }
 	public static bool IsInterstitialReady { get; private set; }
-	public static IList<GoogleMobileAdBanner> Banners => banners.AsReadOnly();
 
 	public static void Init() { IsInitialized = true; }
 

@@ -80,7 +80,6 @@ public class GameServer
 	}
 
 	// Tokens forgotten, as after a restart of the server.
-	public void expire_tokens() { lock (sync) tokens.Clear(); }
 
 	// Rewards from a file: {"player_id": {"coin": 100, "rune": 4, "account_level": 0}, ...}
 	public void load_gm_rewards(string file)

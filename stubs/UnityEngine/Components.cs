@@ -16,7 +16,6 @@ namespace UnityEngine
 		public float fieldOfView = 60f;
 		public float orthographicSize = 5f;
 		public bool orthographic;
-		public float nearClipPlane = 0.3f, farClipPlane = 1000f;
 		public float depth;
 		public Color backgroundColor = Color.black;
 		public Rect rect = new Rect(0, 0, 1, 1);
@@ -52,15 +51,6 @@ namespace UnityEngine
 			var v = new Vector3((p.x - 0.5f) * 2f * h.x, (p.y - 0.5f) * 2f * h.y, p.z);
 			return transform.position + transform.rotation * v;
 		}
-		public Vector3 WorldToScreenPoint(Vector3 p) { var v = WorldToViewportPoint(p); return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
-		public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(new Vector3(p.x / Screen.width, p.y / Screen.height, p.z)); }
-		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
-		public Ray ScreenPointToRay(Vector3 p)
-		{
-			var far = ScreenToWorldPoint(new Vector3(p.x, p.y, 1f));
-			var origin = orthographic ? ScreenToWorldPoint(new Vector3(p.x, p.y, 0f)) : transform.position;
-			return new Ray(origin, far - origin);
-		}
 	}
 
 	public static class GL
@@ -73,13 +63,11 @@ namespace UnityEngine
 		Material[] mats;
 		public bool enabled = true;
 		public Material material { get { return materials[0]; } set { materials = new[] { value }; } }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public Material[] materials
 		{
 			get { return mats ?? (mats = new[] { new Material((Shader)null) { name = (go?.name ?? "") + " (Instance)" } }); }
 			set { mats = value; }
 		}
-		public bool isVisible { get { return enabled && go != null && go.activeInHierarchy; } }
 	}
 	public class MeshRenderer : Renderer { }
 
@@ -97,8 +85,6 @@ namespace UnityEngine
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; color = source.color; name = source.name; offsets = new Dictionary<string, Vector2>(source.offsets); }
 		public void SetTextureOffset(string name, Vector2 offset) { offsets[name] = offset; }
-		public Vector2 GetTextureOffset(string name) { return offsets.TryGetValue(name, out var v) ? v : Vector2.zero; }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 	}
 
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
@@ -147,7 +133,6 @@ namespace UnityEngine
 		public static RenderTexture active;
 		public readonly int depth;
 		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-		public void Release() { }
 	}
 
 	// ---- animation ----
@@ -197,7 +182,6 @@ namespace UnityEngine
 		internal int hash;
 		public float length { get; internal set; }
 		public float normalizedTime { get; internal set; }
-		public bool IsName(string name) { return hash == name.GetHashCode(); }
 	}
 	public class Animator : Behaviour
 	{
@@ -216,14 +200,8 @@ namespace UnityEngine
 			return state == null ? new AnimatorStateInfo() : new AnimatorStateInfo { hash = state.GetHashCode(), length = 1f, normalizedTime = (Time.time - state_since) * speed };
 		}
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
-		public void SetTrigger(string name) { parameters[name] = true; }
-		public void ResetTrigger(string name) { parameters.Remove(name); }
-		public void SetBool(string name, bool value) { parameters[name] = value; }
-		public bool GetBool(string name) { return parameters.TryGetValue(name, out var v) && v is bool b && b; }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public float GetFloat(string name) { return parameters.TryGetValue(name, out var v) && v is float f ? f : 0f; }
-		public void SetInteger(string name, int value) { parameters[name] = value; }
-		public int GetInteger(string name) { return parameters.TryGetValue(name, out var v) && v is int i ? i : 0; }
 	}
 
 	// ---- audio ----
@@ -248,7 +226,6 @@ namespace UnityEngine
 		}
 		public void Play() { play_at = Time.unscaledTime; }
 		public void PlayDelayed(float delay) { play_at = Time.unscaledTime + delay; }
-		public void PlayOneShot(AudioClip clip) { }
 		public void Pause() { play_at = float.PositiveInfinity; }
 		public void Stop() { play_at = float.PositiveInfinity; }
 	}
@@ -267,9 +244,9 @@ namespace UnityEngine
 	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 	public class Rigidbody : Component
 	{
-		public bool isKinematic, useGravity = true;
+		public bool isKinematic;
 		public float mass = 1f;
-		public Vector3 velocity, angularVelocity;
+		public Vector3 velocity;
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
@@ -282,7 +259,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 	}
 	public class BoxCollider : Collider
 	{
@@ -291,14 +267,12 @@ namespace UnityEngine
 	public class SphereCollider : Collider
 	{
 		public Vector3 center;
-		public float radius = 0.5f;
 	}
 
 	public struct Ray
 	{
 		public Vector3 origin, direction;
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-		public Vector3 GetPoint(float distance) { return origin + direction * distance; }
 	}
 	public struct RaycastHit
 	{
@@ -324,7 +298,6 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask m) { return m.value; }
 		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
 		public static int NameToLayer(string layerName) { return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(names, layerName); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : ""; }
 		public static int GetMask(params string[] layerNames)
 		{
 			int mask = 0;
@@ -356,5 +329,5 @@ namespace UnityEngine.UI
 namespace UnityEngine.Rendering
 {
 	// Imported by CCameraCapture; nothing in it is referenced.
-	public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+	internal enum UsingOnly { }
 }

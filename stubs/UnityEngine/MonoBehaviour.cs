@@ -83,7 +83,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awoken, started, enable_called;
-		public bool useGUILayout = true;
 
 		internal bool is_live() { return !destroyed && enabled && go != null && go.activeInHierarchy; }
 
@@ -120,7 +119,6 @@ namespace UnityEngine
 		}
 
 		public void Invoke(string methodName, float time) { Scene.invokes.Add(new Scene.Invoke { owner = this, method = methodName, time = Time.time + time, rate = -1 }); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Scene.invokes.Add(new Scene.Invoke { owner = this, method = methodName, time = Time.time + time, rate = repeatRate }); }
 		public void CancelInvoke() { Scene.invokes.RemoveAll(i => i.owner == this); }
 		public void CancelInvoke(string methodName) { Scene.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
 		public bool IsInvoking() { return Scene.invokes.Any(i => i.owner == this); }

@@ -38,7 +38,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { if (!dead(obj)) Scene.pending_destroy.Add((obj, Time.time + t)); }
-		public static void DestroyImmediate(Object obj) { Scene.destroy_now(obj); }
 		public static void DontDestroyOnLoad(Object target) { }
 		public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
@@ -200,8 +199,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag) { return Scene.objects.FirstOrDefault(g => !g.destroyed && g.activeInHierarchy && g.tag == tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return Scene.objects.Where(g => !g.destroyed && g.activeInHierarchy && g.tag == tag).ToArray(); }
 	}
 

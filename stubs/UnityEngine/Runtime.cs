@@ -17,8 +17,6 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return time; } }
 		public static float fixedDeltaTime = 0.02f;
 		public static float timeScale = 1f;
 		public static int frameCount { get; private set; }
@@ -37,17 +35,13 @@ namespace UnityEngine
 		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
-		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
 		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 		public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
-		public static bool isDebugBuild { get { return false; } }
 	}
 
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 	public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Korean = 23, Portuguese = 28, Spanish = 34, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
 	public static class Application
@@ -59,14 +53,9 @@ namespace UnityEngine
 			set { data_path = value; PlayerPrefs.reset(); }
 		}
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return true; } }
 		public static string version = "1.0";
-		public static string bundleIdentifier = "com.ixdara.homerunking";
 		public static int targetFrameRate = -1;
-		public static bool runInBackground;
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
-		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static void OpenURL(string url) { Console.Out.WriteLine("OpenURL: " + url); Console.Out.Flush(); }
 		public static void Quit() { UnityHost.quit_requested = true; Scene.application_message("OnApplicationQuit", null); }
 	}
@@ -117,7 +106,6 @@ namespace UnityEngine
 			File.WriteAllText(file, JsonSerializer.Serialize(s));
 		}
 		static void remove(string key) { s.ints.Remove(key); s.floats.Remove(key); s.strings.Remove(key); }
-		public static void SetInt(string key, int value) { remove(key); s.ints[key] = value; Save(); }
 		public static void SetFloat(string key, float value) { remove(key); s.floats[key] = value; Save(); }
 		public static void SetString(string key, string value) { remove(key); s.strings[key] = value ?? ""; Save(); }
 		public static int GetInt(string key) { return GetInt(key, 0); }
@@ -127,7 +115,6 @@ namespace UnityEngine
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return s.strings.TryGetValue(key, out var v) ? v : defaultValue; }
 		public static bool HasKey(string key) { return s.ints.ContainsKey(key) || s.floats.ContainsKey(key) || s.strings.ContainsKey(key); }
-		public static void DeleteKey(string key) { remove(key); Save(); }
 		public static void DeleteAll() { store = new Store(); Save(); }
 	}
 

@@ -10,13 +10,12 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class WWW : IDisposable
+	public class WWW
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 		volatile bool done;
 		byte[] body = new byte[0];
 		string err;
-		Dictionary<string, string> response_headers = new Dictionary<string, string>();
 		public readonly string url;
 
 		public WWW(string url) : this(url, null, null) { }
@@ -43,9 +42,6 @@ namespace UnityEngine
 				}
 				using var res = await client.SendAsync(req);
 				body = await res.Content.ReadAsByteArrayAsync();
-				var rh = new Dictionary<string, string> { ["STATUS"] = "HTTP/1.1 " + (int)res.StatusCode + " " + res.ReasonPhrase };
-				foreach (var h in res.Headers.Concat(res.Content.Headers)) rh[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-				response_headers = rh;
 				if (!res.IsSuccessStatusCode) err = (int)res.StatusCode + " " + res.ReasonPhrase;
 			}
 			catch (Exception e) { err = e.InnerException?.Message ?? e.Message; }
@@ -57,11 +53,8 @@ namespace UnityEngine
 		public string error { get { return done ? err : null; } }
 		public byte[] bytes { get { return done ? body : new byte[0]; } }
 		public string text { get { return done ? Encoding.UTF8.GetString(body) : ""; } }
-		public Dictionary<string, string> responseHeaders { get { return done ? response_headers : new Dictionary<string, string>(); } }
-		public void Dispose() { }
 
 		public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
-		public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
 	}
 
 	public class WWWForm
