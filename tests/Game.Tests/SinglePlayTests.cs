@@ -45,13 +45,15 @@ namespace Game.Tests
 			Assert.Contains("[popup_result_two]", screens[3]);
 			Assert.Equal(9, (int)HostRun.saved_user(dir)["user_inventory"]["700005"]);
 
-			// one out, without any 700005: three strikes (no taps) end it long before 20 pitches; the continue does nothing, back gives the result
+			// one out, without any 700005: three strikes (no taps) end it long before 20 pitches; the item continue does nothing,
+			// a rewarded video continues the game, and its next strike gives the result
 			HostRun.change_saved_user(dir, user => user["user_inventory"].AsObject().Remove("700005"));
 			output = HostRun.run(dir, "wait 3\nclick main_mode/mode2/button_item\nwait 30\nclick popup_continue/button_item\nwait 5\nscreen\n"
-				+ "click popup_continue/button_back\nwait 5\nscreen\n");
+				+ "click popup_continue/button_ad\nwait 1\nscreen\nwait 20\nscreen\n");
 			screens = output.Split("\n\n");
 			Assert.Contains("[popup_continue]", screens[0]);
-			Assert.Contains("[game_result]", screens[1]);
+			Assert.True(screens[1].Contains("[game]") && !screens[1].Contains("[popup_continue]"), screens[1]);
+			Assert.Contains("[game_result]", screens[2]);
 		}
 
 		[Fact]
