@@ -44,11 +44,11 @@ namespace UnityEngine
 		internal class Invoke { internal MonoBehaviour owner; internal string method; internal float time, rate; }
 
 		// ---- reflection ----
-		static readonly Dictionary<(Type, string), MethodInfo> message_cache = new Dictionary<(Type, string), MethodInfo>();
+		static readonly Dictionary<(Type, string, bool), MethodInfo> message_cache = new Dictionary<(Type, string, bool), MethodInfo>();
 		const BindingFlags ALL = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
 		// The most derived method of that name: with one parameter preferred when an argument is given.
-		internal static MethodInfo find_method(Type type, string name, bool has_arg)
+		static MethodInfo find_method(Type type, string name, bool has_arg)
 		{
 			for (var t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 			{
@@ -58,10 +58,10 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		static MethodInfo lookup(MonoBehaviour mb, string name)
+		internal static MethodInfo lookup(Type type, string name, bool has_arg = false)
 		{
-			var key = (mb.GetType(), name);
-			if (!message_cache.TryGetValue(key, out var m)) message_cache[key] = m = find_method(mb.GetType(), name, false);
+			var key = (type, name, has_arg);
+			if (!message_cache.TryGetValue(key, out var m)) message_cache[key] = m = find_method(type, name, has_arg);
 			return m;
 		}
 		// Calls a method by name; an IEnumerator result is started as a coroutine. Exceptions are logged.
@@ -79,13 +79,13 @@ namespace UnityEngine
 			catch (Exception e) { Debug.LogException(e); }
 			return true;
 		}
-		internal static void message(MonoBehaviour mb, string name, object arg = null) { call(mb, lookup(mb, name), arg); }
+		internal static void message(MonoBehaviour mb, string name, object arg = null) { call(mb, lookup(mb.GetType(), name), arg); }
 		internal static bool send(GameObject g, string name, object arg)
 		{
 			bool any = false;
 			foreach (var c in g.components.ToArray())
 				if (c is MonoBehaviour mb && !mb.destroyed)
-					any |= call(mb, find_method(mb.GetType(), name, arg != null), arg);
+					any |= call(mb, lookup(mb.GetType(), name, arg != null), arg);
 			return any;
 		}
 
@@ -167,7 +167,7 @@ namespace UnityEngine
 				if (mb.is_live() && !mb.started)
 				{
 					mb.started = true;
-					var m = lookup(mb, "Start");
+					var m = lookup(mb.GetType(), "Start");
 					if (m != null) call(mb, m, null);
 				}
 			each("FixedUpdate");
@@ -176,7 +176,7 @@ namespace UnityEngine
 				if (Time.time >= i.time && invokes.Contains(i))
 				{
 					if (i.rate > 0) i.time += Math.Max(i.rate, 1e-4f); else invokes.Remove(i);
-					if (!i.owner.destroyed) call(i.owner, find_method(i.owner.GetType(), i.method, false), null);
+					if (!i.owner.destroyed) call(i.owner, lookup(i.owner.GetType(), i.method), null);
 				}
 			foreach (var c in coroutines.ToArray()) if (c.ready()) c.step();
 			each("LateUpdate");
@@ -190,7 +190,7 @@ namespace UnityEngine
 		static void each(string name)
 		{
 			foreach (var mb in behaviours.ToArray())
-				if (mb.started && mb.is_live()) { var m = lookup(mb, name); if (m != null) call(mb, m, null); }
+				if (mb.started && mb.is_live()) { var m = lookup(mb.GetType(), name); if (m != null) call(mb, m, null); }
 		}
 		static void sweep() { behaviours.RemoveAll(b => b.destroyed); }
 
@@ -314,18 +314,23 @@ namespace UnityEngine
 		// Prefab data that the code needs (plainest form): <Resources>/<asset path>.prefab.json,
 		// {"children": ["a/b/1", ...], "CType": {"field": value, ...}}: children made in that order, and the serialized
 		// values of a component of that type added to the prefab's root object.
+		// read once a file: every object cloned from a prefab carries its asset path
+		static readonly Dictionary<string, System.Text.Json.JsonElement?> data_cache = new Dictionary<string, System.Text.Json.JsonElement?>();
 		static System.Text.Json.JsonElement? data(string asset_path)
 		{
-			string file = asset_path == null ? null : System.IO.Path.Combine(Resources.root, asset_path + ".prefab.json");
-			if (file == null || !System.IO.File.Exists(file)) return null;
-			return System.Text.Json.JsonDocument.Parse(System.IO.File.ReadAllText(file)).RootElement;
+			if (asset_path == null) return null;
+			string file = System.IO.Path.Combine(Resources.root, asset_path + ".prefab.json");
+			if (!data_cache.TryGetValue(file, out var d))
+				data_cache[file] = d = System.IO.File.Exists(file) ? System.Text.Json.JsonDocument.Parse(System.IO.File.ReadAllText(file)).RootElement : (System.Text.Json.JsonElement?)null;
+			return d;
 		}
 		internal static void make_children(GameObject asset)
 		{
-			if (data(asset.asset_path) is System.Text.Json.JsonElement d && d.TryGetProperty("children", out var children))
+			if (!(data(asset.asset_path) is System.Text.Json.JsonElement d)) return;
+			if (d.TryGetProperty("children", out var children))
 				foreach (var path in children.EnumerateArray()) asset.transform.FindChild(path.GetString());
 			// "components": ["TypeName", ...]: scripts the prefab holds (added in that order)
-			if (data(asset.asset_path) is System.Text.Json.JsonElement e && e.TryGetProperty("components", out var components))
+			if (d.TryGetProperty("components", out var components))
 				foreach (var n in components.EnumerateArray())
 					asset.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(n.GetString())).First(t => t != null));
 		}
