@@ -17,7 +17,8 @@ namespace Game.Tests
 
 		public static string last_errors;	// the last run's standard error (the stand-ins' Debug.Log lines)
 
-		public static string run(string data_dir, string commands, string more_args = "")
+		// the built host on a data folder; a player of its own (the Google Play player) when an id is given
+		public static Process start(string data_dir, string more_args = "", string player_id = null, string player_name = null)
 		{
 			string host = Path.Combine(AppContext.BaseDirectory, "Host.dll");
 			var info = new ProcessStartInfo("dotnet", "\"" + host + "\" --data \"" + data_dir + "\" " + more_args)
@@ -27,7 +28,17 @@ namespace Game.Tests
 				RedirectStandardError = true,
 				UseShellExecute = false,
 			};
-			using (var p = Process.Start(info))
+			if (player_id != null)
+			{
+				info.Environment["GAME_PLAYER_ID"] = player_id;
+				info.Environment["GAME_PLAYER_NAME"] = player_name;
+			}
+			return Process.Start(info);
+		}
+
+		public static string run(string data_dir, string commands, string more_args = "")
+		{
+			using (var p = start(data_dir, more_args))
 			{
 				var err = p.StandardError.ReadToEndAsync();
 				p.StandardInput.Write(commands.Replace("\r", ""));
@@ -48,6 +59,15 @@ namespace Game.Tests
 		public static JsonObject saved_user(string data_dir)
 		{
 			return JsonNode.Parse((string)JsonNode.Parse(saved_prefs(data_dir))["strings"]["hrk_userinfo_d1"]).AsObject();
+		}
+
+		// a player who has played before: a first boot's save with these values changed
+		public static string returning_player(Action<JsonObject> change)
+		{
+			string dir = new_data_dir();
+			run(dir, "wait 3\n");
+			change_saved_user(dir, change);
+			return dir;
 		}
 
 		// a returning player: the save changed before the next run

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
 using UnityEngine;
@@ -12,19 +11,10 @@ namespace Game.Tests
 	[Collection("host")]
 	public class ItemShopTests
 	{
-		// A player who has played before: a first boot's save with these values changed.
-		static string returning_player(Action<JsonObject> change)
-		{
-			string dir = HostRun.new_data_dir();
-			HostRun.run(dir, "wait 3\n");
-			HostRun.change_saved_user(dir, change);
-			return dir;
-		}
-
 		[Fact]
 		public void collection_trophy_buy_equip_rune_upgrade_and_level_swap_then_short_of_money_nothing_changes()
 		{
-			string dir = returning_player(u => { u["trophy"] = 12; u["rune"] = 8; });
+			string dir = HostRun.returning_player(u => { u["trophy"] = 12; u["rune"] = 8; });
 			string output = HostRun.run(dir,
 				"wait 3\nclick button_character\nwait 1\nclick b_trophy\nwait 1\nclick button_trophy_only\nwait 1\nclick button_play\nwait 1\nscreen\n" +
 				"click button_character\nwait 1\nclick button_levelup\nclick popup_upgrade/button_ok\nwait 2\nclick button_cancel\n" +
@@ -50,7 +40,7 @@ namespace Game.Tests
 		[Fact]
 		public void level_up_mastery_gacha_shop_x2_rune_pack_consumable_upgrade_and_refused_inapp()
 		{
-			string dir = returning_player(u => { u["exp"] = 60; u["trophy"] = 5; u["user_item_container"]["101009"] = new JsonObject { ["exp"] = 4 }; });
+			string dir = HostRun.returning_player(u => { u["exp"] = 60; u["trophy"] = 5; u["user_item_container"]["101009"] = new JsonObject { ["exp"] = 4 }; });
 			string output = HostRun.run(dir,
 				"wait 3\nscreen\nclick main/button_item\nwait 1\nclick button_prize\nwait 3\nscreen\nclick button_back\nwait 1\n" +
 				"click button_x2\nclick img1\nclick img4\nclick b_close\nclick button_shop\nclick img1\nclick img5\nclick noad\nclick popup_noad/button_ok\nclick button_cancel\nclick b_close\n" +

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text.Json;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
@@ -38,10 +37,8 @@ namespace Game.Tests
 		[Fact]
 		public void pvp_asks_a_level_5_player_to_update_when_playfab_has_a_newer_version()
 		{
-			string dir = HostRun.new_data_dir();
+			string dir = HostRun.returning_player(user => user["level"] = 5);	// PvP's level
 			File.WriteAllText(Path.Combine(dir, "playfab_title_data.json"), "{\"latest_version\":\"99999\"}");
-			HostRun.run(dir, "wait 3\n");	// a new player's save, then level 5 (PvP's level)
-			HostRun.change_saved_user(dir, user => user["level"] = 5);
 			var server = new GameServer().start();
 			try
 			{

@@ -1,8 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
 using Xunit;
 
 namespace Game.Tests
@@ -14,14 +12,9 @@ namespace Game.Tests
 		// HostRun.run for several hosts at once: each its own player (GAME_PLAYER_ID / NAME), all started, then all fed.
 		static string[] run_together(string args, params (string dir, string id, string name, string commands)[] hosts)
 		{
-			string host = Path.Combine(AppContext.BaseDirectory, "Host.dll");
 			var runs = hosts.Select(h =>
 			{
-				var info = new ProcessStartInfo("dotnet", "\"" + host + "\" --data \"" + h.dir + "\" " + args)
-				{ RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
-				info.Environment["GAME_PLAYER_ID"] = h.id;
-				info.Environment["GAME_PLAYER_NAME"] = h.name;
-				var p = Process.Start(info);
+				var p = HostRun.start(h.dir, args, h.id, h.name);
 				p.ErrorDataReceived += (s, e) => { };
 				p.BeginErrorReadLine();
 				return (p, output: p.StandardOutput.ReadToEndAsync());
@@ -34,9 +27,7 @@ namespace Game.Tests
 		// A player's save at level 5 (the PvP entry's level check), written over a fresh one; rooms are CLASSIC (PlayFab odds).
 		static string level5_dir()
 		{
-			string dir = HostRun.new_data_dir();
-			HostRun.run(dir, "wait 3\n");
-			HostRun.change_saved_user(dir, user => user["level"] = 5);
+			string dir = HostRun.returning_player(user => user["level"] = 5);
 			File.WriteAllText(Path.Combine(dir, "playfab_title_data.json"), "{\"world_classic_prob\": \"1\", \"world_speed_prob\": \"0\"}");
 			return dir;
 		}
