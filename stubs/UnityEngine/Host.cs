@@ -180,11 +180,12 @@ namespace UnityEngine
 				}
 			foreach (var c in coroutines.ToArray()) if (c.ready()) c.step();
 			each("LateUpdate");
+			// as Unity: what was Destroy'd this frame is gone before the end-of-frame coroutines run
+			foreach (var d in pending_destroy.ToArray())
+				if (Time.time >= d.at) { pending_destroy.Remove(d); destroy_now(d.obj); }
 			in_end_of_frame = true;
 			foreach (var c in coroutines.ToArray()) if (!c.done && c.end_of_frame && Time.frameCount >= c.resume_frame) c.step();
 			in_end_of_frame = false;
-			foreach (var d in pending_destroy.ToArray())
-				if (Time.time >= d.at) { pending_destroy.Remove(d); destroy_now(d.obj); }
 			Input.end_frame();
 		}
 		static void each(string name)
