@@ -55,13 +55,20 @@ public static class Program
 				UnityHost.press_key(KeyCode.Escape);
 				frames(STEP * 2);
 				break;
-			case "wait": frames(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
+			case "wait" when number(arg, out float seconds): frames(seconds); break;
+			case "drag" when number(arg.Substring(arg.LastIndexOf(' ') + 1), out float amount): drag(arg.Substring(0, Math.Max(0, arg.LastIndexOf(' '))).Trim(), amount); break;
 			case "quit": return 0;
 			default: Console.WriteLine("unknown command: " + words[0]); break;
 			}
 			Console.Out.Flush();
 		}
 		return 0;
+	}
+
+	// a typed number (1.5); anything else is answered as an unknown command
+	static bool number(string s, out float value)
+	{
+		return float.TryParse(s, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value);
 	}
 
 	// The game's API server stand-in on 127.0.0.1: --game-server PORT [gm_rewards.json]
@@ -156,25 +163,43 @@ public static class Program
 		Console.WriteLine();
 	}
 
-	// NGUI가 버튼 탭에 하는 일: OnClick 메시지
-	static void click(string name)
+	// NAME, or PANEL/NAME, or PANEL/PARENT/NAME when a panel has several of one name: the object of an open panel (top first) that passes the test
+	static GameObject find(string name, Func<GameObject, bool> test)
 	{
-		// NAME, or PANEL/NAME, or PANEL/PARENT/NAME when a panel has several buttons of one name
 		string[] path = name.Split('/');
 		foreach (GameObject panel in open_panels().Reverse())
 		{
 			if (path.Length > 1 && panel.name != path[0]) continue;
 			foreach (Transform t in panel.GetComponentsInChildren<Transform>())
-			{
-				if (t.gameObject.name == path[path.Length - 1] && is_button(t.gameObject)
+				if (t.gameObject.name == path[path.Length - 1] && test(t.gameObject)
 					&& (path.Length < 3 || t.parent.name == path[path.Length - 2]))
-				{
-					t.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-					frames(STEP * 2);
-					return;
-				}
-			}
+					return t.gameObject;
 		}
-		Console.WriteLine("no button: " + name);
+		return null;
+	}
+
+	// NGUI가 버튼 탭에 하는 일: OnClick 메시지
+	static void click(string name)
+	{
+		GameObject button = find(name, is_button);
+		if (button == null) { Console.WriteLine("no button: " + name); return; }
+		button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		frames(STEP * 2);
+	}
+
+	// NGUI가 손가락 드래그에 하는 일: 스크롤 뷰는 그만큼 옆으로 움직이고 놓으면 onDragFinished,
+	// 슬라이더는 손가락 자리의 값 (0..1, onChange) 그리고 onDragFinished
+	static void drag(string name, float amount)
+	{
+		GameObject obj = find(name, g => g.GetComponents<UIScrollView>().Length > 0 || g.GetComponents<UISlider>().Length > 0);
+		if (obj == null) { Console.WriteLine("nothing to drag: " + name); return; }
+		UIScrollView view = obj.GetComponents<UIScrollView>().FirstOrDefault();
+		UISlider slider = obj.GetComponents<UISlider>().FirstOrDefault();
+		if (view != null) view.MoveRelative(new Vector3(amount, 0f, 0f));
+		else slider.value = amount;
+		frames(STEP);
+		if (view != null) view.onDragFinished?.Invoke();
+		else slider.onDragFinished?.Invoke();
+		frames(STEP * 2);
 	}
 }

@@ -144,6 +144,16 @@ public class UIPanel : MonoBehaviour
 [RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour
 {
+	public delegate void OnDragNotification();
+	public OnDragNotification onDragFinished;	// a drag's release
+
+	// A drag moves the view by that local amount and its panel's clip the other way.
+	public void MoveRelative(Vector3 relative)
+	{
+		transform.localPosition += relative;
+		foreach (var p in GetComponents<UIPanel>()) p.clipOffset -= new Vector2(relative.x, relative.y);
+	}
+
 	// Back to the rest position: the view and its panel's clip unmoved.
 	public void ResetPosition()
 	{

@@ -12,20 +12,26 @@ namespace Game.Tests
 	public class ItemShopTests
 	{
 		[Fact]
-		public void collection_trophy_buy_equip_rune_upgrade_and_level_swap_then_short_of_money_nothing_changes()
+		public void collection_trophy_buy_equip_upgrade_level_swap_short_of_money_then_empty_filter_and_drag_to_the_third()
 		{
-			string dir = HostRun.returning_player(u => { u["trophy"] = 12; u["rune"] = 8; });
+			string dir = HostRun.returning_player(u => { u["trophy"] = 12; u["rune"] = 8; u["user_inventory"]["101002"] = 1; });
 			string output = HostRun.run(dir,
 				"wait 3\nclick button_character\nwait 1\nclick b_trophy\nwait 1\nclick button_trophy_only\nwait 1\nclick button_play\nwait 1\nscreen\n" +
 				"click button_character\nwait 1\nclick button_levelup\nclick popup_upgrade/button_ok\nwait 2\nclick button_cancel\n" +
 				"click b_have\nwait 1\nclick button_levelchange\nclick popup_changelv/button_ok\nclick popup_changelv_ok/button_ok\nwait 2\n" +
 				"click button_levelup\nclick popup_upgrade/button_ok\nwait 2\nclick button_cancel\n" +
-				"click button_bat\nwait 1\nclick b_trophy\nwait 1\nclick button_trophy_only\nclick b_new\nwait 1\nclick button_buy\nwait 1\nscreen\n");
+				"click button_bat\nwait 1\nclick b_trophy\nwait 1\nclick button_trophy_only\nclick b_new\nwait 1\nclick button_buy\nwait 1\nscreen\n" +
+				"click button_character\nwait 1\nclick b_new\nwait 1\nscreen\nclick b_have\nwait 1\ndrag UIScrollView -400\nclick button_play\nwait 1\nscreen\n");
 			string[] parts = output.Split("[item_select]");
 			Assert.Contains("info_character: Slugger Lee", parts[0]);
 			Assert.Contains("txt: Star Bat", parts[1]);
 			Assert.Contains("txt: $2.99", parts[1]);
 			Assert.Contains("num_trophy: 2", parts[1]);
+			string[] empty_then_lobby = parts[2].Split("[main_top]");
+			Assert.Contains("all: 0", empty_then_lobby[0]);
+			Assert.DoesNotContain("button_play", empty_then_lobby[0]);
+			Assert.Contains("info_character: Ace Park", empty_then_lobby[1]);
+			Assert.Contains("info_character: Ace Park", HostRun.run(dir, "wait 3\nscreen\n"));
 
 			JsonNode user = HostRun.saved_user(dir);
 			Assert.Equal(2, (int)user["trophy"]);
@@ -34,7 +40,7 @@ namespace Game.Tests
 			Assert.Equal(1, (int)user["user_inventory"]["101001"]);
 			Assert.Null(user["user_inventory"]["500002"]);
 			Assert.Null(user["user_inventory"]["500004"]);
-			Assert.Equal(101009, (int)user["user_mount_info"]["CHAR"]);
+			Assert.Equal(101002, (int)user["user_mount_info"]["CHAR"]);
 		}
 
 		[Fact]

@@ -7,6 +7,12 @@ public class CCoverFlow : MonoBehaviour
 {
 	UIScrollView scroll_view;
 
+	void Start()
+	{
+		// 드래그를 놓으면 가장 가까운 슬롯이 가운데로
+		get_scroll_view().onDragFinished += recenter;
+	}
+
 	UIScrollView get_scroll_view()
 	{
 		if (scroll_view == null)
