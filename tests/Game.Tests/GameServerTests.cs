@@ -20,8 +20,7 @@ namespace Game.Tests
 		[Fact]
 		public void login_through_google_play_then_a_nation_flag_is_selected()
 		{
-			var server = new GameServer().start();
-			try
+			HostRun.with_server(server =>
 			{
 				string output = run(server, TO_LOBBY + "screen\nclick flag_2\nclick main_flag/button_ok\nclick popup_select_flag/button_ok\nwait 0.5\nscreen\n");
 				int after = output.LastIndexOf("[main_top]");
@@ -32,31 +31,28 @@ namespace Game.Tests
 				Assert.Equal("Player", me.nickname);
 				Assert.Equal(2, me.flag_number);
 				Assert.NotNull(me.game_info);	// usergameinfov2 on the lobby refresh, once connected
-			}
-			finally { server.stop(); }
+			});
 		}
 
 		[Fact]
 		public void a_single_play_game_sends_its_score_and_pays_the_trophies_of_its_rank()
 		{
-			var server = new GameServer().start();
-			try
+			HostRun.with_server(server =>
 			{
 				string dir = HostRun.new_data_dir();
 				server.player("local_player").flag_number = 3;
 				run(server, "wait 3\nclick main_mode/button_item\nwait 1\nclick main_mode_pvp/button_play\nwait 12\ntap\nwait 133\n"
 					+ "click button_back\nwait 3\nclick button_back\nwait 3\n", dir);
 				Assert.True(server.player("local_player").singleplay_scores[0] > 0);
-				Assert.True((int)HostRun.saved_user(dir)["trophy"] > 0);
-			}
-			finally { server.stop(); }
+				// ref_singleplay_reward: a CLASSIC game of 1 homerun pays 1 trophy
+				Assert.Equal(1, (int)HostRun.saved_user(dir)["trophy"]);
+			});
 		}
 
 		[Fact]
 		public void the_single_play_lobby_shows_the_stored_players_in_score_order()
 		{
-			var server = new GameServer().start();
-			try
+			HostRun.with_server(server =>
 			{
 				var alice = server.player("alice", "Alice");
 				alice.flag_number = 1; alice.singleplay_scores[0] = 500;
@@ -91,15 +87,13 @@ namespace Game.Tests
 				Assert.Contains("point: 70", lobby);
 				// back on the lobby, the tier badge of the player's rank (ref_network_tier: 1-10)
 				Assert.Contains("=g_01", lobby.Substring(lobby.LastIndexOf("[main]")));
-			}
-			finally { server.stop(); }
+			});
 		}
 
 		[Fact]
 		public void a_gm_reward_is_taken_once_from_the_post_box_and_its_runes_pay_a_flag_change()
 		{
-			var server = new GameServer().start();
-			try
+			HostRun.with_server(server =>
 			{
 				server.player("local_player").flag_number = 1;
 				server.add_gm_reward("local_player", 300, 168, 0);
@@ -107,14 +101,13 @@ namespace Game.Tests
 				string output = run(server, "wait 3\nclick main/post\nwait 0.5\nscreen\nclick popup_gift/button\nwait 0.5\nscreen\n"
 					+ "click main/button_sound\nclick optioin/button_flag\nclick popup_flag/button_ok\nclick popup_flag_ok/button_ok\n"
 					+ "click flag_5\nclick main_flag/button_ok\nclick popup_select_flag/button_ok\nwait 0.5\nscreen\n", dir);
-				Assert.Contains("300", output);
 				Assert.Contains("num_coin: 1,300", output);
+				Assert.Equal(1300, (int)HostRun.saved_user(dir)["gold"]);
 				Assert.Null(server.player("local_player").gm_reward);
 				// the flag change (CPopupFlagOk): 160 of the 168 runes, the new flag stored by the server
 				Assert.Equal(5, server.player("local_player").flag_number);
 				Assert.Equal(8, (int)HostRun.saved_user(dir)["rune"]);
-			}
-			finally { server.stop(); }
+			});
 		}
 	}
 
@@ -143,8 +136,7 @@ namespace Game.Tests
 		[Fact]
 		public void a_normal_request_waits_for_the_urgent_one_and_each_is_answered_once()
 		{
-			var server = new GameServer().start();
-			try
+			HostRun.with_server(server =>
 			{
 				var api = CMirotraApiManager.Instance;
 				api.API_SERVER_URL = server.url;
@@ -156,15 +148,13 @@ namespace Game.Tests
 				api.send(new CApiRequest("user", form, response => order.Add("normal")));
 				frames(6);
 				Assert.Equal(new[] { "urgent", "normal" }, order);
-			}
-			finally { server.stop(); }
+			});
 		}
 
 		[Fact]
 		public void an_expired_token_logs_in_again_and_the_request_goes_through()
 		{
-			var server = new GameServer().start();
-			try
+			HostRun.with_server(server =>
 			{
 				SA.Common.Pattern.SA_Singleton<GooglePlayConnection>.Instance.Connect();
 				var api = CMirotraApiManager.Instance;
@@ -175,8 +165,7 @@ namespace Game.Tests
 				api.send(new CApiRequest("flags", null, response => flag = int.Parse(response["flag_number"].ToString())));
 				frames(6);
 				Assert.Equal(4, flag);
-			}
-			finally { server.stop(); }
+			});
 		}
 	}
 }

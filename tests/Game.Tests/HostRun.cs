@@ -50,6 +50,14 @@ namespace Game.Tests
 			}
 		}
 
+		// the game server stand-in on a free loopback port for one test
+		public static void with_server(Action<GameServer> test)
+		{
+			var server = new GameServer().start();
+			try { test(server); }
+			finally { server.stop(); }
+		}
+
 		public static string saved_prefs(string data_dir)
 		{
 			return File.ReadAllText(Path.Combine(data_dir, "playerprefs.json"));

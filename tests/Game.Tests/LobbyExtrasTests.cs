@@ -39,15 +39,13 @@ namespace Game.Tests
 		{
 			string dir = HostRun.returning_player(user => user["level"] = 5);	// PvP's level
 			File.WriteAllText(Path.Combine(dir, "playfab_title_data.json"), "{\"latest_version\":\"99999\"}");
-			var server = new GameServer().start();
-			try
+			HostRun.with_server(server =>
 			{
 				server.player("local_player").flag_number = 3;
 				string output = HostRun.run(dir, "wait 3\nclick main_mode/mode4/button_item\nwait 1\nscreen\nclick popup_update/button_ok\n", "--api " + server.url);
 				Assert.Contains("[popup_update]", output);
 				Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.ixdara.homerunking", output);
-			}
-			finally { server.stop(); }
+			});
 		}
 
 		[Fact]
