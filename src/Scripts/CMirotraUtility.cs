@@ -25,14 +25,10 @@ public static class CMirotraUtility
 		return value.ToString("#,0", CultureInfo.InvariantCulture);
 	}
 
-	// 모든 자손에서 이름으로 찾는다 (깊이 우선). 없으면 직계 자식 검색 결과.
+	// 모든 자손에서 이름으로 찾는다 (깊이 우선).
 	public static GameObject find_about_all_children(GameObject root, string name)
 	{
 		Transform found = find_child(root.transform, name);
-		if (found == null)
-		{
-			found = root.transform.FindChild(name);
-		}
 		return (found != null) ? found.gameObject : null;
 	}
 
