@@ -324,15 +324,21 @@ namespace UnityEngine
 				data_cache[file] = d = System.IO.File.Exists(file) ? System.Text.Json.JsonDocument.Parse(System.IO.File.ReadAllText(file)).RootElement : (System.Text.Json.JsonElement?)null;
 			return d;
 		}
-		internal static void make_children(GameObject asset)
+		internal static void make_children(GameObject asset) { make(asset, data(asset.asset_path)); }
+		// a child is a path, or {"path": "a/b", "tag": "t", "position": [x, y, z], "components": [...]} for what it holds;
+		// "components": ["TypeName", ...]: scripts the object holds (added in that order)
+		static void make(GameObject g, System.Text.Json.JsonElement? data)
 		{
-			if (!(data(asset.asset_path) is System.Text.Json.JsonElement d)) return;
+			if (!(data is System.Text.Json.JsonElement d)) return;
+			if (d.TryGetProperty("tag", out var tag)) g.tag = tag.GetString();
+			if (d.TryGetProperty("position", out var p)) g.transform.localPosition = new Vector3(p[0].GetSingle(), p[1].GetSingle(), p[2].GetSingle());
 			if (d.TryGetProperty("children", out var children))
-				foreach (var path in children.EnumerateArray()) asset.transform.FindChild(path.GetString());
-			// "components": ["TypeName", ...]: scripts the prefab holds (added in that order)
+				foreach (var c in children.EnumerateArray())
+					if (c.ValueKind == System.Text.Json.JsonValueKind.String) g.transform.FindChild(c.GetString());
+					else make(g.transform.FindChild(c.GetProperty("path").GetString()).gameObject, c);
 			if (d.TryGetProperty("components", out var components))
 				foreach (var n in components.EnumerateArray())
-					asset.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(n.GetString())).First(t => t != null));
+					g.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(n.GetString())).First(t => t != null));
 		}
 		internal static void scene_values(Component c)
 		{

@@ -9,7 +9,7 @@ namespace Game.Tests
 	public class SinglePlayTests
 	{
 		[Fact]
-		public void a_classic_game_played_to_its_end_pays_and_saves_the_gold_of_its_homeruns()
+		public void a_classic_game_played_to_its_end_pays_and_saves_the_gold_of_its_homeruns_and_balloon()
 		{
 			string dir = HostRun.new_data_dir();
 			// a new player: the first pitch stops at the plate ("tap now") and the tap hits it; the other 19 pass untouched
@@ -19,9 +19,12 @@ namespace Game.Tests
 			Assert.Contains("[popup_continue]", output);
 			Assert.Contains("[game_result]", output);
 
-			// calculate_gold: 1 homerun x 10 + 1 perfect x 5 (level 1), doubled in the evening event hours (19-22)
-			int gold = 15 * (CSingletonMonobehaviour<CLocalEventTimeManager>.Instance.is_event_time() ? 2 : 1);
-			Assert.Contains("no: " + gold + "\n", output.Substring(output.LastIndexOf("[game_result]")));
+			// calculate_gold: 1 homerun x 10 + 1 perfect x 5 (level 1) + the centre balloon the perfect hit passes (coin_bonus +10),
+			// doubled in the evening event hours (19-22)
+			int gold = 25 * (CSingletonMonobehaviour<CLocalEventTimeManager>.Instance.is_event_time() ? 2 : 1);
+			string result = output.Substring(output.LastIndexOf("[game_result]"));
+			Assert.Contains("no: +10\n", result);
+			Assert.Contains("no: " + gold + "\n", result);
 			JsonObject user = HostRun.saved_user(dir);
 			Assert.Equal(1000 + gold, (int)user["gold"]);
 			Assert.Equal(1, (int)user["total_homerun"]);
