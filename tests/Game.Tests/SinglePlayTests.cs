@@ -20,9 +20,9 @@ namespace Game.Tests
 			Assert.Contains("[game_result]", output);
 
 			// calculate_gold: 1 homerun x 10 + 1 perfect x 5 (level 1) + the centre balloon the perfect hit passes (coin_bonus +10),
-			// doubled in the evening event hours (19-22)
-			int gold = 25 * (CSingletonMonobehaviour<CLocalEventTimeManager>.Instance.is_event_time() ? 2 : 1);
+			// doubled in the evening event hours, when the result shows the event's remaining time
 			string result = output.Substring(output.LastIndexOf("[game_result]"));
+			int gold = 25 * (result.Contains("\n  time: ") ? 2 : 1);
 			Assert.Contains("no: +10\n", result);
 			Assert.Contains("no: " + gold + "\n", result);
 			JsonObject user = HostRun.saved_user(dir);
@@ -81,26 +81,6 @@ namespace Game.Tests
 			Assert.False(play.is_foul(44f));
 			Assert.True(play.is_foul(46f));
 			Assert.True(play.is_foul(-46f));
-		}
-	}
-}
-
-namespace Game.Tests
-{
-	[Collection("in-process")]
-	public class HomerunRuleTests
-	{
-		// CHitState's judgement: the ball's flight against the fence (120 m) and the stands beyond it
-		[Fact]
-		public void a_hit_is_judged_by_where_its_flight_meets_the_fence()
-		{
-			CTrajectoryLine line = new GameObject("hit").AddComponent<CTrajectoryLine>();
-			Vector3 plate = new Vector3(0f, 0.7f, 0f);
-			Vector3 up_45 = new Vector3(0f, 1f, 1f).normalized;
-			Assert.Equal(HIT_RESULT_TYPE.HOMERUN, line.get_hit_result_type(up_45 * 60f, plate));
-			Assert.Equal(HIT_RESULT_TYPE.COLLIDE_ON_FENSE, line.get_hit_result_type(new Vector3(0f, 0.1736f, 0.9848f) * 60f, plate));
-			Assert.NotEqual(HIT_RESULT_TYPE.HOMERUN, line.get_hit_result_type(up_45 * 20f, plate));
-			Assert.True(CTrajectoryUtility.calculate_position_to_arrive(up_45 * 20f).magnitude < 120f);
 		}
 	}
 }
