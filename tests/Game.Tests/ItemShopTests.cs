@@ -89,6 +89,7 @@ namespace Game.Tests
 			iap.buy_product_id("hrk_rune_4");
 
 			Assert.Equal(20, (int)owner.rune);
+			Assert.False(owner.item_manager.inventory.have(900101));	// a rune pack is no item
 			Assert.True(owner.game_noad);
 			string save = CSingleton<CSaveFileManager>.Instance.load();
 			Assert.Contains("\"rune\":20", save);

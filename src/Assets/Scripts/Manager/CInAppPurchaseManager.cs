@@ -61,8 +61,9 @@ public class CInAppPurchaseManager : CSingletonMonobehaviour<CInAppPurchaseManag
 		if (inapp.no_video_ad)
 			owner.update_no_video_ad(true);
 
-		// 아이템 상품 (캐릭터, 배트)
-		if (CSingletonMonobehaviour<CTableManager>.Instance.items.ContainsKey(idx))
+		// 아이템 상품 (캐릭터, 배트) : 없는 것만
+		RefItem item;
+		if (CSingletonMonobehaviour<CTableManager>.Instance.items.TryGetValue(idx, out item) && (item.item_type == ITEM_TYPE.CHAR || item.item_type == ITEM_TYPE.BAT) && !owner.item_manager.inventory.have(idx))
 			owner.item_manager.set_item(idx, 1);
 
 		CSingleton<CSaveFileManager>.Instance.save(owner.ToString());
@@ -70,8 +71,6 @@ public class CInAppPurchaseManager : CSingletonMonobehaviour<CInAppPurchaseManag
 		// 영수증 검증
 		if (CSingletonMonobehaviour<CApiUser>.Instance.is_connected() && !string.IsNullOrEmpty(receipt))
 			CSingletonMonobehaviour<CMirotraApiManager>.Instance.send(CHKRequestMaker.post_verify_receipt(receipt), false);
-
-		CSingletonMonobehaviour<CUnityServiceManager>.Instance.analytics.send_event("inapp_purchase", new Dictionary<string, object>() { { "product_id", product_id } });
 
 		refresh_ui(inapp);
 	}
