@@ -119,9 +119,6 @@ public class CApiUser : CSingletonMonobehaviour<CApiUser>
 
 		connection_state = CONNECTION_STATE.CONNECTED;
 
-		if (FindObjectOfType<CUIManager>() == null)
-			return;
-
 		// 로비 갱신 (국기, 우편함, 모드 선택)
 		CMain main = CSingletonMonobehaviour<CUIManager>.Instance.get_component<CMain>();
 		if (main != null)
@@ -147,9 +144,7 @@ public class CApiUser : CSingletonMonobehaviour<CApiUser>
 		// 서버에 연결할 수 없음 : 접속 끊김, 대기 중인 요청 정리
 		connection_state = CONNECTION_STATE.DISCONNECTED;
 		CMirotraApiManager.Instance.clear_requests();
-
-		if (FindObjectOfType<CUIManager>() != null)
-			CLoading.hide();
+		CLoading.hide();
 	}
 
 	public bool is_connected()
@@ -160,9 +155,6 @@ public class CApiUser : CSingletonMonobehaviour<CApiUser>
 	public void on_select_flag_succeeded(int flag)
 	{
 		flag_number = flag;
-
-		if (FindObjectOfType<CUIManager>() == null)
-			return;
 
 		CMain main = CSingletonMonobehaviour<CUIManager>.Instance.get_component<CMain>();
 		if (main != null)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
 using UnityEngine;
@@ -79,6 +80,10 @@ namespace Game.Tests
 			PlayerPrefs.DeleteAll();
 			CUser owner = CSingleton<CUserManager>.Instance.owner;
 			owner.initialize(CSingleton<CSaveFileManager>.Instance.load());
+			// the lobby UI that a purchase refreshes, with its camera
+			new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+			IEnumerator ui = (UnityEngine.Object.Instantiate(Resources.Load("Export/UI_2D")) as GameObject).AddComponent<CUIManager>().initialize_async();
+			while (ui.MoveNext()) { }
 			CInAppPurchaseManager iap = CSingletonMonobehaviour<CInAppPurchaseManager>.Instance;
 			iap.initialize();
 

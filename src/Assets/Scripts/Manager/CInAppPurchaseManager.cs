@@ -83,10 +83,6 @@ public class CInAppPurchaseManager : CSingletonMonobehaviour<CInAppPurchaseManag
 
 	void refresh_ui(RefInappList inapp)
 	{
-		// UI 가 아직 없으면 갱신할 화면도 없다
-		if (FindObjectOfType<CUIManager>() == null)
-			return;
-
 		CUIManager ui = CSingletonMonobehaviour<CUIManager>.Instance;
 
 		if (is_active(UI_STATE.MAIN_TOP))
