@@ -126,11 +126,10 @@ public class GameServer
 
 	string answer(string path, string method, Dictionary<string, string> form, string token, ref int status)
 	{
-		if (path == "userwithgoogleplayerid" || path == "user" || path == "testuser")
+		if (path == "userwithgoogleplayerid")
 		{
-			var p = player(form.GetValueOrDefault("player_id") ?? form.GetValueOrDefault("id"), form.GetValueOrDefault("nickname"));
+			var p = player(form.GetValueOrDefault("player_id"), form.GetValueOrDefault("nickname"));
 			if (form.ContainsKey("nickname")) p.nickname = form["nickname"];
-			if (form.ContainsKey("platform")) p.platform = form["platform"];
 			string new_token = Guid.NewGuid().ToString("N");
 			tokens[new_token] = p;
 			return json(login(p, new_token));

@@ -73,38 +73,6 @@ public class CApiUser : CSingletonMonobehaviour<CApiUser>
 		CMirotraApiManager.Instance.add_login_callback(on_login_succeeded);
 		CMirotraApiManager.Instance.add_error_callback(on_api_error);
 		CMirotraApiManager.Instance.initialize();
-
-#if UNITY_EDITOR || !(UNITY_ANDROID || UNITY_IPHONE)
-		// 에디터 : 구글 플레이 로그인 후 테스트 유저로 등록
-		if (SA.Common.Pattern.SA_Singleton<GooglePlayConnection>.Instance.IsConnected)
-		{
-			register_test_user();
-		}
-		else
-		{
-			GooglePlayConnection.ActionPlayerConnected += on_player_connected;
-		}
-#endif
-	}
-
-	void on_player_connected()
-	{
-		GooglePlayConnection.ActionPlayerConnected -= on_player_connected;
-		register_test_user();
-	}
-
-	void register_test_user()
-	{
-		string id = SA.Common.Pattern.SA_Singleton<GooglePlayManager>.Instance.player.playerId;
-
-		CApiRequest request = CHKRequestMaker.register_test_user("google", id,
-			(string hk_token, int flag_number, string player_id, string nickname, long rank, int best_flag_number, int state, long user_flag_rank, int cs_code, int singleplay_best_flag_number, int multiplay_score) =>
-		{
-			CMirotraApiManager.Instance.on_testuser_registered(hk_token, player_id);
-			on_login_succeeded(hk_token, player_id, flag_number, nickname, rank, best_flag_number, state, user_flag_rank, cs_code, singleplay_best_flag_number, multiplay_score);
-		});
-
-		CMirotraApiManager.Instance.send(request, true);
 	}
 
 	void on_login_succeeded(string token, string player_id, int flag_number, string nickname, long rank, int best_flag_number, int state, long user_flag_rank, int cs_code, int singleplay_best_flag_number, int multiplay_score)

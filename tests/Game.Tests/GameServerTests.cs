@@ -152,8 +152,8 @@ namespace Game.Tests
 				var order = new System.Collections.Generic.List<string>();
 				var form = new WWWForm();
 				form.AddField("player_id", "someone");
-				api.send(new CApiRequest("user", form, response => order.Add("urgent")), true);
-				api.send(new CApiRequest("user", form, response => order.Add("normal")));
+				api.send(new CApiRequest("userwithgoogleplayerid", form, response => order.Add("urgent")), true);
+				api.send(new CApiRequest("userwithgoogleplayerid", form, response => order.Add("normal")));
 				frames(6);
 				Assert.Equal(new[] { "urgent", "normal" }, order);
 			}
