@@ -48,7 +48,6 @@ public class GoogleMobileAdBanner
 	public event Action<GoogleMobileAdBanner> OnLoadedAction;
 	public int id { get; private set; }
 	public bool ShowOnLoad { get; set; }
-	public bool IsLoaded { get; private set; }
 	public bool IsOnScreen { get; private set; }
 
 	internal GoogleMobileAdBanner()
@@ -56,7 +55,6 @@ public class GoogleMobileAdBanner
 		id = ++last_id;
 		AdCallbackRunner.next_frame(() =>
 		{
-			IsLoaded = true;
 			IsOnScreen = IsOnScreen || ShowOnLoad;
 			OnLoadedAction?.Invoke(this);
 		});

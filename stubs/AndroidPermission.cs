@@ -1,5 +1,5 @@
 // Stand-in for the aoneg Android PermissionCheck plug-in (AndroidPermission, ResultEventArgs).
-// No runtime permissions here: nothing is ever denied; a dialog, if asked for, is kept and answered.
+// No runtime permissions here: nothing is ever denied; a dialog, if asked for, is answered.
 using System;
 
 public class ResultEventArgs : EventArgs { }
@@ -7,9 +7,6 @@ public class ResultEventArgs : EventArgs { }
 public class AndroidPermission
 {
 	public Action<ResultEventArgs> OnResultAction;
-
-	// The last dialog the game asked to show: permission, request code, title, message.
-	public string[] dialog;
 
 	public void Init() { }
 
@@ -20,7 +17,6 @@ public class AndroidPermission
 
 	public void ShowDialog(string permission, int requestCode, string title, string message)
 	{
-		dialog = new string[] { permission, requestCode.ToString(), title, message };
 		if (OnResultAction != null)
 			OnResultAction(new ResultEventArgs());
 	}

@@ -17,10 +17,7 @@ namespace PlayFab.ClientModels
 		public bool CreateAccount;
 	}
 
-	public class LoginResult
-	{
-		public string PlayFabId;
-	}
+	public class LoginResult { }
 
 	public class GetTitleDataRequest
 	{
@@ -50,7 +47,7 @@ namespace PlayFab
 		{
 			logged_in = true;
 			if (resultCallback != null)
-				resultCallback(new LoginResult { PlayFabId = "stand-in-" + request.CustomId });
+				resultCallback(new LoginResult());
 		}
 
 		public static void GetTitleData(GetTitleDataRequest request, Action<GetTitleDataResult> resultCallback, Action<PlayFabError> errorCallback)

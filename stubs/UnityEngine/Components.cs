@@ -17,7 +17,6 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public bool orthographic;
 		public float depth;
-		public Color backgroundColor = Color.black;
 		public Rect rect = new Rect(0, 0, 1, 1);
 
 		public static Camera main
@@ -185,8 +184,6 @@ namespace UnityEngine
 	}
 	public class Animator : Behaviour
 	{
-		Dictionary<string, object> parameters = new Dictionary<string, object>();
-		internal override void on_cloned() { parameters = new Dictionary<string, object>(parameters); }
 		string state;
 		float state_since;
 		public RuntimeAnimatorController runtimeAnimatorController;
@@ -200,8 +197,6 @@ namespace UnityEngine
 			return state == null ? new AnimatorStateInfo() : new AnimatorStateInfo { hash = state.GetHashCode(), length = 1f, normalizedTime = (Time.time - state_since) * speed };
 		}
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
-		public void SetFloat(string name, float value) { parameters[name] = value; }
-		public float GetFloat(string name) { return parameters.TryGetValue(name, out var v) && v is float f ? f : 0f; }
 	}
 
 	// ---- audio ----
@@ -234,10 +229,9 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public bool isPlaying { get; private set; }
-		public int particleCount { get; private set; }
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
-		public void Clear() { particleCount = 0; }
+		public void Clear() { }
 	}
 
 	// ---- physics ----
@@ -309,8 +303,7 @@ namespace UnityEngine
 	// ---- device ----
 	public static class Handheld
 	{
-		public static int vibrations { get; private set; }
-		public static void Vibrate() { vibrations++; }
+		public static void Vibrate() { }
 	}
 }
 

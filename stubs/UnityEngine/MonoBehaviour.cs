@@ -119,10 +119,6 @@ namespace UnityEngine
 		}
 
 		public void Invoke(string methodName, float time) { Scene.invokes.Add(new Scene.Invoke { owner = this, method = methodName, time = Time.time + time, rate = -1 }); }
-		public void CancelInvoke() { Scene.invokes.RemoveAll(i => i.owner == this); }
-		public void CancelInvoke(string methodName) { Scene.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-		public bool IsInvoking() { return Scene.invokes.Any(i => i.owner == this); }
-		public bool IsInvoking(string methodName) { return Scene.invokes.Any(i => i.owner == this && i.method == methodName); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}

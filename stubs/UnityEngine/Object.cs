@@ -84,7 +84,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return active_self; } }
 		public bool activeInHierarchy { get { return in_scene && !destroyed && active_self && (_transform.parent_t == null || _transform.parent_t.gameObject.activeInHierarchy); } }
-		public bool CompareTag(string t) { return tag == t; }
 
 		internal int shown_at;             // when it was last set active (UnityHost.shown_order)
 		static int shown_count;
@@ -110,8 +109,7 @@ namespace UnityEngine
 		{
 			if (type == typeof(Transform)) return _transform;
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var rt in new[] { r.m_Type0, r.m_Type1 })
-					if (rt != null && find(rt) == null) AddComponent(rt);
+				if (find(r.m_Type0) == null) AddComponent(r.m_Type0);
 			var c = make_component(type);
 			Prefab.fill_fields(c, from_prefab);
 			Prefab.scene_values(c);
@@ -175,15 +173,6 @@ namespace UnityEngine
 			if (!Scene.send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			if (!activeInHierarchy) return;
-			bool any = Scene.send(this, methodName, value);
-			foreach (var ch in _transform.children.ToArray()) if (ch.gameObject.activeInHierarchy) { ch.gameObject.BroadcastMessage(methodName, value, SendMessageOptions.DontRequireReceiver); any = true; }
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
 
 		public static GameObject Find(string name)
 		{
@@ -213,7 +202,6 @@ namespace UnityEngine
 		public Transform transform { get { return go?.transform; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public override string name { get { return go != null ? go.name : base.name; } set { if (go != null) go.name = value; else base.name = value; } }
-		public bool CompareTag(string t) { return go.tag == t; }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
@@ -225,9 +213,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
 		public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
-		public void BroadcastMessage(string methodName) { go.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object value) { go.BroadcastMessage(methodName, value); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { go.BroadcastMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component

@@ -83,7 +83,7 @@ namespace UnityEngine
 	// Kept in <persistentDataPath>/playerprefs.json, written through on every change.
 	public static class PlayerPrefs
 	{
-		class Store { public Dictionary<string, int> ints { get; set; } = new(); public Dictionary<string, float> floats { get; set; } = new(); public Dictionary<string, string> strings { get; set; } = new(); }
+		class Store { public Dictionary<string, int> ints { get; set; } = new(); public Dictionary<string, string> strings { get; set; } = new(); }
 		static Store store;
 		static string file { get { return Path.Combine(Application.persistentDataPath, "playerprefs.json"); } }
 		internal static void reset() { store = null; }
@@ -105,16 +105,13 @@ namespace UnityEngine
 			Directory.CreateDirectory(Application.persistentDataPath);
 			File.WriteAllText(file, JsonSerializer.Serialize(s));
 		}
-		static void remove(string key) { s.ints.Remove(key); s.floats.Remove(key); s.strings.Remove(key); }
-		public static void SetFloat(string key, float value) { remove(key); s.floats[key] = value; Save(); }
+		static void remove(string key) { s.ints.Remove(key); s.strings.Remove(key); }
 		public static void SetString(string key, string value) { remove(key); s.strings[key] = value ?? ""; Save(); }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return s.ints.TryGetValue(key, out var v) ? v : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { return s.floats.TryGetValue(key, out var v) ? v : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return s.strings.TryGetValue(key, out var v) ? v : defaultValue; }
-		public static bool HasKey(string key) { return s.ints.ContainsKey(key) || s.floats.ContainsKey(key) || s.strings.ContainsKey(key); }
+		public static bool HasKey(string key) { return s.ints.ContainsKey(key) || s.strings.ContainsKey(key); }
 		public static void DeleteAll() { store = new Store(); Save(); }
 	}
 
@@ -223,9 +220,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1;
+		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
 	}
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }

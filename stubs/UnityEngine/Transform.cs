@@ -66,8 +66,6 @@ namespace UnityEngine
 			return new Vector3(div(v.x, s.x), div(v.y, s.y), div(v.z, s.z));
 		}
 
-		public void Translate(Vector3 t) { Translate(t, Space.Self); }
-		public void Translate(Vector3 t, Space space) { position += space == Space.Self ? rotation * t : t; }
 		public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
 		public void Rotate(Vector3 euler, Space space) { rotate(Quaternion.Euler(euler), space); }
 		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity 5.x engine (UnityEngine.dll): legacy WWW (real HTTP through HttpClient, asynchronous;
-// a coroutine yielding it waits until isDone) and WWWForm (url-encoded fields).
+// a coroutine yielding it waits for the answer) and WWWForm (url-encoded fields).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -48,7 +48,6 @@ namespace UnityEngine
 			finally { done = true; }
 		}
 
-		public bool isDone { get { return done; } }
 		public float progress { get { return done ? 1f : 0f; } }
 		public string error { get { return done ? err : null; } }
 		public byte[] bytes { get { return done ? body : new byte[0]; } }

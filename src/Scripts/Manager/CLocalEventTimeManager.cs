@@ -12,12 +12,7 @@ public class CLocalEventTimeManager : CSingletonMonobehaviour<CLocalEventTimeMan
 
 	public bool is_event_time()
 	{
-		return is_event_time(DateTime.Now);
-	}
-
-	public bool is_event_time(DateTime now)
-	{
-		return now.Hour >= EVENT_BEGIN_HOUR && now.Hour < EVENT_END_HOUR;
+		return DateTime.Now.Hour >= EVENT_BEGIN_HOUR && DateTime.Now.Hour < EVENT_END_HOUR;
 	}
 
 	/// <summary>
@@ -25,12 +20,8 @@ public class CLocalEventTimeManager : CSingletonMonobehaviour<CLocalEventTimeMan
 	/// </summary>
 	public DateTime get_remain_end_date_time()
 	{
-		return get_remain_end_date_time(DateTime.Now);
-	}
-
-	public DateTime get_remain_end_date_time(DateTime now)
-	{
-		if (!is_event_time(now))
+		DateTime now = DateTime.Now;
+		if (!is_event_time())
 			return DateTime.MinValue;
 
 		DateTime end = now.Date.AddHours(EVENT_END_HOUR);

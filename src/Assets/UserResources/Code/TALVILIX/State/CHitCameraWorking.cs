@@ -8,8 +8,6 @@ public class CHitCameraWorking : MonoBehaviour
 	private Transform target;
 	private Quaternion origin_rotation;
 
-	public bool is_working { get { return target != null; } }
-
 	public void start_camera_working(Transform target)
 	{
 		if (this.target == null)
