@@ -69,7 +69,7 @@ public class CPlayRecord
 
 	public void update_score(long add_score)
 	{
-		score = (long.MaxValue - score < add_score) ? long.MaxValue : score + add_score;
+		score += add_score;
 	}
 
 	public void update_strike_count(int add_count)

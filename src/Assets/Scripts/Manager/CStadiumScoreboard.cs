@@ -11,32 +11,23 @@ public class CStadiumScoreboard : MonoBehaviour
 
 	void Awake()
 	{
-		photo = find<UITexture>("photo");
-		profile = find<UILabel>("profile");
-		longest = find<UILabel>("longest");
-	}
-
-	T find<T>(string child_name) where T : Component
-	{
-		Transform child = transform.FindChild(child_name);
-		return child != null ? child.GetComponent<T>() : null;
+		photo = transform.FindChild("photo").GetComponent<UITexture>();
+		profile = transform.FindChild("profile").GetComponent<UILabel>();
+		longest = transform.FindChild("longest").GetComponent<UILabel>();
 	}
 
 	public void set_user_photo(Texture2D tex)
 	{
-		if (photo != null)
-			photo.mainTexture = tex;
+		photo.mainTexture = tex;
 	}
 
 	public void set_user_profile(string user_name)
 	{
-		if (profile != null)
-			profile.text = string.IsNullOrEmpty(user_name) ? string.Empty : user_name;
+		profile.text = user_name;
 	}
 
 	public void set_user_logest(int distance)
 	{
-		if (longest != null)
-			longest.text = string.Format("{0}m", distance.ToString("N0"));
+		longest.text = string.Format("{0}m", distance.ToString("N0"));
 	}
 }

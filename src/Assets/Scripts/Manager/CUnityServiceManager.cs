@@ -15,16 +15,8 @@ public class CUnityServiceManager : CSingletonMonobehaviour<CUnityServiceManager
 
 	public void initialize(UNITY_SERVICE service)
 	{
-		switch (service)
-		{
-			case UNITY_SERVICE.ADS:
-				ads.initialize();
-				break;
-
-			case UNITY_SERVICE.ANALYTICS:
-				analytics.initialize();
-				break;
-		}
+		if (service == UNITY_SERVICE.ADS)
+			ads.initialize();
 	}
 }
 
@@ -48,9 +40,6 @@ public class CUnityAds
 
 	public void ShowRewardedAd()
 	{
-		if (!is_ready())
-			return;
-
 		ShowOptions options = new ShowOptions();
 		options.resultCallback = on_ad_result;
 		Advertisement.Show(PLACEMENT_REWARDED_VIDEO, options);
@@ -67,18 +56,8 @@ public class CUnityAds
 /// </summary>
 public class CUnityAnalytics
 {
-	bool is_initialized = false;
-
-	public void initialize()
-	{
-		is_initialized = true;
-	}
-
 	public void send_event(string event_name, IDictionary<string, object> data)
 	{
-		if (!is_initialized)
-			return;
-
 		Analytics.CustomEvent(event_name, data);
 	}
 }

@@ -31,9 +31,8 @@ public class UserRankInfo
 
 	public static long to_long(Hashtable json, string key)
 	{
-		long value;
-		if (json == null || json[key] == null || !long.TryParse(json[key].ToString(), out value))
+		if (json == null || json[key] == null)
 			return 0;
-		return value;
+		return long.Parse(json[key].ToString());
 	}
 }

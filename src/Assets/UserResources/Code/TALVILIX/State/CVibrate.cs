@@ -16,9 +16,6 @@ public static class CVibrate
 
 	public static void play()
 	{
-		if (CSingleton<CUserManager>.Instance.owner.option_vibe != (byte)OPTION_LEVEL.OFF)
-		{
-			Handheld.Vibrate();
-		}
+		Handheld.Vibrate();
 	}
 }
