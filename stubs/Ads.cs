@@ -12,32 +12,7 @@ namespace UnityEngine.Advertisements
 }
 
 // Runs the ad SDKs' callbacks on the next frame, as the SDKs deliver them after the ad.
-internal class AdCallbackRunner : MonoBehaviour
-{
-	private static AdCallbackRunner instance;
-	private readonly List<Action> pending = new List<Action>();
-
-	public static void next_frame(Action action)
-	{
-		if (instance == null)
-		{
-			GameObject go = new GameObject("AdCallbackRunner");
-			UnityEngine.Object.DontDestroyOnLoad(go);
-			instance = go.AddComponent<AdCallbackRunner>();
-		}
-		instance.pending.Add(action);
-	}
-
-	private void Update()
-	{
-		Action[] actions = pending.ToArray();
-		pending.Clear();
-		foreach (Action action in actions)
-		{
-			action();
-		}
-	}
-}
+internal class AdCallbackRunner : SA_Singleton<AdCallbackRunner> { }
 
 public enum GADBannerSize { BANNER }
 
@@ -53,7 +28,7 @@ public class GoogleMobileAdBanner
 	internal GoogleMobileAdBanner()
 	{
 		id = ++last_id;
-		AdCallbackRunner.next_frame(() =>
+		AdCallbackRunner.NextFrame(() =>
 		{
 			IsOnScreen = IsOnScreen || ShowOnLoad;
 			OnLoadedAction?.Invoke(this);
@@ -111,7 +86,7 @@ public static class GoogleMobileAd
 
 	public static void LoadInterstitialAd()
 	{
-		AdCallbackRunner.next_frame(() =>
+		AdCallbackRunner.NextFrame(() =>
 		{
 			IsInterstitialReady = true;
 			OnInterstitialLoaded?.Invoke();
@@ -158,7 +133,7 @@ public static class AdColony
 	{
 		OnVideoStarted?.Invoke();
 		AdColonyAd ad = new AdColonyAd();
-		AdCallbackRunner.next_frame(() =>
+		AdCallbackRunner.NextFrame(() =>
 		{
 			OnVideoFinished?.Invoke(true);
 			OnVideoFinishedWithInfo?.Invoke(ad);
@@ -184,7 +159,7 @@ public static class Vungle
 
 	public static void playAdWithOptions(Dictionary<string, object> options)
 	{
-		AdCallbackRunner.next_frame(() => onAdFinishedEvent?.Invoke(new AdFinishedEventArgs { IsCompletedView = true }));
+		AdCallbackRunner.NextFrame(() => onAdFinishedEvent?.Invoke(new AdFinishedEventArgs { IsCompletedView = true }));
 	}
 
 	public static void onPause() { }

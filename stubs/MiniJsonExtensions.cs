@@ -1,6 +1,7 @@
 // Stand-in for Prime31's global MiniJsonExtensions (used by the Photon code): hashtableFromJson(this string)
 // and toJson(this Hashtable), real parsing and writing with System.Text.Json. Objects read as Hashtable, arrays
-// as ArrayList, numbers as long when integral else double, plus strings, bools and null.
+// as ArrayList, numbers as long when integral else double, plus strings, bools and null; what is not JSON reads as null.
+// jsonDecode / jsonEncode are the same conversion for any value: the game's XUtil.MiniJSON hands on to them.
 // No namespace `MiniJSON` here on purpose (GAPS D.3).
 using System.Collections;
 using System.IO;
@@ -11,13 +12,30 @@ public static class MiniJsonExtensions
 {
 	public static Hashtable hashtableFromJson(this string json)
 	{
-		using (JsonDocument doc = JsonDocument.Parse(json))
-		{
-			return read(doc.RootElement) as Hashtable;
-		}
+		return jsonDecode(json) as Hashtable;
 	}
 
 	public static string toJson(this Hashtable obj)
+	{
+		return jsonEncode(obj);
+	}
+
+	public static object jsonDecode(string json)
+	{
+		try
+		{
+			using (JsonDocument doc = JsonDocument.Parse(json ?? ""))
+			{
+				return read(doc.RootElement);
+			}
+		}
+		catch (JsonException)
+		{
+			return null;
+		}
+	}
+
+	public static string jsonEncode(object obj)
 	{
 		using (MemoryStream stream = new MemoryStream())
 		{

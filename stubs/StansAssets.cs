@@ -30,12 +30,12 @@ public abstract class SA_Singleton<T> : MonoBehaviour where T : MonoBehaviour
 	}
 
 	// Runs a result callback on the next frame, as the plug-ins' native answers arrive.
-	protected void NextFrame(Action action)
+	internal static void NextFrame(Action action)
 	{
-		StartCoroutine(NextFrameRoutine(action));
+		Instance.StartCoroutine(NextFrameRoutine(action));
 	}
 
-	IEnumerator NextFrameRoutine(Action action)
+	static IEnumerator NextFrameRoutine(Action action)
 	{
 		yield return null;
 		action();
