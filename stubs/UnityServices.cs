@@ -2,12 +2,13 @@
 // UnityEngine.Purchasing), reduced to what the game's wrappers call. Plain stand-ins:
 // ads: once initialized a rewarded video is always ready and reports Finished (watched to the end);
 // analytics: each custom event is written to standard error;
-// IAP: the store lists the game's in-app products (ref_inapp_list product ids) with localized prices and answers
-// every purchase unpaid (failed) and restores nothing. Only a test's own call makes it pay:
-// UnityPurchasing.pay_next_purchase = true (nothing in src/ or host/ sets it).
+// IAP: the store lists the game's in-app products from its table tables/ref_inapp_list (product_id, and the store's
+// side: type and localized price) and answers every purchase unpaid (failed); a restore gives back the paid
+// non-consumables. Only a test's own call makes it pay: UnityPurchasing.pay_next_purchase = true (nothing in src/ or host/ sets it).
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json.Nodes;
 
 namespace UnityEngine.Advertisements
 {
@@ -74,17 +75,7 @@ namespace UnityEngine.Purchasing
 
 	public static class UnityPurchasing
 	{
-		// The store's catalogue.
-		static readonly Product[] catalogue =
-		{
-			new Product("hrk_noads", ProductType.NonConsumable, "$1.99"),
-			new Product("hrk_rune_1", ProductType.Consumable, "$0.99"),
-			new Product("hrk_rune_2", ProductType.Consumable, "$2.99"),
-			new Product("hrk_rune_3", ProductType.Consumable, "$5.99"),
-			new Product("hrk_rune_4", ProductType.Consumable, "$9.99"),
-			new Product("hrk_bat_1", ProductType.NonConsumable, "$2.99"),
-		};
-
+		static Product[] products;
 		// Non-consumables this account has paid for (what a restore gives back).
 		static readonly List<Product> owned = new List<Product>();
 		static IStoreListener listener;
@@ -96,14 +87,17 @@ namespace UnityEngine.Purchasing
 		public static void Initialize(IStoreListener store_listener, IEnumerable<string> product_ids)
 		{
 			listener = store_listener;
-			listener.OnInitialized(catalogue.Where(p => product_ids.Contains(p.id)).ToArray());
+			products = JsonNode.Parse(Resources.Load<TextAsset>("tables/ref_inapp_list").text).AsArray()
+				.Select(r => new Product((string)r["product_id"], Enum.Parse<ProductType>((string)r["type"]), (string)r["price"]))
+				.Where(p => product_ids.Contains(p.id)).ToArray();
+			listener.OnInitialized(products);
 		}
 
 		public static void InitiatePurchase(string product_id)
 		{
 			if (listener == null)
 				return;
-			Product product = catalogue.FirstOrDefault(p => p.id == product_id);
+			Product product = products.FirstOrDefault(p => p.id == product_id);
 			if (product == null)
 			{
 				listener.OnPurchaseFailed(new Product(product_id, ProductType.Consumable, null), PurchaseFailureReason.ProductUnavailable);
