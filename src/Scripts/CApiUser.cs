@@ -58,10 +58,10 @@ public class CApiUser : CSingletonMonobehaviour<CApiUser>
 	public long singleplay_speed_nation_rank { get; set; }
 	public long singleplay_speed_nation_score { get; set; }
 
-	public RankBoardData multiplay { get; private set; } = new RankBoardData();
-	public RankBoardData singleplay_classic { get; private set; } = new RankBoardData();
-	public RankBoardData singleplay_oneout { get; private set; } = new RankBoardData();
-	public RankBoardData singleplay_speed { get; private set; } = new RankBoardData();
+	public RankBoardData multiplay = new RankBoardData();
+	public RankBoardData singleplay_classic = new RankBoardData();
+	public RankBoardData singleplay_oneout = new RankBoardData();
+	public RankBoardData singleplay_speed = new RankBoardData();
 
 	public void initialize()
 	{

@@ -9,9 +9,9 @@ using UnityEngine.Purchasing;
 /// </summary>
 public class CUnityServiceManager : CSingletonMonobehaviour<CUnityServiceManager>
 {
-	public CUnityAds ads { get; private set; } = new CUnityAds();
-	public CUnityAnalytics analytics { get; private set; } = new CUnityAnalytics();
-	public CUnityIap inapp { get; private set; } = new CUnityIap();
+	public CUnityAds ads = new CUnityAds();
+	public CUnityAnalytics analytics = new CUnityAnalytics();
+	public CUnityIap inapp = new CUnityIap();
 
 	public void initialize(UNITY_SERVICE service)
 	{
