@@ -58,10 +58,10 @@ public class CApiUser : CSingletonMonobehaviour<CApiUser>
 	public long singleplay_speed_nation_rank { get; set; }
 	public long singleplay_speed_nation_score { get; set; }
 
-	public RankBoardData multiplay { get; private set; } = new RankBoardData();
-	public RankBoardData singleplay_classic { get; private set; } = new RankBoardData();
-	public RankBoardData singleplay_oneout { get; private set; } = new RankBoardData();
-	public RankBoardData singleplay_speed { get; private set; } = new RankBoardData();
+	public RankBoardData multiplay = new RankBoardData();
+	public RankBoardData singleplay_classic = new RankBoardData();
+	public RankBoardData singleplay_oneout = new RankBoardData();
+	public RankBoardData singleplay_speed = new RankBoardData();
 
 	public void initialize()
 	{
@@ -73,38 +73,6 @@ public class CApiUser : CSingletonMonobehaviour<CApiUser>
 		CMirotraApiManager.Instance.add_login_callback(on_login_succeeded);
 		CMirotraApiManager.Instance.add_error_callback(on_api_error);
 		CMirotraApiManager.Instance.initialize();
-
-#if UNITY_EDITOR || !(UNITY_ANDROID || UNITY_IPHONE)
-		// 에디터 : 구글 플레이 로그인 후 테스트 유저로 등록
-		if (SA.Common.Pattern.SA_Singleton<GooglePlayConnection>.Instance.IsConnected)
-		{
-			register_test_user();
-		}
-		else
-		{
-			GooglePlayConnection.ActionPlayerConnected += on_player_connected;
-		}
-#endif
-	}
-
-	void on_player_connected()
-	{
-		GooglePlayConnection.ActionPlayerConnected -= on_player_connected;
-		register_test_user();
-	}
-
-	void register_test_user()
-	{
-		string id = SA.Common.Pattern.SA_Singleton<GooglePlayManager>.Instance.player.playerId;
-
-		CApiRequest request = CHKRequestMaker.register_test_user("google", id,
-			(string hk_token, int flag_number, string player_id, string nickname, long rank, int best_flag_number, int state, long user_flag_rank, int cs_code, int singleplay_best_flag_number, int multiplay_score) =>
-		{
-			CMirotraApiManager.Instance.on_testuser_registered(hk_token, player_id);
-			on_login_succeeded(hk_token, player_id, flag_number, nickname, rank, best_flag_number, state, user_flag_rank, cs_code, singleplay_best_flag_number, multiplay_score);
-		});
-
-		CMirotraApiManager.Instance.send(request, true);
 	}
 
 	void on_login_succeeded(string token, string player_id, int flag_number, string nickname, long rank, int best_flag_number, int state, long user_flag_rank, int cs_code, int singleplay_best_flag_number, int multiplay_score)
@@ -118,9 +86,6 @@ public class CApiUser : CSingletonMonobehaviour<CApiUser>
 		this.multiplay_score = multiplay_score;
 
 		connection_state = CONNECTION_STATE.CONNECTED;
-
-		if (FindObjectOfType<CUIManager>() == null)
-			return;
 
 		// 로비 갱신 (국기, 우편함, 모드 선택)
 		CMain main = CSingletonMonobehaviour<CUIManager>.Instance.get_component<CMain>();
@@ -147,9 +112,7 @@ public class CApiUser : CSingletonMonobehaviour<CApiUser>
 		// 서버에 연결할 수 없음 : 접속 끊김, 대기 중인 요청 정리
 		connection_state = CONNECTION_STATE.DISCONNECTED;
 		CMirotraApiManager.Instance.clear_requests();
-
-		if (FindObjectOfType<CUIManager>() != null)
-			CLoading.hide();
+		CLoading.hide();
 	}
 
 	public bool is_connected()
@@ -160,9 +123,6 @@ public class CApiUser : CSingletonMonobehaviour<CApiUser>
 	public void on_select_flag_succeeded(int flag)
 	{
 		flag_number = flag;
-
-		if (FindObjectOfType<CUIManager>() == null)
-			return;
 
 		CMain main = CSingletonMonobehaviour<CUIManager>.Instance.get_component<CMain>();
 		if (main != null)

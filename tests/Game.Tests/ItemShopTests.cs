@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
 using UnityEngine;
@@ -85,6 +86,10 @@ namespace Game.Tests
 			PlayerPrefs.DeleteAll();
 			CUser owner = CSingleton<CUserManager>.Instance.owner;
 			owner.initialize(CSingleton<CSaveFileManager>.Instance.load());
+			// the lobby UI that a purchase refreshes, with its camera
+			new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+			IEnumerator ui = (UnityEngine.Object.Instantiate(Resources.Load("Export/UI_2D")) as GameObject).AddComponent<CUIManager>().initialize_async();
+			while (ui.MoveNext()) { }
 			CInAppPurchaseManager iap = CSingletonMonobehaviour<CInAppPurchaseManager>.Instance;
 			iap.initialize();
 
@@ -95,6 +100,7 @@ namespace Game.Tests
 			iap.buy_product_id("hrk_rune_4");
 
 			Assert.Equal(20, (int)owner.rune);
+			Assert.False(owner.item_manager.inventory.have(900101));	// a rune pack is no item
 			Assert.True(owner.game_noad);
 			string save = CSingleton<CSaveFileManager>.Instance.load();
 			Assert.Contains("\"rune\":20", save);
