@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Text.Json.Nodes;
+using Xunit;
 
 namespace Game.Tests
 {
@@ -88,4 +89,17 @@ namespace Game.Tests
 			File.WriteAllText(Path.Combine(data_dir, "playerprefs.json"), prefs.ToJsonString());
 		}
 	}
+
+	// The game in this process, as CGameManager's boot sets it up: one for all the in-process tests
+	public class InProcessGame
+	{
+		public InProcessGame()
+		{
+			UnityEngine.UnityHost.Setup(null, HostRun.new_data_dir());
+			CSingletonMonobehaviour<CTableManager>.Instance.initialize();
+		}
+	}
+
+	[CollectionDefinition("in-process")]
+	public class InProcessCollection : ICollectionFixture<InProcessGame> { }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -82,7 +81,6 @@ namespace Game.Tests
 		[Fact]
 		public void a_paid_purchase_grants_the_table_rewards_and_no_ads_and_saves()
 		{
-			RuntimeHelpers.RunClassConstructor(typeof(SaveAndTableTests).TypeHandle);
 			PlayerPrefs.DeleteAll();
 			CUser owner = CSingleton<CUserManager>.Instance.owner;
 			owner.initialize(CSingleton<CSaveFileManager>.Instance.load());

@@ -64,13 +64,6 @@ namespace Game.Tests
 	[Collection("in-process")]
 	public class LobbyExtrasRuleTests
 	{
-		static LobbyExtrasRuleTests()
-		{
-			UnityHost.Setup(null, HostRun.new_data_dir());
-			if (CSingletonMonobehaviour<CTableManager>.Instance.event_daily.Count == 0)
-				CSingletonMonobehaviour<CTableManager>.Instance.initialize();
-		}
-
 		[Fact]
 		public void a_daily_mission_done_pays_its_reward_once_and_is_kept()
 		{

@@ -4,16 +4,10 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// In-process: the game's own classes as CGameManager calls them at the boot.
+	// In-process: the game's own classes as CGameManager calls them at the boot (InProcessGame).
 	[Collection("in-process")]
 	public class SaveAndTableTests
 	{
-		static SaveAndTableTests()
-		{
-			UnityHost.Setup(null, HostRun.new_data_dir());
-			CSingletonMonobehaviour<CTableManager>.Instance.initialize();
-		}
-
 		[Fact]
 		public void a_new_player_saved_and_loaded_back_keeps_its_values()
 		{
