@@ -1,6 +1,7 @@
 // Stand-in for Stan's Android Native plug-in, Google Play part (GooglePlayConnection, GooglePlayManager,
 // GooglePlaySavedGamesManager, GP_*): sign-in as a local player, achievements, leaderboards and saved games
-// kept in memory and in JSON files under Application.persistentDataPath (google_play.json, google_play_snapshots.json).
+// kept with the player's account: in memory and in JSON files under <Cloud>/<player id>/ (google_play.json,
+// google_play_snapshots.json), a folder that every data folder on this machine shares.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,6 +25,8 @@ public class GooglePlayConnection : SA.Common.Pattern.SA_Singleton<GooglePlayCon
 	// The local player who signs in; the host may set these before the game connects.
 	public static string PlayerId = Setting("GAME_PLAYER_ID", "local_player");
 	public static string PlayerName = Setting("GAME_PLAYER_NAME", "Player");
+	// Google Play's side: the players' records and saved games, beside the host's default data folder.
+	public static string Cloud = Setting("HOMERUNKING_GOOGLE_PLAY", Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".homerunking-google-play"));
 
 	public static event Action ActionPlayerConnected = delegate { };
 
@@ -51,7 +54,7 @@ public class GooglePlayConnection : SA.Common.Pattern.SA_Singleton<GooglePlayCon
 	}
 }
 
-// A value kept in memory and in a JSON file under persistentDataPath (read again if that path changes).
+// A value of the signed-in player's, kept in memory and in a JSON file under the cloud folder (read again for another player).
 class GooglePlayStore<T> where T : class, new()
 {
 	static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
@@ -65,8 +68,8 @@ class GooglePlayStore<T> where T : class, new()
 	{
 		get
 		{
-			string dir = Application.persistentDataPath;
-			string p = string.IsNullOrEmpty(dir) ? null : Path.Combine(dir, file);
+			GooglePlayerTemplate player = GooglePlayManager.Instance.player;
+			string p = player == null ? null : Path.Combine(GooglePlayConnection.Cloud, player.playerId, file);
 			if (value == null || p != path)
 			{
 				path = p;
@@ -159,7 +162,7 @@ public class GP_SpanshotLoadResult : GooglePlayResult
 	public GP_Snapshot Snapshot { get; private set; }
 }
 
-// Saves made on two devices; never happens here (one device), kept for the game's handler.
+// Saves made on two devices at once; never happens here (a save replaces the one of its name), kept for the game's handler.
 public class GP_SnapshotConflict
 {
 	public GP_Snapshot Snapshot { get; private set; }

@@ -13,12 +13,10 @@ namespace Game.Tests
 		public void an_upload_then_a_download_on_a_fresh_player_brings_the_values_back()
 		{
 			string first = HostRun.new_data_dir(), second = HostRun.new_data_dir();
-			string up = HostRun.run(first, "wait 3\nclick button_sound\nclick optioin/button_sound\nclick button_quality\nclick button_upload\nwait 1\nclick button_ok\nwait 1\nscreen\n");
+			string up = HostRun.run(first, "wait 3\nclick button_sound\nclick optioin/button_sound\nclick button_quality\nclick button_upload\nwait 1\nclick button_ok\nwait 1\nscreen\n", "", "carol");
 			Assert.Contains("[popup_upload_ok]", up);
 			Assert.DoesNotContain("button_facebook", up);
-
-			File.Copy(Path.Combine(first, "google_play_snapshots.json"), Path.Combine(second, "google_play_snapshots.json"));
-			string down = HostRun.run(second, "wait 3\nclick button_sound\nclick button_download\nwait 1\nclick button_ok\nclick popup_download_ok/button_ok\nwait 1\nclick button_back\nclick button_sound\nscreen\n");
+			string down = HostRun.run(second, "wait 3\nclick button_sound\nclick button_download\nwait 1\nclick button_ok\nclick popup_download_ok/button_ok\nwait 1\nclick button_back\nclick button_sound\nscreen\n", "", "carol");
 			Assert.Contains("txt: SOUND ON", down);
 			Assert.Contains("txt: LOW QUALITY", down);
 			Assert.Contains("option_low_quality\\u0022:true", HostRun.saved_prefs(second));
@@ -32,6 +30,7 @@ namespace Game.Tests
 		static GooglePlayRecordTests()
 		{
 			UnityHost.Setup(null, HostRun.new_data_dir());
+			GooglePlayConnection.Cloud = HostRun.new_data_dir();
 			if (CSingletonMonobehaviour<CTableManager>.Instance.achievement.Count == 0)
 				CSingletonMonobehaviour<CTableManager>.Instance.initialize();
 			SA.Common.Pattern.SA_Singleton<GooglePlayConnection>.Instance.Connect();
@@ -39,7 +38,7 @@ namespace Game.Tests
 
 		static string google_play()
 		{
-			return File.ReadAllText(Path.Combine(Application.persistentDataPath, "google_play.json"));
+			return File.ReadAllText(Path.Combine(GooglePlayConnection.Cloud, GooglePlayConnection.PlayerId, "google_play.json"));
 		}
 
 		[Fact]

@@ -15,6 +15,9 @@ namespace Game.Tests
 			return dir;
 		}
 
+		// Google Play's side (the players' records and saved games) for every host of this test run
+		static readonly string google_play = new_data_dir();
+
 		public static string last_errors;	// the last run's standard error (the stand-ins' Debug.Log lines)
 
 		// the built host on a data folder; a player of its own (the Google Play player) when an id is given
@@ -28,6 +31,7 @@ namespace Game.Tests
 				RedirectStandardError = true,
 				UseShellExecute = false,
 			};
+			info.Environment["HOMERUNKING_GOOGLE_PLAY"] = google_play;
 			if (player_id != null)
 			{
 				info.Environment["GAME_PLAYER_ID"] = player_id;
@@ -36,9 +40,9 @@ namespace Game.Tests
 			return Process.Start(info);
 		}
 
-		public static string run(string data_dir, string commands, string more_args = "")
+		public static string run(string data_dir, string commands, string more_args = "", string player_id = null)
 		{
-			using (var p = start(data_dir, more_args))
+			using (var p = start(data_dir, more_args, player_id, player_id))
 			{
 				var err = p.StandardError.ReadToEndAsync();
 				p.StandardInput.Write(commands.Replace("\r", ""));
