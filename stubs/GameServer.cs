@@ -23,7 +23,6 @@ public class GameServer
 		public long[] singleplay_scores = new long[3];
 		public Dictionary<string, string> game_info;
 		public Dictionary<string, object> gm_reward;
-		public int start_count;
 	}
 
 	readonly object sync = new object();
@@ -78,8 +77,6 @@ public class GameServer
 	{
 		lock (sync) player(player_id).gm_reward = new Dictionary<string, object> { ["coin"] = coin, ["rune"] = rune, ["account_level"] = account_level };
 	}
-
-	// Tokens forgotten, as after a restart of the server.
 
 	// Rewards from a file: {"player_id": {"coin": 100, "rune": 4, "account_level": 0}, ...}
 	public void load_gm_rewards(string file)
@@ -150,13 +147,16 @@ public class GameServer
 			me.singleplay_scores[mode] = Math.Max(me.singleplay_scores[mode], long.Parse(form["score"]));
 			return json(new Dictionary<string, object> { ["score"] = me.singleplay_scores[mode] });
 		case "multiplayscoresv2":
+			// the game's RefNetworkReward over its table: by rank, nothing under the mode's homeruns (CLASSIC 5, SPEED 20)
 			using (var doc = JsonDocument.Parse(form["play_result"]))
+			using (var table = JsonDocument.Parse(UnityEngine.Resources.Load<UnityEngine.TextAsset>("tables/ref_network_reward").text))
 			{
-				int players_count = doc.RootElement.GetProperty("scores").GetArrayLength();
 				int myrank = doc.RootElement.GetProperty("myrank").GetInt32();
-				int win_point = Math.Max(0, players_count - myrank) * 10;
-				me.multiplay_score += win_point;
-				return json(new Dictionary<string, object> { ["win_point"] = win_point, ["trophy"] = win_point / 10 });
+				int homeruns = doc.RootElement.GetProperty("scores").EnumerateArray().First(s => s.GetProperty("rank").GetInt32() == myrank).GetProperty("homerun_count").GetInt32();
+				bool paid = homeruns >= (doc.RootElement.GetProperty("mode").GetInt32() == 0 ? 5 : 20);
+				int by_table(string column) { return paid ? table.RootElement.EnumerateArray().Where(r => r.GetProperty("rank").GetInt32() == myrank).Select(r => r.GetProperty(column).GetInt32()).FirstOrDefault() : 0; }
+				me.multiplay_score += by_table("win_point");
+				return json(new Dictionary<string, object> { ["win_point"] = by_table("win_point"), ["trophy"] = by_table("trophy") });
 			}
 		case "topuserrankings": return list(user_rows(p => p.multiplay_score, me).Take(count));
 		case "userrankings": return list(around(user_rows(p => p.multiplay_score, me)));
@@ -180,8 +180,6 @@ public class GameServer
 			if (reward == null) return json(new Dictionary<string, object> { ["result"] = 0 });
 			return json(new Dictionary<string, object> { ["result"] = 1, ["reward"] = reward });
 		case "startgame":
-			me.start_count++;
-			return "{}";
 		case "verifyreceipt":
 			return "{}";
 		}
@@ -207,12 +205,16 @@ public class GameServer
 		};
 	}
 
-	// Players with a score, best first; rank 1 at the top.
+	// Players with a score, best first.
+	List<Player> board(Func<Player, long> score) { return players.Where(p => score(p) > 0).OrderByDescending(score).ThenBy(p => p.user_idx).ToList(); }
+
+	// The board's rows, rank 1 at the top; multiplay_rank is the player's place on the PvP board (0: none).
 	List<Dictionary<string, object>> user_rows(Func<Player, long> score, Player me)
 	{
-		return players.Where(p => score(p) > 0).OrderByDescending(score).ThenBy(p => p.user_idx).Select((p, i) => new Dictionary<string, object>
+		var pvp = board(p => p.multiplay_score);
+		return board(score).Select((p, i) => new Dictionary<string, object>
 		{
-			["user_idx"] = p.user_idx, ["rank"] = (long)(i + 1), ["score"] = score(p), ["multiplay_rank"] = p.multiplay_score,
+			["user_idx"] = p.user_idx, ["rank"] = (long)(i + 1), ["score"] = score(p), ["multiplay_rank"] = pvp.IndexOf(p) + 1,
 			["nickname"] = p.nickname, ["flag_number"] = p.flag_number, ["platform"] = p.platform == "apple" ? 2 : 1,
 			["account_level"] = p.game_info != null && p.game_info.ContainsKey("account_level") ? int.Parse(p.game_info["account_level"]) : 1,
 			["me"] = p == me ? 1 : 0,

@@ -43,9 +43,12 @@ namespace Game.Tests
 				server.player("bob", "Bob").flag_number = 3;
 				const string PVP = "wait 3\nclick main_mode/mode4/button_item\nwait 2\n";
 				const string MATCH = "wait 12\nscreen\ntap\nwait 150\nscreen\n";
+				// Bob swings once, Alice all through her 20 pitches (4 to 8 homeruns in the matches tried) and closes her new records' popup
+				string alice = level5_dir(), bob = level5_dir();
+				string swings = "wait 12\nscreen\n" + string.Concat(Enumerable.Repeat("tap\n", 4200)) + "wait 10\nclick button_back\nwait 3\nscreen\n";
 				string[] out_ = run_together("--api " + server.url + " --photon " + relay.address,
-					(level5_dir(), "alice", "Alice", PVP + "click main_mode_pvp/button_play\nwait 5\nscreen\n" + MATCH),
-					(level5_dir(), "bob", "Bob", PVP + "wait 3\nclick main_mode_pvp/button_play\nwait 1\nclick emoticon3\n" + MATCH));
+					(alice, "alice", "Alice", PVP + "click main_mode_pvp/button_play\nwait 5\nscreen\n" + swings),
+					(bob, "bob", "Bob", PVP + "wait 3\nclick main_mode_pvp/button_play\nwait 1\nclick emoticon3\n" + MATCH));
 				// in the room, Bob's emoticon over his slot on Alice's screen
 				Assert.Contains("=Emo_0003", out_[0].Split("\n\n")[0]);
 				foreach (string o in out_)
@@ -57,7 +60,16 @@ namespace Game.Tests
 					board = board.Substring(board.LastIndexOf("[game]"));
 					Assert.True(board.Contains("name: Alice") && board.Contains("name: Bob"), board);
 				}
-				Assert.NotEqual(0, server.player("alice").multiplay_score + server.player("bob").multiplay_score);
+				// ref_network_reward: rank 1 with 5 homeruns or more, 3 win points (added to the PvP board) and 5 trophies, shown and saved;
+				// under 5 (Bob; Alice now and then), none
+				string shown = out_[0].Substring(out_[0].LastIndexOf("[game_result]"));
+				bool paid = int.Parse(shown.Split("no: ")[1].Split('\n')[0]) >= 5;	// Alice's homeruns
+				Assert.Equal(paid, shown.Contains("no: 3\n  point: 5\n"));
+				Assert.Equal(paid ? 3 : 0, server.player("alice").multiplay_score);
+				Assert.Equal(paid ? 5 : 0, (int)HostRun.saved_user(alice)["trophy"]);
+				Assert.DoesNotContain("point:", out_[1].Substring(out_[1].LastIndexOf("[game_result]")));
+				Assert.Equal(0, server.player("bob").multiplay_score);
+				Assert.Equal(0, (int)HostRun.saved_user(bob)["trophy"]);
 			}
 			finally { relay.stop(); server.stop(); }
 		}
