@@ -156,7 +156,6 @@ namespace Game.Tests
 		{
 			HostRun.with_server(server =>
 			{
-				SA.Common.Pattern.SA_Singleton<GooglePlayConnection>.Instance.Connect();
 				var api = CMirotraApiManager.Instance;
 				api.API_SERVER_URL = server.url;
 				api.on_testuser_registered("a-token-the-server-forgot", "local_player");

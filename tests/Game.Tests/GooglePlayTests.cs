@@ -21,31 +21,29 @@ namespace Game.Tests
 			Assert.Contains("txt: LOW QUALITY", down);
 			Assert.Contains("option_low_quality\\u0022:true", HostRun.saved_prefs(second));
 		}
+
+		// a classic game's scores go to the boards the table names, kept with the player: shown on another folder, not to another player
+		[Fact]
+		public void a_players_leaderboard_scores_show_on_any_folder_and_not_for_another_player()
+		{
+			HostRun.run(HostRun.new_data_dir(), "wait 3\nclick main_mode/button_item\nwait 12\ntap\nwait 133\n"
+				+ "click button_back\nwait 3\nclick button_back\nwait 3\nclick button_home\nwait 1\n", "", "dave");
+			string other = HostRun.new_data_dir();
+			HostRun.run(other, "wait 3\nclick button_rank\n", "", "dave");
+			Assert.Contains("[lb_all_total_homerun, 1]", HostRun.last_errors);
+			HostRun.run(other, "wait 3\nclick button_rank\n", "", "erin");
+			Assert.Contains("[GooglePlay] leaderboards:", HostRun.last_errors);
+			Assert.DoesNotContain("lb_", HostRun.last_errors);
+		}
 	}
 
-	// In-process: the game's own leaderboard and achievement calls, signed in as at the boot.
+	// In-process: the game's own achievement calls, signed in as at the boot (InProcessGame).
 	[Collection("in-process")]
 	public class GooglePlayRecordTests
 	{
-		static GooglePlayRecordTests()
-		{
-			UnityHost.Setup(null, HostRun.new_data_dir());
-			GooglePlayConnection.Cloud = HostRun.new_data_dir();
-			if (CSingletonMonobehaviour<CTableManager>.Instance.achievement.Count == 0)
-				CSingletonMonobehaviour<CTableManager>.Instance.initialize();
-			SA.Common.Pattern.SA_Singleton<GooglePlayConnection>.Instance.Connect();
-		}
-
 		static string google_play()
 		{
 			return File.ReadAllText(Path.Combine(GooglePlayConnection.Cloud, GooglePlayConnection.PlayerId, "google_play.json"));
-		}
-
-		[Fact]
-		public void a_score_goes_to_the_board_the_table_names()
-		{
-			CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_HIGH_DISTANCE, 180);
-			Assert.Contains("\"lb_all_high_distance\": 180", google_play());
 		}
 
 		[Fact]

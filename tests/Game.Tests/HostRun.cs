@@ -100,7 +100,9 @@ namespace Game.Tests
 		public InProcessGame()
 		{
 			UnityEngine.UnityHost.Setup(null, HostRun.new_data_dir());
+			GooglePlayConnection.Cloud = HostRun.new_data_dir();
 			CSingletonMonobehaviour<CTableManager>.Instance.initialize();
+			SA.Common.Pattern.SA_Singleton<GooglePlayConnection>.Instance.Connect();
 		}
 	}
 
