@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
 	// PvP through two host processes (two players), the Photon relay and the game server stand-ins started here.
-	[Collection("host")]
+	[Collection("pvp")]
 	public class PvPTests
 	{
 		// HostRun.run for several hosts at once: each its own player (GAME_PLAYER_ID / NAME), all started, then all fed.
@@ -43,13 +43,13 @@ namespace Game.Tests
 					server.player("alice", "Alice").flag_number = 2;
 					server.player("bob", "Bob").flag_number = 3;
 					const string PVP = "wait 3\nclick main_mode/mode4/button_item\nwait 2\n";
-					const string MATCH = "wait 12\nscreen\ntap\nwait 150\nscreen\n";
 					// Bob swings once, Alice all through her 20 pitches (4 to 8 homeruns in the matches tried) and closes her new records' popup
+					// once it is there (her homeruns make the match longer)
 					string alice = level5_dir(), bob = level5_dir();
-					string swings = "wait 12\nscreen\n" + string.Concat(Enumerable.Repeat("tap\n", 4200)) + "wait 10\nclick button_back\nwait 3\nscreen\n";
+					string swings = "wait 12\nscreen\n" + string.Concat(Enumerable.Repeat("tap\n", 4200)) + "wait 30\nclick button_back\nwait 20\nclick button_back\nwait 3\nscreen\n";
 					string[] out_ = run_together("--api " + server.url + " --photon " + relay.address,
 						(alice, "alice", "Alice", PVP + "click main_mode_pvp/button_play\nwait 5\nscreen\n" + swings),
-						(bob, "bob", "Bob", PVP + "wait 3\nclick main_mode_pvp/button_play\nwait 1\nclick emoticon3\n" + MATCH));
+						(bob, "bob", "Bob", PVP + "wait 3\nclick main_mode_pvp/button_play\nwait 1\nclick emoticon3\nwait 12\nscreen\ntap\nwait 185\nscreen\n"));
 					// in the room, Bob's emoticon over his slot on Alice's screen
 					Assert.Contains("=Emo_0003", out_[0].Split("\n\n")[0]);
 					foreach (string o in out_)
