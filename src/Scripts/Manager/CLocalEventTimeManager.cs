@@ -12,7 +12,12 @@ public class CLocalEventTimeManager : CSingletonMonobehaviour<CLocalEventTimeMan
 
 	public bool is_event_time()
 	{
-		return DateTime.Now.Hour >= EVENT_BEGIN_HOUR && DateTime.Now.Hour < EVENT_END_HOUR;
+		return is_event_hour(DateTime.Now.Hour);
+	}
+
+	static bool is_event_hour(int hour)
+	{
+		return hour >= EVENT_BEGIN_HOUR && hour < EVENT_END_HOUR;
 	}
 
 	/// <summary>
@@ -21,7 +26,7 @@ public class CLocalEventTimeManager : CSingletonMonobehaviour<CLocalEventTimeMan
 	public DateTime get_remain_end_date_time()
 	{
 		DateTime now = DateTime.Now;
-		if (!is_event_time())
+		if (!is_event_hour(now.Hour))
 			return DateTime.MinValue;
 
 		DateTime end = now.Date.AddHours(EVENT_END_HOUR);
