@@ -153,9 +153,10 @@ public class GameServer
 				int myrank = doc.RootElement.GetProperty("myrank").GetInt32();
 				int homeruns = doc.RootElement.GetProperty("scores").EnumerateArray().First(s => s.GetProperty("rank").GetInt32() == myrank).GetProperty("homerun_count").GetInt32();
 				bool paid = homeruns >= (doc.RootElement.GetProperty("mode").GetInt32() == 0 ? 5 : 20);
-				int by_table(string column) { return paid ? table.RootElement.EnumerateArray().Where(r => r.GetProperty("rank").GetInt32() == myrank).Select(r => r.GetProperty(column).GetInt32()).FirstOrDefault() : 0; }
-				me.multiplay_score += by_table("win_point");
-				return json(new Dictionary<string, object> { ["win_point"] = by_table("win_point"), ["trophy"] = by_table("trophy") });
+				JsonElement? row = paid ? table.RootElement.EnumerateArray().Where(r => r.GetProperty("rank").GetInt32() == myrank).Cast<JsonElement?>().FirstOrDefault() : null;
+				int win_point = row?.GetProperty("win_point").GetInt32() ?? 0, trophy = row?.GetProperty("trophy").GetInt32() ?? 0;
+				me.multiplay_score += win_point;
+				return json(new Dictionary<string, object> { ["win_point"] = win_point, ["trophy"] = trophy });
 			}
 		case "topuserrankings": return list(user_rows(p => p.multiplay_score, me).Take(count));
 		case "userrankings": return list(around(user_rows(p => p.multiplay_score, me)));
