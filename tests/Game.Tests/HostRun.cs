@@ -51,8 +51,16 @@ namespace Game.Tests
 				string output = p.StandardOutput.ReadToEnd();
 				if (!p.WaitForExit(240000)) { p.Kill(); throw new TimeoutException(output); }
 				last_errors = err.Result;
+				no_exception(last_errors);
 				return output;
 			}
+		}
+
+		// a host's standard error: an uncaught exception (logged as Unity does) or a crash fails the run
+		public static void no_exception(string errors)
+		{
+			foreach (string line in errors.Split('\n'))
+				Assert.False(line.StartsWith("Exception: ") || line.StartsWith("Unhandled exception"), errors);
 		}
 
 		// the game server stand-in on a free loopback port for one test

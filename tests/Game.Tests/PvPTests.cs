@@ -15,12 +15,11 @@ namespace Game.Tests
 			var runs = hosts.Select(h =>
 			{
 				var p = HostRun.start(h.dir, args, h.id, h.name);
-				p.ErrorDataReceived += (s, e) => { };
-				p.BeginErrorReadLine();
-				return (p, output: p.StandardOutput.ReadToEndAsync());
+				return (p, output: p.StandardOutput.ReadToEndAsync(), errors: p.StandardError.ReadToEndAsync());
 			}).ToArray();
 			for (int i = 0; i < hosts.Length; i++) { runs[i].p.StandardInput.Write(hosts[i].commands); runs[i].p.StandardInput.Close(); }
 			foreach (var r in runs) if (!r.p.WaitForExit(300000)) { r.p.Kill(); throw new TimeoutException(r.output.Result); }
+			foreach (var r in runs) HostRun.no_exception(r.errors.Result);
 			return runs.Select(r => r.output.Result).ToArray();
 		}
 

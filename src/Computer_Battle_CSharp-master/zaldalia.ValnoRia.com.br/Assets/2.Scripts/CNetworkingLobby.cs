@@ -32,7 +32,7 @@ public class CNetworkingLobby : MonoBehaviour
             int bat_table_id = CSingleton<CUserManager>.Instance.owner.item_manager.mount_items[ITEM_TYPE.BAT];
             int charactor_table_id = CSingleton<CUserManager>.Instance.owner.item_manager.mount_items[ITEM_TYPE.CHARACTOR];
 
-            my_character = CSingletonMonobehaviour<CCharacterManager>.Instance.create_hitter(bat_table_id, charactor_table_id);
+            my_character = CSingletonMonobehaviour<CCharacterManager>.Instance.create_hitter(charactor_table_id, bat_table_id);
             my_character.transform.parent = root;
 
             Vector3 position  = Vector3.zero;
