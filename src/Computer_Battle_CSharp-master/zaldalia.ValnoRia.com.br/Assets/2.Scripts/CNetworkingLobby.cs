@@ -39,9 +39,9 @@ public class CNetworkingLobby : MonoBehaviour
             Vector3 euler     = new Vector3(0.0f, -110f, 0f);
             Vector3 scale     = new Vector3(160.0f, 160.0f, 160f);
             
-            if(CSingletonMonobehaviour<CTableManager>.Instance.character_size.ContainsKey(bat_table_id))
+            if(CSingletonMonobehaviour<CTableManager>.Instance.character_size.ContainsKey(charactor_table_id))
             {
-                scale *= CSingletonMonobehaviour<CTableManager>.Instance.character_size[bat_table_id].ratio;
+                scale *= CSingletonMonobehaviour<CTableManager>.Instance.character_size[charactor_table_id].ratio;
             }
 
             my_character.transform.localPosition    = position;
