@@ -70,8 +70,10 @@ public class CCloudSaveManager : CSingletonMonobehaviour<CCloudSaveManager>
             CLoading.show();
             GP_SnapshotMeta meta = SA.Common.Pattern.SA_Singleton<GooglePlaySavedGamesManager>.Instance.AvailableGameSaves[0];
             
-            GooglePlaySavedGamesManager.ActionGameSaveLoaded += delegate (GP_SpanshotLoadResult obj)
+            Action<GP_SpanshotLoadResult> on_loaded = null;
+            on_loaded = delegate (GP_SpanshotLoadResult obj)
              {
+                 GooglePlaySavedGamesManager.ActionGameSaveLoaded -= on_loaded;
                  CLoading.hide();
                  if (obj.IsSucceeded)
                  {
@@ -88,6 +90,7 @@ public class CCloudSaveManager : CSingletonMonobehaviour<CCloudSaveManager>
                      }
                  }
              };
+            GooglePlaySavedGamesManager.ActionGameSaveLoaded += on_loaded;
             SA.Common.Pattern.SA_Singleton<GooglePlaySavedGamesManager>.Instance.LoadSpanshotByName(meta.Title);
 
         }

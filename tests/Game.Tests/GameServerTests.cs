@@ -148,6 +148,13 @@ namespace Game.Tests
 				api.send(new CApiRequest("userwithgoogleplayerid", form, response => order.Add("normal")));
 				frames(6);
 				Assert.Equal(new[] { "urgent", "normal" }, order);
+
+				// an urgent request sent while a normal one is on its way goes after it, once
+				order.Clear();
+				api.send(new CApiRequest("userwithgoogleplayerid", form, response => order.Add("normal")));
+				api.send(new CApiRequest("userwithgoogleplayerid", form, response => order.Add("urgent")), true);
+				frames(6);
+				Assert.Equal(new[] { "normal", "urgent" }, order);
 			});
 		}
 

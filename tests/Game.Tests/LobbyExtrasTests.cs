@@ -93,5 +93,16 @@ namespace Game.Tests
 			CSingleton<CUserManager>.Instance.owner.game_noad_video = false;
 			Assert.True(rewarded);
 		}
+
+		[Fact]
+		public void a_sound_first_played_with_the_sound_off_is_muted_and_follows_the_volume()
+		{
+			CSoundManager sound = CSingletonMonobehaviour<CSoundManager>.Instance;
+			sound.set_effect_volume(0f);
+			sound.play("FX_NOT_IN_THE_SOUND_TABLE");
+			Assert.Equal(0f, sound.get_source("FX_NOT_IN_THE_SOUND_TABLE").volume);
+			sound.set_effect_volume(1f);
+			Assert.Equal(1f, sound.get_source("FX_NOT_IN_THE_SOUND_TABLE").volume);
+		}
 	}
 }

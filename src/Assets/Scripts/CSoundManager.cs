@@ -34,6 +34,7 @@ public class  CSoundManager : CSingletonMonobehaviour<CSoundManager> {
 	Dictionary<string, EffectSound>		effect_sound;
 	List<EffectSound> 					fx_sound_list;
 	List<EffectSound> 					bgm_sound_list;
+	Dictionary<string, Coroutine>		range_routines = new Dictionary<string, Coroutine>();	// play_range 중인 sound
 
 
 	// Volume of each sound group.
@@ -128,6 +129,8 @@ public class  CSoundManager : CSingletonMonobehaviour<CSoundManager> {
 
             AudioClip audio = obj as AudioClip;
             effect_sound.Add(id, new EffectSound(audio, false));
+			fx_sound_list.Add(effect_sound[id]);
+			effect_sound[id].source.volume = effect_volume;
 			effect_sound[id].source.Play();
 		}
 		else 
@@ -141,8 +144,8 @@ public class  CSoundManager : CSingletonMonobehaviour<CSoundManager> {
 	// Sometimes, it's necessary to do stop at a time.
 	public void play_range(string id, float play_length)
 	{
-		this.StopAllCoroutines ();
-		this.StartCoroutine (routine_play_range (id, play_length));
+		if (range_routines.ContainsKey(id)) this.StopCoroutine (range_routines[id]);
+		range_routines[id] = this.StartCoroutine (routine_play_range (id, play_length));
 	}
 
 	// Does player sound for on time.

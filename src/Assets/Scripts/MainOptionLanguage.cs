@@ -89,6 +89,12 @@ public class CMainOptionLanguage : MonoBehaviour {
 		case "Indonesian":
 			current_button = buttons[12];
 			break;
+		case "Thai":
+			current_button = buttons[13];
+			break;
+		case "Arabic":
+			current_button = buttons[14];
+			break;
 		default:
 			current_button = buttons[1];
 			break;

@@ -181,7 +181,7 @@ public class CItemSelect : MonoBehaviour
 			int exp_require = RefLevelItem.get_require_exp(lv);
 			
 			exp_level_slider.value = (float)option_exp / (float)exp_require;
-			exp_level_txt.text = string.Format("{0:N0}/{1:N0}", option_exp.ToString(), exp_require.ToString());
+			exp_level_txt.text = string.Format("{0:N0}/{1:N0}", option_exp, exp_require);
 		}
 
 		public void set_visible(bool flag)

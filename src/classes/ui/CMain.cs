@@ -88,7 +88,7 @@ public class MountInfoSlider
 			int require_exp = RefLevelItem.get_require_exp( item_level );
 			
 			exp_level_slider.value = (float)current_exp / (float)require_exp;
-			exp_level_txt.text = string.Format("{0:N0}/{1:N0}", current_exp.ToString(), require_exp.ToString() );
+			exp_level_txt.text = string.Format("{0:N0}/{1:N0}", current_exp, require_exp );
 		}
 	}
 }

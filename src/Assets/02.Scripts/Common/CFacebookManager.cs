@@ -14,6 +14,7 @@ public class CFacebookManager : CSingletonMonobehaviour<CFacebookManager>
 	public const int GOLD_INVITE_THIS_APP = 5000; 
 	private string coin_item_id = "YOUR_FACEBOOK_COIN_OBJECT_ID";
     private System.TimeSpan send_cooldown_time = new System.TimeSpan(24, 0, 0);
+    private bool publish_asked = false;
 
     void Start()
     {
@@ -91,9 +92,10 @@ public class CFacebookManager : CSingletonMonobehaviour<CFacebookManager>
         {
             // 로그인 성공.
 
-            if (!result.RawData.Contains("publish_actions"))   // 만약 권한이 없으면,
+            if (!result.RawData.Contains("publish_actions") && !publish_asked)   // 만약 권한이 없으면, (한 번만 묻는다)
             {
                 //permission 권한 받자
+                publish_asked = true;
                 StopAllCoroutines();
                 StartCoroutine(routine_login_actions());
             } else{
@@ -199,7 +201,7 @@ public class CFacebookManager : CSingletonMonobehaviour<CFacebookManager>
         if (SPFacebook.Instance.applicationScoreList.Count != 0)
         {
             score_list.Clear();
-            score_list = SPFacebook.Instance.applicationScoreList;
+            score_list = new List<FB_Score>(SPFacebook.Instance.applicationScoreList);
             score_list.Sort(delegate(FB_Score x, FB_Score y)
             {
                 return y.value.CompareTo(x.value);
@@ -223,7 +225,7 @@ public class CFacebookManager : CSingletonMonobehaviour<CFacebookManager>
             str += "Current Player Score = " + SPFacebook.Instance.GetScoreByUserId(SPFacebook.Instance.UserId);
 
             score_list.Clear();
-            score_list = SPFacebook.Instance.applicationScoreList;
+            score_list = new List<FB_Score>(SPFacebook.Instance.applicationScoreList);
             score_list.Sort(delegate(FB_Score x, FB_Score y)
             {
                 return y.value.CompareTo(x.value);

@@ -24,6 +24,7 @@ public class CCapturePhoto : MonoBehaviour
 		yield return new WaitForEndOfFrame();
 
 		photo = new Texture2D(PHOTO_WIDTH, PHOTO_HEIGHT);
+		photo.ReadPixels(new Rect(0, 0, PHOTO_WIDTH, PHOTO_HEIGHT), 0, 0);
 		photo.Apply();
 
 		if (OnCapturePhotoFinished != null)

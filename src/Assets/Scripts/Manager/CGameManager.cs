@@ -250,15 +250,22 @@ public class CGameManager : CSingletonMonobehaviour<CGameManager>
 		CVibrate.play();
 	}
 
+    private Coroutine zoom_routine;
+    private float zoom_from_fov;
+
     public void zoom_out()
     {
-        StopAllCoroutines();
-        StartCoroutine(routine_zoom_fov());
+        if (zoom_routine != null)
+        {
+            StopCoroutine(zoom_routine);
+            Camera.main.fieldOfView = zoom_from_fov;
+        }
+        zoom_routine = StartCoroutine(routine_zoom_fov());
     }
 
     IEnumerator routine_zoom_fov()
     {
-        var from = Camera.main.fieldOfView;
+        var from = zoom_from_fov = Camera.main.fieldOfView;
         var to = from + 10f;
         var duration = 0.50f;
         var begin_time = Time.time;
@@ -294,6 +301,7 @@ public class CGameManager : CSingletonMonobehaviour<CGameManager>
             yield return null;
         }
         Camera.main.fieldOfView = from;
+        zoom_routine = null;
     }
 
     public void update_stadium_screen_photo()
@@ -469,6 +477,8 @@ public class CGameManager : CSingletonMonobehaviour<CGameManager>
                     ref_item_resource_name = CSingletonMonobehaviour<CTableManager>.Instance.items[item.Key].resource_name;
                 }
 
+                buff[idx].FindChild("img").GetComponent<UISprite>().spriteName = ref_item_resource_name;
+                buff[idx].FindChild("img").GetComponent<UISprite>().MakePixelPerfect();
                 buff[idx].FindChild("no").GetComponent<UILabel>().text = item.Value.ToString();
                 buff[idx].gameObject.SetActive(true);
                 idx += 1;

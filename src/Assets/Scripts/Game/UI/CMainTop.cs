@@ -81,7 +81,7 @@ public class CMainTop : MonoBehaviour {
 		}
 
         // lv 100일때
-        if( 100 > cur_level ) { num_lv.color = Color.white; }
+        if( 100 > level.level ) { num_lv.color = Color.white; }
         else { num_lv.color = Color.red; }
     }
 

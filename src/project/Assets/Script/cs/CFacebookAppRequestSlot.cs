@@ -33,6 +33,9 @@ public class CFacebookAppRequestSlot : MonoBehaviour
 
 		picture.mainTexture = null;
 
+		if(fb_userinfo != null)
+			fb_userinfo.OnProfileImageLoaded -= OnProfileImageLoadedComplete;
+		fb_userinfo = null;
 		if(SA_Singleton<SPFacebook>.Instance.appScores.ContainsKey(fb_apprequest.FromId))
 			fb_userinfo = SA_Singleton<SPFacebook>.Instance.appScores[fb_apprequest.FromId];
 	

@@ -19,6 +19,8 @@ public class CFacebookInviteSlot : MonoBehaviour
 
 	public void refresh(FB_UserInfo info)
 	{
+		if(fb_userinfo != null)
+			fb_userinfo.OnProfileImageLoaded -= OnProfileImageLoadedComplete;
 		fb_userinfo = info;
 		picture.mainTexture = null;
 

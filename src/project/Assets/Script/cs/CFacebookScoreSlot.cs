@@ -28,6 +28,8 @@ public class CFacebookScoreSlot : MonoBehaviour
 
 	public void refresh(FB_Score info)
 	{
+		if(fb_score != null)
+			fb_score.OnProfileImageLoaded -= OnProfileImageLoadedComplete;
 		fb_score = info;
 
 		rank.text = (CSingletonMonobehaviour<CFacebookManager>.Instance.score_list.IndexOf(fb_score) + 1).ToString();

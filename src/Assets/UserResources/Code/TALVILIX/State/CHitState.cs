@@ -198,7 +198,7 @@ public class CHitState : MonoBehaviour, IPlayState
 			float z = trajectory_line.hit_point.z;
 			
 			float radian = horizon_angle * Mathf.Deg2Rad;
-			float distance_z = z / (speed_meter_per_sec * Mathf.Cos(radian));
+			float distance_z = z / (speed_meter_per_sec * Mathf.Cos(vertical_angle * Mathf.Deg2Rad) * Mathf.Cos(radian));
 			
 			CSingletonMonobehaviour<CGameManager>.Instance.hit_adballoon(trajectory_line.hit_object, distance_z);
 		}		
