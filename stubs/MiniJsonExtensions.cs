@@ -2,7 +2,7 @@
 // and toJson(this Hashtable), real parsing and writing with System.Text.Json. Objects read as Hashtable, arrays
 // as ArrayList, numbers as long when integral else double, plus strings, bools and null; what is not JSON reads as null.
 // jsonDecode / jsonEncode are the same conversion for any value: the game's XUtil.MiniJSON hands on to them.
-// No namespace `MiniJSON` here on purpose (GAPS D.3).
+// No namespace `MiniJSON` here on purpose: a global one would hide the game's XUtil.MiniJSON where it is named plain `MiniJSON`.
 using System.Collections;
 using System.IO;
 using System.Text;

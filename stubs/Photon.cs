@@ -308,7 +308,7 @@ public static class PhotonNetwork
 		var pv = prefab.GetComponent<PhotonView>() ?? prefab.AddComponent<PhotonView>();
 		pv.owner_player = owner; pv.data = data; pv.id = view_id;
 		GameObject go;
-		try { go = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation); }
+		try { go = UnityEngine.Object.Instantiate(prefab, position, rotation); }
 		finally { pv.owner_player = null; pv.data = null; pv.id = 0; }
 		var view = go.GetComponent<PhotonView>();
 		views.Add(view);

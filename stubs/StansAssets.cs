@@ -1,5 +1,5 @@
 // Stand-in for Stan's Assets common library (SA_Singleton<T> in both spellings the game uses, SA_StatusBar).
-// The game's copy of the plug-in mixed versions (GAPS D.7): the global SA_Singleton<T> and SA.Common.Pattern.SA_Singleton<T>
+// The game's copy of the plug-in mixed versions: the global SA_Singleton<T> and SA.Common.Pattern.SA_Singleton<T>
 // are both used, often for the same T; here they share one instance.
 using System;
 using System.Collections;

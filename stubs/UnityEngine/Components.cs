@@ -282,7 +282,7 @@ namespace UnityEngine
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = new RaycastHit(); return false; }
 	}
 
-	// The layers of the game's project (GAPS E.3); Unity's built-in ones keep their numbers.
+	// The layers of the game's project; Unity's built-in ones keep their numbers.
 	public struct LayerMask
 	{
 		static readonly string[] names = {

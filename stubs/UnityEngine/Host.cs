@@ -207,7 +207,7 @@ namespace UnityEngine
 			if (original is GameObject g) return clone_root(g, parent);
 			if (original is Component c)
 			{
-				var root = clone_root(c.gameObject, parent, out var map);
+				clone_root(c.gameObject, parent, out var map);
 				return map[c];
 			}
 			var o = (Object)clone_object(original);

@@ -1,5 +1,5 @@
 // Stand-in for the Unity 5.x engine (UnityEngine.dll): Object, GameObject, Component, Behaviour.
-// A working object model driven frame by frame by UnityHost (Host.cs); prefab stand-in rules in DESIGN.md.
+// A working object model driven frame by frame by UnityHost (Host.cs, which also holds the prefab stand-in).
 using System;
 using System.Collections;
 using System.Collections.Generic;

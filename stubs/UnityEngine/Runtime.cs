@@ -87,7 +87,7 @@ namespace UnityEngine
 		static Store store;
 		static string file { get { return Path.Combine(Application.persistentDataPath, "playerprefs.json"); } }
 		internal static void reset() { store = null; }
-		static Store s
+		static Store prefs
 		{
 			get
 			{
@@ -103,15 +103,15 @@ namespace UnityEngine
 		public static void Save()
 		{
 			Directory.CreateDirectory(Application.persistentDataPath);
-			File.WriteAllText(file, JsonSerializer.Serialize(s));
+			File.WriteAllText(file, JsonSerializer.Serialize(prefs));
 		}
-		static void remove(string key) { s.ints.Remove(key); s.strings.Remove(key); }
-		public static void SetString(string key, string value) { remove(key); s.strings[key] = value ?? ""; Save(); }
+		static void remove(string key) { prefs.ints.Remove(key); prefs.strings.Remove(key); }
+		public static void SetString(string key, string value) { remove(key); prefs.strings[key] = value ?? ""; Save(); }
 		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static int GetInt(string key, int defaultValue) { return s.ints.TryGetValue(key, out var v) ? v : defaultValue; }
+		public static int GetInt(string key, int defaultValue) { return prefs.ints.TryGetValue(key, out var v) ? v : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
-		public static string GetString(string key, string defaultValue) { return s.strings.TryGetValue(key, out var v) ? v : defaultValue; }
-		public static bool HasKey(string key) { return s.ints.ContainsKey(key) || s.strings.ContainsKey(key); }
+		public static string GetString(string key, string defaultValue) { return prefs.strings.TryGetValue(key, out var v) ? v : defaultValue; }
+		public static bool HasKey(string key) { return prefs.ints.ContainsKey(key) || prefs.strings.ContainsKey(key); }
 		public static void DeleteAll() { store = new Store(); Save(); }
 	}
 

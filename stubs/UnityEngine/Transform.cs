@@ -1,5 +1,5 @@
 // Stand-in for the Unity 5.x engine (UnityEngine.dll): Transform, with hierarchy, local/world position,
-// rotation and scale; Find/FindChild make blank children on objects that came from a prefab (DESIGN.md).
+// rotation and scale; Find/FindChild make blank children on objects that came from a prefab.
 using System;
 using System.Collections;
 using System.Collections.Generic;
