@@ -164,9 +164,9 @@ public class CUser
 		facebook_data = new CUserFacebookData();
 		freegift_manager = new Dictionary<RefFreeGift.ACTION_TYPE, CUserFreegiftManager>();
 		Array values = Enum.GetValues(typeof(RefFreeGift.ACTION_TYPE));
-		foreach (RefFreeGift.ACTION_TYPE dataIdx in values)
+		foreach (RefFreeGift.ACTION_TYPE action_type in values)
 		{
-			freegift_manager.Add(dataIdx, new CUserFreegiftManager(dataIdx));
+			freegift_manager.Add(action_type, new CUserFreegiftManager(action_type));
 		}
 	}
 
@@ -279,8 +279,7 @@ public class CUser
 
 	public void update_level(int level)
 	{
-		int value = Math.Min(level, RefLevel.get_max_level());
-		this.level = value;
+		this.level = Math.Min(level, RefLevel.get_max_level());
 	}
 
 	public void update_exp(long add_exp, bool limit = true)
@@ -289,13 +288,11 @@ public class CUser
 		{
 			long exp = Math.Min(this.exp + add_exp, RefLevel.get_max_exp());
 			long accumulated_exp_limit = RefLevel.get_level(this.exp).exp_max + 1;
-			long value = Math.Min(exp, accumulated_exp_limit);
-			this.exp = value;
+			this.exp = Math.Min(exp, accumulated_exp_limit);
 		}
 		else
 		{
-			long exp2 = Math.Min(this.exp + add_exp, RefLevel.get_max_exp());
-			this.exp = exp2;
+			this.exp = Math.Min(this.exp + add_exp, RefLevel.get_max_exp());
 		}
 	}
 
@@ -303,43 +300,37 @@ public class CUser
 	{
 		if (key == "exp")
 		{
-			CItemOptionContainer item_option_container = item_manager.item_option_container;
-			item_option_container.set_option(idx, "exp", (short)add_value);
+			item_manager.item_option_container.set_option(idx, "exp", (short)add_value);
 		}
 		else if (key == "level")
 		{
-			CItemOptionContainer item_option_container2 = item_manager.item_option_container;
-			item_option_container2.set_option(idx, "level", (short)add_value);
+			item_manager.item_option_container.set_option(idx, "level", (short)add_value);
 		}
 	}
 
 	public void update_gold(int add_gold)
 	{
-		int value = (int)Math.Min((long)(int)gold + (long)add_gold, 2147483647L);
-		gold = value;
+		gold = (int)Math.Min((long)(int)gold + add_gold, int.MaxValue);
 	}
 
 	public void update_rune(int add_rune)
 	{
-		int value = (int)Math.Min((long)(int)rune + (long)add_rune, 2147483647L);
-		rune = value;
+		rune = (int)Math.Min((long)(int)rune + add_rune, int.MaxValue);
 	}
 
 	public void update_trophy(int add_trophy)
 	{
-		int value = (int)Math.Min((long)(int)trophy + (long)add_trophy, 2147483647L);
-		trophy = value;
+		trophy = (int)Math.Min((long)(int)trophy + add_trophy, int.MaxValue);
 	}
 
 	public void update_trophy_total(int add_trophy)
 	{
-		int value = (int)Math.Min((long)(int)trophy_total + (long)add_trophy, 2147483647L);
-		trophy_total = value;
+		trophy_total = (int)Math.Min((long)(int)trophy_total + add_trophy, int.MaxValue);
 	}
 
 	public void update_freegift_count(int add_count)
 	{
-		int num = freegift_count = (int)Math.Min((long)freegift_count + (long)add_count, 5L);
+		freegift_count = (int)Math.Min((long)freegift_count + add_count, 5L);
 	}
 
 	public void update_freegift_cooldown_time(long time)
@@ -373,28 +364,28 @@ public class CUser
 
 	public void update_best_score(long score)
 	{
-		long num = Math.Min(score, long.MaxValue);
-		if (is_best_score(num))
+		long clamped_score = Math.Min(score, long.MaxValue);
+		if (is_best_score(clamped_score))
 		{
-			best_score = num;
+			best_score = clamped_score;
 		}
 	}
 
 	public void update_best_homerun(int homerun)
 	{
-		int num = (int)Math.Min((long)homerun, 2147483647L);
-		if (is_best_homerun(num))
+		int clamped_homerun = (int)Math.Min((long)homerun, int.MaxValue);
+		if (is_best_homerun(clamped_homerun))
 		{
-			best_homerun = num;
+			best_homerun = clamped_homerun;
 		}
 	}
 
 	public void update_best_distance(int distance)
 	{
-		int num = (int)Math.Min((long)distance, 2147483647L);
-		if (is_best_distance(num))
+		int clamped_distance = (int)Math.Min((long)distance, int.MaxValue);
+		if (is_best_distance(clamped_distance))
 		{
-			best_distance = num;
+			best_distance = clamped_distance;
 		}
 	}
 
@@ -405,56 +396,56 @@ public class CUser
 			best_combo = combo;
 			return;
 		}
-		int num = (int)Math.Min((long)combo, 2147483647L);
-		if (is_best_combo(num))
+		int clamped_combo = (int)Math.Min((long)combo, int.MaxValue);
+		if (is_best_combo(clamped_combo))
 		{
-			best_combo = num;
+			best_combo = clamped_combo;
 		}
 	}
 
 	public void update_total_score(long add_score)
 	{
-		long num = (total_score = Math.Min(total_score + add_score, long.MaxValue));
+		total_score = Math.Min(total_score + add_score, long.MaxValue);
 	}
 
 	public void update_total_homerun(int add_homerun)
 	{
-		int num = total_homerun = (int)Math.Min((long)total_homerun + (long)add_homerun, 2147483647L);
+		total_homerun = (int)Math.Min((long)total_homerun + add_homerun, int.MaxValue);
 	}
 
 	public void update_total_distance(int add_distance)
 	{
-		int num = total_distance = (int)Math.Min((long)total_distance + (long)add_distance, 2147483647L);
+		total_distance = (int)Math.Min((long)total_distance + add_distance, int.MaxValue);
 	}
 
 	public void update_total_combo(int add_combo)
 	{
-		int num = total_combo = (int)Math.Min((long)total_combo + (long)add_combo, 2147483647L);
+		total_combo = (int)Math.Min((long)total_combo + add_combo, int.MaxValue);
 	}
 
 	public void update_total_perfect(int add_perfect)
 	{
-		int num = total_perfect = (int)Math.Min((long)total_perfect + (long)add_perfect, 2147483647L);
+		total_perfect = (int)Math.Min((long)total_perfect + add_perfect, int.MaxValue);
 	}
 
 	public void update_total_great(int add_great)
 	{
-		int num = total_great = (int)Math.Min((long)total_great + (long)add_great, 2147483647L);
+		total_great = (int)Math.Min((long)total_great + add_great, int.MaxValue);
 	}
 
 	public void update_total_nice(int add_nice)
 	{
-		int num = total_nice = (int)Math.Min((long)total_nice + (long)add_nice, 2147483647L);
+		total_nice = (int)Math.Min((long)total_nice + add_nice, int.MaxValue);
 	}
 
 	public void update_total_hit_magic_ball(int add_hit_magic_ball)
 	{
-		int num = total_hit_magic_ball = (int)Math.Min((long)total_hit_magic_ball + (long)add_hit_magic_ball, 2147483647L);
+		total_hit_magic_ball = (int)Math.Min((long)total_hit_magic_ball + add_hit_magic_ball, int.MaxValue);
 	}
 
 	public void update_total_hit_critical(int add_hit_critical)
 	{
-		int num = total_hit_critical = (int)Math.Min((long)total_hit_critical + (long)add_hit_critical, 2147483647L);
+		total_hit_critical = (int)Math.Min((long)total_hit_critical + add_hit_critical, int.MaxValue);
 	}
 
 	public void update_no_ad(bool flag)
@@ -475,65 +466,65 @@ public class CUser
 
 	public void update_mode_100_ball_best_homerun(int homerun)
 	{
-		int num = (int)Math.Min((long)homerun, 2147483647L);
-		if (is_mode_100_ball_best_homerun(num))
+		int clamped_homerun = (int)Math.Min((long)homerun, int.MaxValue);
+		if (is_mode_100_ball_best_homerun(clamped_homerun))
 		{
-			mode_100_ball_high_score = num;
+			mode_100_ball_high_score = clamped_homerun;
 		}
 	}
 
 	public void update_mode_one_out_high_score(int homerun)
 	{
-		int num = (int)Math.Min((long)homerun, 2147483647L);
-		if (is_mode_one_out_high_score(num))
+		int clamped_homerun = (int)Math.Min((long)homerun, int.MaxValue);
+		if (is_mode_one_out_high_score(clamped_homerun))
 		{
-			mode_one_out_high_score = num;
+			mode_one_out_high_score = clamped_homerun;
 		}
 	}
 
 	public bool is_best_score(long score)
 	{
-		return (best_score >= score) ? false : true;
+		return best_score < score;
 	}
 
 	public bool is_best_homerun(int homerun)
 	{
-		return (best_homerun >= homerun) ? false : true;
+		return best_homerun < homerun;
 	}
 
 	public bool is_best_distance(int distance)
 	{
-		return (best_distance >= distance) ? false : true;
+		return best_distance < distance;
 	}
 
 	public bool is_best_combo(int combo)
 	{
-		return (best_combo >= combo) ? false : true;
+		return best_combo < combo;
 	}
 
 	public bool is_mode_100_ball_best_homerun(int homerun)
 	{
-		return (mode_100_ball_high_score >= homerun) ? false : true;
+		return mode_100_ball_high_score < homerun;
 	}
 
 	public bool is_mode_one_out_high_score(int homerun)
 	{
-		return (mode_one_out_high_score >= homerun) ? false : true;
+		return mode_one_out_high_score < homerun;
 	}
 
 	public bool is_enough_coin(int amount)
 	{
-		return (amount <= gold) ? true : false;
+		return amount <= gold;
 	}
 
 	public bool is_enough_rune(int amount)
 	{
-		return (amount <= rune) ? true : false;
+		return amount <= rune;
 	}
 
 	public bool is_enough_trophy(int amount)
 	{
-		return (amount <= trophy) ? true : false;
+		return amount <= trophy;
 	}
 
 	public override string ToString()
@@ -548,46 +539,46 @@ public class CUser
 		dictionary.Add(key_trophy, (int)trophy);
 		dictionary.Add(key_trophy_total, (int)trophy_total);
 		dictionary.Add(key_freegift_count, freegift_count);
-		dictionary.Add(key_freegift_cooldown_time, freegift_cooldown_time / 10000000);
-		Hashtable dictionary2 = new Hashtable();
-		dictionary2.Clear();
+		dictionary.Add(key_freegift_cooldown_time, freegift_cooldown_time / TimeSpan.TicksPerSecond);
+		Hashtable mount_info = new Hashtable();
+		mount_info.Clear();
 		foreach (KeyValuePair<ITEM_TYPE, int> mount_item in item_manager.mount_items)
 		{
-			dictionary2.Add(mount_item.Key, mount_item.Value);
+			mount_info.Add(mount_item.Key, mount_item.Value);
 		}
-		dictionary.Add(key_user_mount_info, dictionary2);
-		Hashtable dictionary3 = new Hashtable();
-		dictionary3.Clear();
+		dictionary.Add(key_user_mount_info, mount_info);
+		Hashtable inventory = new Hashtable();
+		inventory.Clear();
 		foreach (KeyValuePair<int, short> item in item_manager.inventory.items)
 		{
-			dictionary3.Add(item.Key, item.Value);
+			inventory.Add(item.Key, item.Value);
 		}
-		dictionary.Add(key_user_inventory, dictionary3);
-		Hashtable dictionary4 = new Hashtable();
-		dictionary4.Clear();
-		foreach (KeyValuePair<int, CItemOption> item2 in item_manager.item_option_container.items)
+		dictionary.Add(key_user_inventory, inventory);
+		Hashtable item_container = new Hashtable();
+		item_container.Clear();
+		foreach (KeyValuePair<int, CItemOption> item_option in item_manager.item_option_container.items)
 		{
-			Hashtable dictionary5 = new Hashtable();
-			dictionary5.Clear();
-			if (item2.Value.exp != 0)
+			Hashtable option_values = new Hashtable();
+			option_values.Clear();
+			if (item_option.Value.exp != 0)
 			{
-				dictionary5.Add("exp", item2.Value.exp);
+				option_values.Add("exp", item_option.Value.exp);
 			}
-			if (item2.Value.level != 0)
+			if (item_option.Value.level != 0)
 			{
-				dictionary5.Add("level", item2.Value.level);
+				option_values.Add("level", item_option.Value.level);
 			}
-			dictionary4.Add(item2.Key, dictionary5);
+			item_container.Add(item_option.Key, option_values);
 		}
-		dictionary.Add(key_user_item_container, dictionary4);
+		dictionary.Add(key_user_item_container, item_container);
 		dictionary.Add(key_facebook_invite_user_ids, facebook_data.Invite_user_ids().ToArray());
-		Hashtable dictionary6 = new Hashtable();
-		dictionary6.Clear();
-		foreach (KeyValuePair<string, long> item3 in facebook_data.Item_send_time())
+		Hashtable item_send_time = new Hashtable();
+		item_send_time.Clear();
+		foreach (KeyValuePair<string, long> send_time in facebook_data.Item_send_time())
 		{
-			dictionary6.Add(item3.Key, item3.Value / 10000000);
+			item_send_time.Add(send_time.Key, send_time.Value / TimeSpan.TicksPerSecond);
 		}
-		dictionary.Add(key_facebook_item_send_time, dictionary6);
+		dictionary.Add(key_facebook_item_send_time, item_send_time);
 		dictionary.Add(key_option_camera_working, option_camera_working);
 		dictionary.Add(key_option_sound, option_sound);
 		dictionary.Add(key_option_low_quality, option_low_quality);
@@ -612,13 +603,11 @@ public class CUser
 		dictionary.Add(key_game_noad_video, game_noad_video);
 		dictionary.Add(key_mode_one_out_high_score, mode_one_out_high_score);
 		dictionary.Add(key_mode_100_ball_high_score, mode_100_ball_high_score);
-		foreach (KeyValuePair<RefFreeGift.ACTION_TYPE, CUserFreegiftManager> item4 in freegift_manager)
+		foreach (KeyValuePair<RefFreeGift.ACTION_TYPE, CUserFreegiftManager> freegift in freegift_manager)
 		{
-			item4.Value.save(dictionary);
+			freegift.Value.save(dictionary);
 		}
-		string result = XUtil.MiniJSON.jsonEncode(dictionary);
-
-		return result;
+		return XUtil.MiniJSON.jsonEncode(dictionary);
 	}
 
 	public byte[] ToBytes()
@@ -640,8 +629,8 @@ public class CUser
 	public void update_from_json_string(string json_data)
 	{
 		Hashtable hashtable = (Hashtable)MiniJSON.jsonDecode(json_data);
-		int num = int.Parse(hashtable[key_version].ToString());
-		if (num < DATA_VERSION && DATA_VERSION == 9)
+		int version = int.Parse(hashtable[key_version].ToString());
+		if (version < DATA_VERSION && DATA_VERSION == 9)
 		{
 			if (hashtable.ContainsKey(key_best_score))
 			{
@@ -670,7 +659,7 @@ public class CUser
 		}
 		try
 		{
-			switch (num)
+			switch (version)
 			{
 			case 1:
 				load_version_1(hashtable);
@@ -713,34 +702,34 @@ public class CUser
 		exp = long.Parse(data[key_exp].ToString());
 		gold = int.Parse(data[key_gold].ToString());
 		freegift_count = int.Parse(data[key_freegift_count].ToString());
-		freegift_cooldown_time = long.Parse(data[key_freegift_cooldown_time].ToString()) * 10000000L;
-		Hashtable hashtable = (Hashtable)data[key_user_mount_info];
-		if (hashtable.ContainsKey("CHAR"))
+		freegift_cooldown_time = long.Parse(data[key_freegift_cooldown_time].ToString()) * TimeSpan.TicksPerSecond;
+		Hashtable mount_info = (Hashtable)data[key_user_mount_info];
+		if (mount_info.ContainsKey("CHAR"))
 		{
-			item_manager.mount_items[ITEM_TYPE.CHAR] = int.Parse(CTableManager.get_data(hashtable, "CHAR").ToString());
+			item_manager.mount_items[ITEM_TYPE.CHAR] = int.Parse(CTableManager.get_data(mount_info, "CHAR").ToString());
 		}
-		if (hashtable.ContainsKey("BAT"))
+		if (mount_info.ContainsKey("BAT"))
 		{
-			item_manager.mount_items[ITEM_TYPE.BAT] = int.Parse(CTableManager.get_data(hashtable, "BAT").ToString());
+			item_manager.mount_items[ITEM_TYPE.BAT] = int.Parse(CTableManager.get_data(mount_info, "BAT").ToString());
 		}
-		Hashtable hashtable2 = (Hashtable)data[key_user_inventory];
-		foreach (DictionaryEntry item in hashtable2)
+		Hashtable inventory = (Hashtable)data[key_user_inventory];
+		foreach (DictionaryEntry item in inventory)
 		{
 			int key = int.Parse(item.Key.ToString());
 			short value = short.Parse(item.Value.ToString());
 			item_manager.inventory.items[key] = value;
 		}
-		ArrayList arrayList = (ArrayList)data[key_facebook_invite_user_ids];
-		foreach (string item2 in arrayList)
+		ArrayList invite_user_ids = (ArrayList)data[key_facebook_invite_user_ids];
+		foreach (string invite_user_id in invite_user_ids)
 		{
-			facebook_data.add_invite_user(item2);
+			facebook_data.add_invite_user(invite_user_id);
 		}
-		Hashtable hashtable3 = (Hashtable)data[key_facebook_item_send_time];
-		foreach (DictionaryEntry item3 in hashtable3)
+		Hashtable item_send_time = (Hashtable)data[key_facebook_item_send_time];
+		foreach (DictionaryEntry entry in item_send_time)
 		{
-			string key2 = item3.Key.ToString();
-			long advance_time = long.Parse(item3.Value.ToString()) * 10000000;
-			facebook_data.set_send_time(key2, advance_time);
+			string user_id = entry.Key.ToString();
+			long send_time = long.Parse(entry.Value.ToString()) * TimeSpan.TicksPerSecond;
+			facebook_data.set_send_time(user_id, send_time);
 		}
 		option_camera_working = bool.Parse(data[key_option_camera_working].ToString());
 		option_sound = bool.Parse(data[key_option_sound].ToString());
@@ -790,21 +779,21 @@ public class CUser
 	private void load_version_6(Hashtable data)
 	{
 		load_version_5(data);
-		Hashtable hashtable = (Hashtable)data[key_user_item_container];
-		foreach (DictionaryEntry item in hashtable)
+		Hashtable item_container = (Hashtable)data[key_user_item_container];
+		foreach (DictionaryEntry item in item_container)
 		{
 			int key = int.Parse(item.Key.ToString());
-			CItemOption cItemOption = new CItemOption();
-			Hashtable hashtable2 = (Hashtable)item.Value;
-			if (hashtable2.Contains("exp"))
+			CItemOption item_option = new CItemOption();
+			Hashtable option_values = (Hashtable)item.Value;
+			if (option_values.Contains("exp"))
 			{
-				cItemOption.exp = short.Parse(hashtable2["exp"].ToString());
+				item_option.exp = short.Parse(option_values["exp"].ToString());
 			}
-			if (hashtable2.Contains("level"))
+			if (option_values.Contains("level"))
 			{
-				cItemOption.level = short.Parse(hashtable2["level"].ToString());
+				item_option.level = short.Parse(option_values["level"].ToString());
 			}
-			item_manager.item_option_container.items[key] = cItemOption;
+			item_manager.item_option_container.items[key] = item_option;
 		}
 	}
 
@@ -819,10 +808,10 @@ public class CUser
 	{
 		freegift_manager.Clear();
 		Array values = Enum.GetValues(typeof(RefFreeGift.ACTION_TYPE));
-		foreach (RefFreeGift.ACTION_TYPE dataIdx in values)
+		foreach (RefFreeGift.ACTION_TYPE action_type in values)
 		{
-			freegift_manager.Add(dataIdx, new CUserFreegiftManager(dataIdx));
-			freegift_manager[dataIdx].load(data);
+			freegift_manager.Add(action_type, new CUserFreegiftManager(action_type));
+			freegift_manager[action_type].load(data);
 		}
 	}
 

@@ -44,15 +44,15 @@ public class CUserFacebookData
 		}
 	}
 
-	public void set_send_time(string user_id, long current_time)
+	public void set_send_time(string user_id, long send_time)
 	{
 		if (!item_send_time.ContainsKey(user_id))
 		{
-			item_send_time.Add(user_id, current_time);
+			item_send_time.Add(user_id, send_time);
 		}
 		else
 		{
-			item_send_time[user_id] = current_time;
+			item_send_time[user_id] = send_time;
 		}
 	}
 

@@ -32,8 +32,7 @@ public class CUserFreegiftManager
 	/// <returns>The cooltime.</returns>
 	public int get_cooltime()
 	{
-		RefFreeGift refFreeGift = RefFreeGift.find (action_type, click_count);
-		int cooltime = refFreeGift.cooldown_time;
+		int cooltime = RefFreeGift.find (action_type, click_count).cooldown_time;
 		
 		Debug.LogFormat("cooltime {0}", cooltime);
 		return cooltime;
@@ -83,7 +82,7 @@ public class CUserFreegiftManager
 	{
 		Hashtable save_user_info = new Hashtable();
 		save_user_info.Add(key_click_count, click_count);
-		save_user_info.Add(key_next_time, next_time / 10000000);	//ticks은 10000000으로 나눈 값을 columet에 저장해야 함.
+		save_user_info.Add(key_next_time, next_time / TimeSpan.TicksPerSecond);	//ticks은 10000000으로 나눈 값을 columet에 저장해야 함.
 
 		table.Add(key_action_type, save_user_info);
 	}
@@ -105,7 +104,7 @@ public class CUserFreegiftManager
 			
 			if (freegift_info.ContainsKey(key_next_time))
 			{
-				next_time = long.Parse(freegift_info[key_next_time].ToString()) * 10000000;
+				next_time = long.Parse(freegift_info[key_next_time].ToString()) * TimeSpan.TicksPerSecond;
 			}
 		}
 	}
