@@ -92,7 +92,7 @@ public class CAchievementManager : CSingletonMonobehaviour<CAchievementManager>
                     continue;
                 }
 
-                if ((int)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.distance < CSingletonMonobehaviour<CTableManager>.Instance.achievement[i].condition)
+                if (CSingletonMonobehaviour<CPlayManager>.Instance.play_record.distance < CSingletonMonobehaviour<CTableManager>.Instance.achievement[i].condition)
                 {
                     break;
                 }
@@ -115,7 +115,7 @@ public class CAchievementManager : CSingletonMonobehaviour<CAchievementManager>
                     continue;
                 }
 
-                if ((int)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.best_combo < CSingletonMonobehaviour<CTableManager>.Instance.achievement[i].condition)
+                if (CSingletonMonobehaviour<CPlayManager>.Instance.play_record.best_combo < CSingletonMonobehaviour<CTableManager>.Instance.achievement[i].condition)
                 {
                     break;
                 }
@@ -129,7 +129,7 @@ public class CAchievementManager : CSingletonMonobehaviour<CAchievementManager>
 
     public static IEnumerator send_total_homerun()
     {
-        int total_homerun = CSingleton<CUserManager>.Instance.owner.total_homerun + (int)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.homerun;
+        int total_homerun = CSingleton<CUserManager>.Instance.owner.total_homerun + CSingletonMonobehaviour<CPlayManager>.Instance.play_record.homerun;
         for (int i = 0, i_max = CSingletonMonobehaviour<CTableManager>.Instance.achievement.Count; i < i_max; ++i)
         {
             if (CSingletonMonobehaviour<CTableManager>.Instance.achievement[i].achievement_type == ACHIEVEMENT_TYPE.TOTAL_HOMERUN)
@@ -152,7 +152,7 @@ public class CAchievementManager : CSingletonMonobehaviour<CAchievementManager>
 
     public static IEnumerator send_total_distance()
     {
-        int total_distance = CSingleton<CUserManager>.Instance.owner.total_distance + (int)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.distance;
+        int total_distance = CSingleton<CUserManager>.Instance.owner.total_distance + CSingletonMonobehaviour<CPlayManager>.Instance.play_record.distance;
         for (int i = 0, i_max = CSingletonMonobehaviour<CTableManager>.Instance.achievement.Count; i < i_max; ++i)
         {
             if (CSingletonMonobehaviour<CTableManager>.Instance.achievement[i].achievement_type == ACHIEVEMENT_TYPE.TOTAL_DISTANCE)

@@ -55,19 +55,19 @@ public class CHitState : MonoBehaviour, IPlayState
 		
 		if (! CSingletonMonobehaviour<CPlayManager>.Instance.is_foul(horizon_angle))
 		{
-			HIT_RESULT_TYPE hrt = trajectory_line.get_hit_result_type(velocity, CSingletonMonobehaviour<CPlayManager>.Instance.current_ball.transform.position);
+			HIT_RESULT_TYPE hit_result = trajectory_line.get_hit_result_type(velocity, CSingletonMonobehaviour<CPlayManager>.Instance.current_ball.transform.position);
 			
-			if (hrt == HIT_RESULT_TYPE.HOMERUN)
+			if (hit_result == HIT_RESULT_TYPE.HOMERUN)
 			{
 				homerun = true;
 			}
-			else if (hrt == HIT_RESULT_TYPE.HOMERUN_INNER)
+			else if (hit_result == HIT_RESULT_TYPE.HOMERUN_INNER)
 			{
 				homerun = true;
 				
 				flying_distance = System.Math.Min(trajectory_line.collision_distance, System.Int32.MaxValue);
 			}
-			else if (hrt == HIT_RESULT_TYPE.COLLIDE_ON_FENSE)
+			else if (hit_result == HIT_RESULT_TYPE.COLLIDE_ON_FENSE)
 			{
 				flying_distance = System.Math.Min(trajectory_line.collision_distance, System.Int32.MaxValue);
 			}
@@ -97,7 +97,7 @@ public class CHitState : MonoBehaviour, IPlayState
 		if (CSingleton<CUserManager>.Instance.owner.best_distance < flying_distance)
 		{
 			// 현재 게임의 기록에 갱신이 되었을 때만
-			if ((int)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.distance < flying_distance)
+			if (CSingletonMonobehaviour<CPlayManager>.Instance.play_record.distance < flying_distance)
 			{
 				new_longest = true;
 			}
@@ -271,12 +271,12 @@ public class CHitState : MonoBehaviour, IPlayState
 			if (CSingletonMonobehaviour<CPlayManager>.Instance.play_type == CPlayManager.PLAY_TYPE.NORMAL)
 			{
 			    CSingletonMonobehaviour<CUIManager>.Instance
-					.get_component<CGameTop>().update_homerun_count((int)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.pitch_count - 1, CGameTopCountHomerun.MARK_TYPE.HOMERUN);
+					.get_component<CGameTop>().update_homerun_count(CSingletonMonobehaviour<CPlayManager>.Instance.play_record.pitch_count - 1, CGameTopCountHomerun.MARK_TYPE.HOMERUN);
 			}
 			else
 			{
 				CSingletonMonobehaviour<CUIManager>.Instance
-			    	.get_component<CGameTop>().update_bonus_count((int)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.bonus_pitch_count - 1, CGameTopCountHomerun.MARK_TYPE.HOMERUN);
+			    	.get_component<CGameTop>().update_bonus_count(CSingletonMonobehaviour<CPlayManager>.Instance.play_record.bonus_pitch_count - 1, CGameTopCountHomerun.MARK_TYPE.HOMERUN);
 			}
 
 			CSingletonMonobehaviour<CPlayManager>.Instance.record_homerun(1);
@@ -311,7 +311,7 @@ public class CHitState : MonoBehaviour, IPlayState
 				if (CSingletonMonobehaviour<CPlayManager>.Instance.play_type == CPlayManager.PLAY_TYPE.NORMAL)
 				{
 			    	CSingletonMonobehaviour<CUIManager>.Instance
-						.get_component<CGameTop>().update_homerun_count((int)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.pitch_count - 1, CGameTopCountHomerun.MARK_TYPE.FOUL);
+						.get_component<CGameTop>().update_homerun_count(CSingletonMonobehaviour<CPlayManager>.Instance.play_record.pitch_count - 1, CGameTopCountHomerun.MARK_TYPE.FOUL);
 					
 					if (CSingletonMonobehaviour<CPlayManager>.Instance.play_record.strike_count < 2)
 					{
@@ -319,13 +319,13 @@ public class CHitState : MonoBehaviour, IPlayState
 						
 						CSingletonMonobehaviour<CUIManager>.Instance
 							.get_component<CGameTop>()
-							.update_mode_one_out_count((int)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.strike_count - 1, CGameTopCountStrike.MARK_TYPE.STRIKE);
+							.update_mode_one_out_count(CSingletonMonobehaviour<CPlayManager>.Instance.play_record.strike_count - 1, CGameTopCountStrike.MARK_TYPE.STRIKE);
 					}
 				}
 				else
 				{
 			    	CSingletonMonobehaviour<CUIManager>.Instance
-						.get_component<CGameTop>().update_bonus_count((int)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.bonus_pitch_count - 1, CGameTopCountHomerun.MARK_TYPE.FOUL);
+						.get_component<CGameTop>().update_bonus_count(CSingletonMonobehaviour<CPlayManager>.Instance.play_record.bonus_pitch_count - 1, CGameTopCountHomerun.MARK_TYPE.FOUL);
 				}
 			}
 			else
@@ -342,12 +342,12 @@ public class CHitState : MonoBehaviour, IPlayState
 				if (CSingletonMonobehaviour<CPlayManager>.Instance.play_type == CPlayManager.PLAY_TYPE.NORMAL)
 				{
 			    	CSingletonMonobehaviour<CUIManager>.Instance
-						.get_component<CGameTop>().update_homerun_count((int)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.pitch_count - 1, CGameTopCountHomerun.MARK_TYPE.HIT);
+						.get_component<CGameTop>().update_homerun_count(CSingletonMonobehaviour<CPlayManager>.Instance.play_record.pitch_count - 1, CGameTopCountHomerun.MARK_TYPE.HIT);
 				}
 				else
 				{
 			    	CSingletonMonobehaviour<CUIManager>.Instance
-						.get_component<CGameTop>().update_bonus_count((int)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.bonus_pitch_count - 1, CGameTopCountHomerun.MARK_TYPE.HIT);
+						.get_component<CGameTop>().update_bonus_count(CSingletonMonobehaviour<CPlayManager>.Instance.play_record.bonus_pitch_count - 1, CGameTopCountHomerun.MARK_TYPE.HIT);
 				}
 
 			}

@@ -8,14 +8,14 @@ public class CStrikeState : MonoBehaviour, IPlayState {
 
 		if(CSingletonMonobehaviour<CPlayManager>.Instance.play_type == CPlayManager.PLAY_TYPE.STANDARD)
 		{
-			CSingletonMonobehaviour<CUIManager>.Instance.get_component<CGameTop>().update_homerun_count((int)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.pitch_count - 1, CGameTopCountHomerun.MARK_TYPE.STRIKE);
+			CSingletonMonobehaviour<CUIManager>.Instance.get_component<CGameTop>().update_homerun_count(CSingletonMonobehaviour<CPlayManager>.Instance.play_record.pitch_count - 1, CGameTopCountHomerun.MARK_TYPE.STRIKE);
 			
 			CSingletonMonobehaviour<CPlayManager>.Instance.play_record.update_strike_count(1);
-			CSingletonMonobehaviour<CUIManager>.Instance.get_component<CGameTop>().update_mode_one_out_count((int)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.strike_count - 1, CGameTopCountStrike.MARK_TYPE.STRIKE);
+			CSingletonMonobehaviour<CUIManager>.Instance.get_component<CGameTop>().update_mode_one_out_count(CSingletonMonobehaviour<CPlayManager>.Instance.play_record.strike_count - 1, CGameTopCountStrike.MARK_TYPE.STRIKE);
 		}
 		else
 		{
-			CSingletonMonobehaviour<CUIManager>.Instance.get_component<CGameTop>().update_bonus_count((int)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.bonus_pitch_count - 1, CGameTopCountHomerun.MARK_TYPE.STRIKE);
+			CSingletonMonobehaviour<CUIManager>.Instance.get_component<CGameTop>().update_bonus_count(CSingletonMonobehaviour<CPlayManager>.Instance.play_record.bonus_pitch_count - 1, CGameTopCountHomerun.MARK_TYPE.STRIKE);
 		}
 
 		CSingletonMonobehaviour<CUIManager>.Instance.get_component<CGame>().text_effect.hide_homerun_distance();

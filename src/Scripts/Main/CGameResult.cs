@@ -225,7 +225,7 @@ public class  CGameResult : MonoBehaviour
 			longest.text = CSingletonMonobehaviour<CPlayManager>.Instance.play_record.distance.ToString("N0");
 			longest_new.gameObject.SetActive(CSingletonMonobehaviour<CPlayManager>.Instance.play_record.new_distance);
 
-			int get_trophy = RefSingleplayReward.get_trophy_amount(CSingletonMonobehaviour<CPlayManager>.Instance.mode, (int)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.homerun);
+			int get_trophy = RefSingleplayReward.get_trophy_amount(CSingletonMonobehaviour<CPlayManager>.Instance.mode, CSingletonMonobehaviour<CPlayManager>.Instance.play_record.homerun);
 
 			trophy_point.text = get_trophy.ToString();
 
@@ -283,8 +283,8 @@ public class  CGameResult : MonoBehaviour
 		int gain_gold_homerun = 0;
 		int gain_gold_perfect = 0;
 
-		gain_gold_homerun = (int)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.homerun * RefLevel.get_level(CSingleton<CUserManager>.Instance.owner.exp).homerun_reward;
-		gain_gold_perfect = (int)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.hit_perfect_count * RefLevel.get_level(CSingleton<CUserManager>.Instance.owner.exp).perfect_reward;
+		gain_gold_homerun = CSingletonMonobehaviour<CPlayManager>.Instance.play_record.homerun * RefLevel.get_level(CSingleton<CUserManager>.Instance.owner.exp).homerun_reward;
+		gain_gold_perfect = CSingletonMonobehaviour<CPlayManager>.Instance.play_record.hit_perfect_count * RefLevel.get_level(CSingleton<CUserManager>.Instance.owner.exp).perfect_reward;
 
 		if (CSingletonMonobehaviour<CPlayManager>.Instance.mode == CPlayManager.GAME_MODE.SPEED)
 		{
@@ -548,7 +548,7 @@ public class  CGameResult : MonoBehaviour
 
 		if (CSingletonMonobehaviour<CPlayManager>.Instance.type == CPlayManager.GAME_TYPE.SINGLE_PLAY)
 		{
-			int update_amount = RefSingleplayReward.get_trophy_amount(CSingletonMonobehaviour<CPlayManager>.Instance.mode, (int)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.homerun) * 2;
+			int update_amount = RefSingleplayReward.get_trophy_amount(CSingletonMonobehaviour<CPlayManager>.Instance.mode, CSingletonMonobehaviour<CPlayManager>.Instance.play_record.homerun) * 2;
 			
 			CSingleton<CUserManager>.Instance.owner.update_trophy(update_amount);
 			CSingleton<CUserManager>.Instance.owner.update_trophy_total(update_amount);
@@ -556,8 +556,8 @@ public class  CGameResult : MonoBehaviour
 			string save_body = CSingleton<CUserManager>.Instance.owner.ToString();
 			CSingleton<CSaveFileManager>.Instance.save(save_body);
 
-			int from_value = RefSingleplayReward.get_trophy_amount(CSingletonMonobehaviour<CPlayManager>.Instance.mode, (int)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.homerun);
-			int to_value   = RefSingleplayReward.get_trophy_amount(CSingletonMonobehaviour<CPlayManager>.Instance.mode, (int)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.homerun) * 3;
+			int from_value = RefSingleplayReward.get_trophy_amount(CSingletonMonobehaviour<CPlayManager>.Instance.mode, CSingletonMonobehaviour<CPlayManager>.Instance.play_record.homerun);
+			int to_value   = RefSingleplayReward.get_trophy_amount(CSingletonMonobehaviour<CPlayManager>.Instance.mode, CSingletonMonobehaviour<CPlayManager>.Instance.play_record.homerun) * 3;
 
 			StopAllCoroutines();
 			StartCoroutine(routine_label_count(trophy_point, from_value, to_value, 1.0f));

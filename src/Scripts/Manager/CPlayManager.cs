@@ -445,13 +445,13 @@ public class CPlayManager : CSingletonMonobehaviour<CPlayManager>
 		}
 		if (next_state == PLAY_STATE.READY || next_state == PLAY_STATE.STRIKE || next_state == PLAY_STATE.GAMEOVER)
 		{
-			byte pitch_count = (byte)( int ) CSingletonMonobehaviour<CPlayManager>.Instance.play_record.pitch_count;
-			byte homerun = (byte)( int ) CSingletonMonobehaviour<CPlayManager>.Instance.play_record.homerun;
-			byte hit_perfect_count = (byte)(int)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.hit_perfect_count;
-			byte hit_great_count = (byte)(int)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.hit_great_count;
-			byte hit_nice_count = (byte)(int)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.hit_nice_count;
-			CPhotonNetworkPlayer main = PhotonNetwork.player.TagObject as CPhotonNetworkPlayer;
-			main.PunRPC_user_playdata( pitch_count, homerun, hit_perfect_count, hit_great_count, hit_nice_count );
+			byte pitch_count = (byte)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.pitch_count;
+			byte homerun = (byte)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.homerun;
+			byte hit_perfect_count = (byte)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.hit_perfect_count;
+			byte hit_great_count = (byte)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.hit_great_count;
+			byte hit_nice_count = (byte)CSingletonMonobehaviour<CPlayManager>.Instance.play_record.hit_nice_count;
+			CPhotonNetworkPlayer mine = PhotonNetwork.player.TagObject as CPhotonNetworkPlayer;
+			mine.PunRPC_user_playdata( pitch_count, homerun, hit_perfect_count, hit_great_count, hit_nice_count );
 		}
 	}
 
@@ -460,11 +460,11 @@ public class CPlayManager : CSingletonMonobehaviour<CPlayManager>
 		int item_exp = 0;
 		if (CSingletonMonobehaviour<CPlayManager>.Instance.mode == CPlayManager.GAME_MODE.SPEED)
 		{
-			item_exp = (int)((int)play_record.homerun * 0.2f);
+			item_exp = (int)(play_record.homerun * 0.2f);
 		}
 		else
 		{
-			item_exp = (int)play_record.homerun;
+			item_exp = play_record.homerun;
 		}
 
 		return item_exp;
@@ -472,7 +472,7 @@ public class CPlayManager : CSingletonMonobehaviour<CPlayManager>
 
 	private int calculate_exp()
 	{
-		int character_exp = (int)((long)play_record.score * 0.02f);
+		int character_exp = (int)(play_record.score * 0.02f);
 		if (CSingletonMonobehaviour<CPlayManager>.Instance.mode == CPlayManager.GAME_MODE.SPEED)
 		{
 			character_exp = (int)(character_exp * 0.2f);
@@ -491,8 +491,8 @@ public class CPlayManager : CSingletonMonobehaviour<CPlayManager>
 		int gold = 0;
 		int homerun_gold = 0;
 		int perfect_gold = 0;
-		homerun_gold = (int)play_record.homerun * RefLevel.get_level((long)CSingleton<CUserManager>.Instance.owner.exp).homerun_reward;
-		perfect_gold = (int)play_record.hit_perfect_count * RefLevel.get_level((long)CSingleton<CUserManager>.Instance.owner.exp).perfect_reward;
+		homerun_gold = play_record.homerun * RefLevel.get_level((long)CSingleton<CUserManager>.Instance.owner.exp).homerun_reward;
+		perfect_gold = play_record.hit_perfect_count * RefLevel.get_level((long)CSingleton<CUserManager>.Instance.owner.exp).perfect_reward;
 		if (CSingletonMonobehaviour<CPlayManager>.Instance.mode == CPlayManager.GAME_MODE.SPEED)
 		{
 			homerun_gold = (int)(homerun_gold * 0.2f);
@@ -613,12 +613,12 @@ public class CPlayManager : CSingletonMonobehaviour<CPlayManager>
 
 	public bool is_over_pitchingcount()
     {
-        return (int)play_record.pitch_count >= max_pitching_count;
+        return play_record.pitch_count >= max_pitching_count;
     }
 
 	public bool is_over_bonus_pitchingcount()
 	{
-		return (int)play_record.bonus_pitch_count >= (int)max_bonus_pitching_count;
+		return play_record.bonus_pitch_count >= max_bonus_pitching_count;
 	}
 
 	public bool is_critical()
@@ -662,7 +662,7 @@ public class CPlayManager : CSingletonMonobehaviour<CPlayManager>
 
 	public int get_combo_plus_value()
 	{
-		int _combo_count = (is_combo() == true) ? (int)play_record.combo : 0;
+		int _combo_count = (is_combo() == true) ? play_record.combo : 0;
 		return (_combo_count < 100) ? _combo_count : 100;
     }
 
@@ -941,10 +941,10 @@ public class CPlayManager : CSingletonMonobehaviour<CPlayManager>
         }
         else
         {
-            CPhotonNetworkPlayer main = PhotonNetwork.player.TagObject as CPhotonNetworkPlayer;
-			if ( main != null)
+            CPhotonNetworkPlayer mine = PhotonNetwork.player.TagObject as CPhotonNetworkPlayer;
+			if ( mine != null)
 			{
-				main.PunRPC_user_change_state(CPhotonNetworkPlayer.NETWORK_PLAYER_STATE.GAMEOVER);
+				mine.PunRPC_user_change_state(CPhotonNetworkPlayer.NETWORK_PLAYER_STATE.GAMEOVER);
 			}
 			
             CSingletonMonobehaviour<CUIManager>.Instance.get_component<CGame>().pvp.set_visible_wait(true);
@@ -994,12 +994,12 @@ public class CPlayManager : CSingletonMonobehaviour<CPlayManager>
 		CSingleton<CUserManager>.Instance.owner.update_item_option(mount_bat_idx, "exp", item_exp);
 		if (CSingletonMonobehaviour<CPlayManager>.Instance.mode == GAME_MODE.CLASSIC)
 		{
-			CSingleton<CUserManager>.Instance.owner.update_best_score((long)play_record.score);
-			CSingleton<CUserManager>.Instance.owner.update_best_homerun((int)play_record.homerun);
-			CSingleton<CUserManager>.Instance.owner.update_best_distance((int)play_record.distance);
-			CSingleton<CUserManager>.Instance.owner.update_best_combo((int)play_record.best_combo, false);
-			CSingleton<CUserManager>.Instance.owner.update_total_score((long)play_record.score);
-			CSingletonMonobehaviour<CLocalEventDailyMissionManager>.Instance.daily_mission_data.Classic_mode_homerun = (int)play_record.homerun;
+			CSingleton<CUserManager>.Instance.owner.update_best_score(play_record.score);
+			CSingleton<CUserManager>.Instance.owner.update_best_homerun(play_record.homerun);
+			CSingleton<CUserManager>.Instance.owner.update_best_distance(play_record.distance);
+			CSingleton<CUserManager>.Instance.owner.update_best_combo(play_record.best_combo, false);
+			CSingleton<CUserManager>.Instance.owner.update_total_score(play_record.score);
+			CSingletonMonobehaviour<CLocalEventDailyMissionManager>.Instance.daily_mission_data.Classic_mode_homerun = play_record.homerun;
 			if ( type == GAME_TYPE.SINGLE_PLAY )
 			{
 				if ( CSingletonMonobehaviour<CApiUser>.Instance.is_connected() == true && CSingletonMonobehaviour<CApiUser>.Instance.flag_number != 0 )
@@ -1007,19 +1007,19 @@ public class CPlayManager : CSingletonMonobehaviour<CPlayManager>
 					RequestParam_SingleplayResult param = new RequestParam_SingleplayResult()
 					{
 						mode = SINGLEPLAY_SERVER_GAME_MODE.CLASSIC,
-						score = (long)play_record.score,
+						score = play_record.score,
 					};
 					CApiRequest request = CHKRequestMaker.save_singleplay_score(param, (long score) =>
 					{
 
 					});
 					CSingletonMonobehaviour<CMirotraApiManager>.Instance.send(request, false);
-					int _trophy = RefSingleplayReward.get_trophy_amount(mode, (int)play_record.homerun);
+					int _trophy = RefSingleplayReward.get_trophy_amount(mode, play_record.homerun);
 					CSingleton<CUserManager>.Instance.owner.update_trophy(_trophy);
 					CSingleton<CUserManager>.Instance.owner.update_trophy_total(_trophy);
 				}
 
-				CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.SINGLE_CLASSIC, (long)play_record.score);
+				CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.SINGLE_CLASSIC, play_record.score);
 			}
 			else
 			if ( type == GAME_TYPE.MULTI_PLAY )
@@ -1042,11 +1042,11 @@ public class CPlayManager : CSingletonMonobehaviour<CPlayManager>
 		else
 		if (CSingletonMonobehaviour<CPlayManager>.Instance.mode == GAME_MODE.ONE_OUT)
 		{
-			CSingleton<CUserManager>.Instance.owner.update_best_homerun((int)play_record.homerun);
-			CSingleton<CUserManager>.Instance.owner.update_best_distance((int)play_record.distance);
-			CSingleton<CUserManager>.Instance.owner.update_best_combo((int)play_record.best_combo, false);
-			CSingleton<CUserManager>.Instance.owner.update_mode_one_out_high_score( (int)play_record.homerun );
-			CSingletonMonobehaviour<CLocalEventDailyMissionManager>.Instance.daily_mission_data.One_out_mode_homerun = (int)play_record.homerun;
+			CSingleton<CUserManager>.Instance.owner.update_best_homerun(play_record.homerun);
+			CSingleton<CUserManager>.Instance.owner.update_best_distance(play_record.distance);
+			CSingleton<CUserManager>.Instance.owner.update_best_combo(play_record.best_combo, false);
+			CSingleton<CUserManager>.Instance.owner.update_mode_one_out_high_score( play_record.homerun );
+			CSingletonMonobehaviour<CLocalEventDailyMissionManager>.Instance.daily_mission_data.One_out_mode_homerun = play_record.homerun;
 
 			if (type == GAME_TYPE.SINGLE_PLAY)
 			{
@@ -1055,27 +1055,27 @@ public class CPlayManager : CSingletonMonobehaviour<CPlayManager>
 					RequestParam_SingleplayResult param = new RequestParam_SingleplayResult()
 					{
 						mode = SINGLEPLAY_SERVER_GAME_MODE.ONEOUT,
-						score = (int)play_record.homerun,
+						score = play_record.homerun,
 					};
 					CApiRequest request = CHKRequestMaker.save_singleplay_score(param, (long score) =>
 					{
 
 					});
 					CSingletonMonobehaviour<CMirotraApiManager>.Instance.send(request, false);
-					int _trophy = RefSingleplayReward.get_trophy_amount(mode, (int)play_record.homerun);
+					int _trophy = RefSingleplayReward.get_trophy_amount(mode, play_record.homerun);
 					CSingleton<CUserManager>.Instance.owner.update_trophy(_trophy);
 					CSingleton<CUserManager>.Instance.owner.update_trophy_total(_trophy);
 				}
-				CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.SINGLE_ONEOUT, (long)(int)play_record.homerun);
+				CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.SINGLE_ONEOUT, play_record.homerun);
 			}
 		}
 		else if ( CSingletonMonobehaviour<CPlayManager>.Instance.mode == GAME_MODE.SPEED)
 		{
-			CSingleton<CUserManager>.Instance.owner.update_best_homerun((int)play_record.homerun);
-			CSingleton<CUserManager>.Instance.owner.update_best_distance((int)play_record.distance);
-			CSingleton<CUserManager>.Instance.owner.update_best_combo((int)play_record.best_combo, false);
-			CSingleton<CUserManager>.Instance.owner.update_mode_100_ball_best_homerun((int)play_record.homerun);
-			CSingletonMonobehaviour<CLocalEventDailyMissionManager>.Instance.daily_mission_data.Speed_mode_homerun = (int)play_record.homerun;
+			CSingleton<CUserManager>.Instance.owner.update_best_homerun(play_record.homerun);
+			CSingleton<CUserManager>.Instance.owner.update_best_distance(play_record.distance);
+			CSingleton<CUserManager>.Instance.owner.update_best_combo(play_record.best_combo, false);
+			CSingleton<CUserManager>.Instance.owner.update_mode_100_ball_best_homerun(play_record.homerun);
+			CSingletonMonobehaviour<CLocalEventDailyMissionManager>.Instance.daily_mission_data.Speed_mode_homerun = play_record.homerun;
 
 			if (type == GAME_TYPE.SINGLE_PLAY)
 			{
@@ -1084,18 +1084,18 @@ public class CPlayManager : CSingletonMonobehaviour<CPlayManager>
 					RequestParam_SingleplayResult param = new RequestParam_SingleplayResult()
 					{
 						mode = SINGLEPLAY_SERVER_GAME_MODE.SPEED,
-						score = (int)play_record.homerun,
+						score = play_record.homerun,
 					};
 					CApiRequest request = CHKRequestMaker.save_singleplay_score(param, (long score) =>
 					{
 						
 					});
 					CSingletonMonobehaviour<CMirotraApiManager>.Instance.send(request, false);
-					int _trophy = RefSingleplayReward.get_trophy_amount(mode, (int)play_record.homerun);
+					int _trophy = RefSingleplayReward.get_trophy_amount(mode, play_record.homerun);
 					CSingleton<CUserManager>.Instance.owner.update_trophy(_trophy);
 					CSingleton<CUserManager>.Instance.owner.update_trophy_total(_trophy);
 				}
-				CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.SINGLE_100BALL, (long)(int)play_record.homerun);
+				CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.SINGLE_100BALL, play_record.homerun);
 			}
 			else
 			if (type == GAME_TYPE.MULTI_PLAY)
@@ -1115,37 +1115,37 @@ public class CPlayManager : CSingletonMonobehaviour<CPlayManager>
 				CSingletonMonobehaviour<CUIManager>.Instance.get_component<CGame>().pvp.set_visible_wait(false);
             }
         }
-		CSingleton<CUserManager>.Instance.owner.update_total_homerun((int)play_record.homerun);
-        CSingleton<CUserManager>.Instance.owner.update_total_distance((int)play_record.distance);
-        CSingleton<CUserManager>.Instance.owner.update_total_combo((int)play_record.best_combo);
-		CSingleton<CUserManager>.Instance.owner.update_total_perfect((int)play_record.hit_perfect_count);
-		CSingleton<CUserManager>.Instance.owner.update_total_great((int)play_record.hit_great_count);
-		CSingleton<CUserManager>.Instance.owner.update_total_nice((int)play_record.hit_nice_count);
-		CSingleton<CUserManager>.Instance.owner.update_total_hit_magic_ball((int)play_record.hit_magic_count);
-		CSingleton<CUserManager>.Instance.owner.update_total_hit_critical((int)play_record.hit_critical_count);
+		CSingleton<CUserManager>.Instance.owner.update_total_homerun(play_record.homerun);
+        CSingleton<CUserManager>.Instance.owner.update_total_distance(play_record.distance);
+        CSingleton<CUserManager>.Instance.owner.update_total_combo(play_record.best_combo);
+		CSingleton<CUserManager>.Instance.owner.update_total_perfect(play_record.hit_perfect_count);
+		CSingleton<CUserManager>.Instance.owner.update_total_great(play_record.hit_great_count);
+		CSingleton<CUserManager>.Instance.owner.update_total_nice(play_record.hit_nice_count);
+		CSingleton<CUserManager>.Instance.owner.update_total_hit_magic_ball(play_record.hit_magic_count);
+		CSingleton<CUserManager>.Instance.owner.update_total_hit_critical(play_record.hit_critical_count);
 		string data = CSingleton<CUserManager>.Instance.owner.ToString();
         CSingleton<CSaveFileManager>.Instance.save(data);
-		CSingletonMonobehaviour<CLocalEventDailyMissionManager>.Instance.daily_mission_data.Total_homerun += (int)play_record.homerun;
-		CSingletonMonobehaviour<CLocalEventDailyMissionManager>.Instance.daily_mission_data.Total_perfect += (int)play_record.hit_perfect_count;
+		CSingletonMonobehaviour<CLocalEventDailyMissionManager>.Instance.daily_mission_data.Total_homerun += play_record.homerun;
+		CSingletonMonobehaviour<CLocalEventDailyMissionManager>.Instance.daily_mission_data.Total_perfect += play_record.hit_perfect_count;
 		CSingletonMonobehaviour<CLocalEventDailyMissionManager>.Instance.daily_mission_data.save();
 		yield return new WaitForSeconds(delay);
         clear_resources();
         if (play_record.new_score == true && CSingletonMonobehaviour<CPlayManager>.Instance.mode == GAME_MODE.CLASSIC)
         {
-            user_result_data.Add(new ResultData(RECORD_TYPE.BEST_SCORE, (long)play_record.score));
+            user_result_data.Add(new ResultData(RECORD_TYPE.BEST_SCORE, play_record.score));
         }
         if (play_record.new_homerun == true && CSingletonMonobehaviour<CPlayManager>.Instance.mode == GAME_MODE.SPEED)
         {
-            user_result_data.Add(new ResultData(RECORD_TYPE.BEST_SCORE, (int)play_record.homerun));
+            user_result_data.Add(new ResultData(RECORD_TYPE.BEST_SCORE, play_record.homerun));
         }
         if (play_record.new_distance == true)
         {
-            user_result_data.Add(new ResultData(RECORD_TYPE.LONGEST, (int)play_record.distance));
+            user_result_data.Add(new ResultData(RECORD_TYPE.LONGEST, play_record.distance));
         }
 
         if (play_record.new_combo == true)
         {
-            user_result_data.Add(new ResultData(RECORD_TYPE.COMBO, (int)play_record.best_combo));
+            user_result_data.Add(new ResultData(RECORD_TYPE.COMBO, play_record.best_combo));
         }
 
         if (user_result_data.Count == 0)
@@ -1156,18 +1156,18 @@ public class CPlayManager : CSingletonMonobehaviour<CPlayManager>
         {
             show_new_record(user_result_data);
         }
-        CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_HIGH_SCORE, (long)CSingleton<CUserManager>.Instance.owner.best_score);
-        CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_HIGH_DISTANCE, (long)CSingleton<CUserManager>.Instance.owner.best_distance);
-        CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_HIGH_COMBO, (long)CSingleton<CUserManager>.Instance.owner.best_combo);
-        CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_TOTAL_HOMERUN, (long)CSingleton<CUserManager>.Instance.owner.total_homerun);
-        CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_ACCUMULATE_DISTANCE, (long)CSingleton<CUserManager>.Instance.owner.total_distance);
-        CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_TOTAL_PERFECT, (long)CSingleton<CUserManager>.Instance.owner.total_perfect);
-        CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_TOTAL_GREAT, (long)CSingleton<CUserManager>.Instance.owner.total_great);
-        CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_TOTAL_NICE, (long)CSingleton<CUserManager>.Instance.owner.total_nice);
-        CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_TOTAL_HIT_MAGIC_BALL, (long)CSingleton<CUserManager>.Instance.owner.total_hit_magic_ball);
-        CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_TOTAL_HIT_CRITICAL, (long)CSingleton<CUserManager>.Instance.owner.total_hit_critical);
-		CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_HIGHEST_CHARACTER_LV, (long)CSingleton<CUserManager>.Instance.owner.item_manager.inventory.get_highest_level(ITEM_TYPE.CHAR));
-		CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_HIGHEST_BAT_LV, (long)CSingleton<CUserManager>.Instance.owner.item_manager.inventory.get_highest_level(ITEM_TYPE.BAT));
+        CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_HIGH_SCORE, CSingleton<CUserManager>.Instance.owner.best_score);
+        CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_HIGH_DISTANCE, CSingleton<CUserManager>.Instance.owner.best_distance);
+        CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_HIGH_COMBO, CSingleton<CUserManager>.Instance.owner.best_combo);
+        CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_TOTAL_HOMERUN, CSingleton<CUserManager>.Instance.owner.total_homerun);
+        CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_ACCUMULATE_DISTANCE, CSingleton<CUserManager>.Instance.owner.total_distance);
+        CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_TOTAL_PERFECT, CSingleton<CUserManager>.Instance.owner.total_perfect);
+        CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_TOTAL_GREAT, CSingleton<CUserManager>.Instance.owner.total_great);
+        CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_TOTAL_NICE, CSingleton<CUserManager>.Instance.owner.total_nice);
+        CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_TOTAL_HIT_MAGIC_BALL, CSingleton<CUserManager>.Instance.owner.total_hit_magic_ball);
+        CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_TOTAL_HIT_CRITICAL, CSingleton<CUserManager>.Instance.owner.total_hit_critical);
+		CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_HIGHEST_CHARACTER_LV, CSingleton<CUserManager>.Instance.owner.item_manager.inventory.get_highest_level(ITEM_TYPE.CHAR));
+		CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_HIGHEST_BAT_LV, CSingleton<CUserManager>.Instance.owner.item_manager.inventory.get_highest_level(ITEM_TYPE.BAT));
 		CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_HIGHEST_PLAYER_LV, (long)(int)CSingleton<CUserManager>.Instance.owner.level);
 		CLeaderboardManager.sumbit_score(LEADERBOARD_TYPE.ALL_TOTAL_TROPHY, (long)(int)CSingleton<CUserManager>.Instance.owner.trophy_total);
 		if ( CSingleton<CUserManager>.Instance.owner.option_low_quality == true)
@@ -1273,10 +1273,10 @@ public class CPlayManager : CSingletonMonobehaviour<CPlayManager>
 		play_record.update_score(score);
 		if (CSingletonMonobehaviour<CPlayManager>.Instance.mode == GAME_MODE.CLASSIC)
 		{
-			CSingletonMonobehaviour<CUIManager>.Instance.get_component<CGameTop>().update_score((long)play_record.score, CSingletonMonobehaviour<CPlayManager>.Instance.DurationDistanceUp);
+			CSingletonMonobehaviour<CUIManager>.Instance.get_component<CGameTop>().update_score(play_record.score, CSingletonMonobehaviour<CPlayManager>.Instance.DurationDistanceUp);
 		}
 
-		if (CSingleton<CUserManager>.Instance.owner.is_best_score((long)play_record.score))
+		if (CSingleton<CUserManager>.Instance.owner.is_best_score(play_record.score))
 		{
 			if (play_record.new_score == false || always_show_newrecord_best_score == true)
 			{
@@ -1289,7 +1289,7 @@ public class CPlayManager : CSingletonMonobehaviour<CPlayManager>
 
 			if (CSingletonMonobehaviour<CPlayManager>.Instance.mode == GAME_MODE.CLASSIC)
 			{
-				CSingletonMonobehaviour<CUIManager>.Instance.get_component<CGameTop>().update_best_score((long)play_record.score);
+				CSingletonMonobehaviour<CUIManager>.Instance.get_component<CGameTop>().update_best_score(play_record.score);
 			}
 		}
 	}
@@ -1377,11 +1377,11 @@ public class CPlayManager : CSingletonMonobehaviour<CPlayManager>
         }
         //콤보는 무조건 누적되다가 만약 베스트 콤보를 기록했을 시 New 문구.
         play_record.combo += add_count;
-        if ((int)play_record.best_combo < (int) play_record.combo)
+        if (play_record.best_combo < play_record.combo)
         {
-            play_record.best_combo = (int)play_record.combo;
+            play_record.best_combo = play_record.combo;
         }
-        if ((int)play_record.combo < 2)
+        if (play_record.combo < 2)
         {
             return;
         }
@@ -1395,7 +1395,7 @@ public class CPlayManager : CSingletonMonobehaviour<CPlayManager>
 				play_record.new_combo = true;
 			}
 			CSingletonMonobehaviour<CUIManager>.Instance.get_component<CGame>().update_best_combo(play_record.best_combo);
-			play_record.update_best_combo((int)play_record.combo);
+			play_record.update_best_combo(play_record.combo);
 		}
 
 		if (CSingleton<CUserManager>.Instance.owner.option_low_quality == false)

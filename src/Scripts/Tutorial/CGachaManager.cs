@@ -15,8 +15,8 @@ public class CGachaManager : CSingletonMonobehaviour< CGachaManager >
 	// Use this for initialization
 	void Awake() 
 	{
-		gacha_object = ( GameObject.Instantiate( Resources.Load<GameObject>( "prefabs/ui/CGachaObject" ) ) as GameObject ).GetComponent<CGachaObject>();
-		( gacha_object as Component ).transform.localEulerAngles = new Vector3( 0.0f, -90.0f, 0.0f );
+		gacha_object = GameObject.Instantiate( Resources.Load<GameObject>( "prefabs/ui/CGachaObject" ) ).GetComponent<CGachaObject>();
+		gacha_object.transform.localEulerAngles = new Vector3( 0.0f, -90.0f, 0.0f );
 		set_visible( false );
 	}
 

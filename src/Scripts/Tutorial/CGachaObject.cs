@@ -58,7 +58,7 @@ public class CGachaObject : MonoBehaviour
 			}
 
 			// 캐릭터를 가져옴
-			GameObject objCharacter = CSingletonMonobehaviour<CCharacterManager>.Instance.create_character( ref_item.idx ).gameObject as GameObject;
+			GameObject objCharacter = CSingletonMonobehaviour<CCharacterManager>.Instance.create_character( ref_item.idx ).gameObject;
 			objCharacter.transform.parent = character.offset;
 			objCharacter.transform.localPosition = Vector3.zero;
 			objCharacter.transform.localEulerAngles = new Vector3( 0.0f, 125.0f, 0.0f );
@@ -86,7 +86,7 @@ public class CGachaObject : MonoBehaviour
 				Destroy( bat.ref_object );
 			}
 
-			GameObject objBat = GameObject.Instantiate( Resources.Load<GameObject>( "prefabs/item/" + ref_item.resource_name ) ) as GameObject;
+			GameObject objBat = GameObject.Instantiate( Resources.Load<GameObject>( "prefabs/item/" + ref_item.resource_name ) );
 			objBat.transform.parent = bat.offset;
 			objBat.transform.localPosition = Vector3.zero;
 			objBat.transform.localEulerAngles = Vector3.zero;

@@ -17,7 +17,7 @@ public class CBallObjectPool : CSingletonMonobehaviour<CBallObjectPool>
 
 		baseball_pool = new CGameObjectpool< GameObject >( MAX_POOL_SIZE, prefab_ball, ( GameObject original ) =>
 		{
-			GameObject newObj = GameObject.Instantiate( original ) as GameObject;
+			GameObject newObj = GameObject.Instantiate( original );
 			newObj.SetActive( false );
             return newObj;
 		} );
@@ -35,22 +35,22 @@ public class CBallObjectPool : CSingletonMonobehaviour<CBallObjectPool>
 		return ret;
 	}
 
-	private void restore( GameObject obj )
+	private void restore( GameObject ball )
 	{
-		baseball_pool.push( obj );
-		obj.SetActive( false );
+		baseball_pool.push( ball );
+		ball.SetActive( false );
 
 		// 밑의 내용은 CBall.cs를 참조
-		obj.GetComponent<Rigidbody>().isKinematic = true;
-		obj.GetComponent<Rigidbody>().velocity = Vector3.zero;
-		Destroy( obj.GetComponent<iTween>() );
+		ball.GetComponent<Rigidbody>().isKinematic = true;
+		ball.GetComponent<Rigidbody>().velocity = Vector3.zero;
+		Destroy( ball.GetComponent<iTween>() );
 	}
 
-	public void push( GameObject obj )
+	public void push( GameObject ball )
 	{
-		restore( obj );
+		restore( ball );
 
-		live_objects.Remove( obj );
+		live_objects.Remove( ball );
 	}
 
 	public void restore_all()
