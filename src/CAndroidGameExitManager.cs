@@ -64,7 +64,7 @@ public class CAndroidGameExitManager : MonoBehaviour
 
 	bool is_active(UI_STATE state)
 	{
-		GameObject obj = CSingletonMonobehaviour<CUIManager>.Instance.get_object(state);
-		return obj != null && obj.activeSelf;
+		GameObject ui_object = CSingletonMonobehaviour<CUIManager>.Instance.get_object(state);
+		return ui_object != null && ui_object.activeSelf;
 	}
 }

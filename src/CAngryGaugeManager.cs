@@ -44,6 +44,6 @@ public class CAngryGaugeManager
     /// </summary>
     public float get_gauge_ratio()
     {
-        return (float)gauge * 0.01f;
+        return gauge * 0.01f;
     }
 };

@@ -15,7 +15,7 @@ public class CChangeLevelManager : CSingletonMonobehaviour<CChangeLevelManager>
     public static CChangeLevelManagerDelegate OnChangeLevelFinished;
     public delegate void CChangeLevelManagerDelegate();
 
-    private int num;
+    private int target_list_idx;
     public const int COST = 4;
 
     void Awake()
@@ -30,32 +30,32 @@ public class CChangeLevelManager : CSingletonMonobehaviour<CChangeLevelManager>
     {
         current_idx = 0;
         highest_idx_list.Clear();
-        num = 0;
+        target_list_idx = 0;
 
         int idx = CSingletonMonobehaviour<CUIManager>.Instance.get_component<CItemSelect>().coverflow.get_current_object().GetComponent<CCoverFlowSlot>().ref_item.idx;
         ITEM_TYPE type = CSingletonMonobehaviour<CTableManager>.Instance.items[idx].item_type;
         int level = CSingleton<CUserManager>.Instance.owner.item_manager.inventory.get_highest_level(type);
 
-        foreach (KeyValuePair<int, short> key in CSingleton<CUserManager>.Instance.owner.item_manager.inventory.items)
+        foreach (KeyValuePair<int, short> item in CSingleton<CUserManager>.Instance.owner.item_manager.inventory.items)
         {
-            if (false == CSingletonMonobehaviour<CTableManager>.Instance.items.ContainsKey(key.Key))
+            if (false == CSingletonMonobehaviour<CTableManager>.Instance.items.ContainsKey(item.Key))
             {
                 continue;   // 아이템 테이블에 없는 인덱스다.
             }
 
-            if (CSingletonMonobehaviour<CTableManager>.Instance.items[key.Key].item_type != type)
+            if (CSingletonMonobehaviour<CTableManager>.Instance.items[item.Key].item_type != type)
             { 
                 continue;
             }
 
-            if (key.Value == level)
+            if (item.Value == level)
             {
-                highest_idx_list.Add(key.Key);
+                highest_idx_list.Add(item.Key);
             }
         }
 
         current_idx = idx;
-        target_idx = highest_idx_list[num];
+        target_idx = highest_idx_list[target_list_idx];
     }
 
     /// <summary>
@@ -63,13 +63,13 @@ public class CChangeLevelManager : CSingletonMonobehaviour<CChangeLevelManager>
     /// </summary>
     public void taget_select_right()
     {
-        num++;
-        if (highest_idx_list.Count <= num)
+        target_list_idx++;
+        if (highest_idx_list.Count <= target_list_idx)
         {
-            num = 0;
+            target_list_idx = 0;
         }
 
-        target_idx = highest_idx_list[num];
+        target_idx = highest_idx_list[target_list_idx];
     }
 
     /// <summary>

@@ -71,22 +71,22 @@ public class CCloudSaveManager : CSingletonMonobehaviour<CCloudSaveManager>
             GP_SnapshotMeta meta = SA.Common.Pattern.SA_Singleton<GooglePlaySavedGamesManager>.Instance.AvailableGameSaves[0];
             
             Action<GP_SpanshotLoadResult> on_loaded = null;
-            on_loaded = delegate (GP_SpanshotLoadResult obj)
+            on_loaded = delegate (GP_SpanshotLoadResult load_result)
              {
                  GooglePlaySavedGamesManager.ActionGameSaveLoaded -= on_loaded;
                  CLoading.hide();
-                 if (obj.IsSucceeded)
+                 if (load_result.IsSucceeded)
                  {
-                     long time = long.Parse(obj.Snapshot.meta.Description);
+                     long time = long.Parse(load_result.Snapshot.meta.Description);
 
                      if (CSingletonMonobehaviour<CUIManager>.Instance.get_object(UI_STATE.POPUP_CLOUD_DOWNLOAD).activeSelf)
                      {
-                         CSingletonMonobehaviour<CUIManager>.Instance.get_component<CPopupCloudDownload>().refresh(new DateTime(time).ToString(), System.Text.Encoding.UTF8.GetString(obj.Snapshot.bytes));
+                         CSingletonMonobehaviour<CUIManager>.Instance.get_component<CPopupCloudDownload>().refresh(new DateTime(time).ToString(), System.Text.Encoding.UTF8.GetString(load_result.Snapshot.bytes));
                      }
 
                      if (CSingletonMonobehaviour<CUIManager>.Instance.get_object(UI_STATE.POPUP_CLOUD_UPLOAD).activeSelf)
                      {
-                         CSingletonMonobehaviour<CUIManager>.Instance.get_component<CPopupCloudUpload>().refresh(System.Text.Encoding.UTF8.GetString(obj.Snapshot.bytes) );
+                         CSingletonMonobehaviour<CUIManager>.Instance.get_component<CPopupCloudUpload>().refresh(System.Text.Encoding.UTF8.GetString(load_result.Snapshot.bytes) );
                      }
                  }
              };

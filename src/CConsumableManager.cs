@@ -16,8 +16,8 @@ public class CConsumableManager : CSingletonMonobehaviour<CConsumableManager>
         int max_level = DefineConsumable.get_max_level();
         if (current_level < max_level)
         {
-            int level_cost = DefineConsumable.get_req_level(current_level);
-            if (level_cost <= (int)CSingleton<CUserManager>.Instance.owner.level)
+            int req_level = DefineConsumable.get_req_level(current_level);
+            if (req_level <= (int)CSingleton<CUserManager>.Instance.owner.level)
             {
                 int buy_price = DefineConsumable.get_buy_price(current_level);
                 if (CSingleton<CUserManager>.Instance.owner.is_enough_coin(buy_price))

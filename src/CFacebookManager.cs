@@ -245,8 +245,8 @@ public class CFacebookManager : CSingletonMonobehaviour<CFacebookManager>
         {
             SPFacebook.OnSubmitScoreRequestCompleteAction += on_submit_score_callback;
             CLoading.show(0f);
-            int s = (int)System.Math.Min(score, int.MaxValue);
-            SPFacebook.Instance.SubmitScore(s);
+            int capped_score = (int)System.Math.Min(score, int.MaxValue);
+            SPFacebook.Instance.SubmitScore(capped_score);
         }
     }
 

@@ -77,14 +77,14 @@ public class CInventory
     public int have_count(ITEM_TYPE type)
     {
         int count = 0;
-        foreach (KeyValuePair<int, short> key in this.items)
+        foreach (KeyValuePair<int, short> item in this.items)
         {
-            if (false == CSingletonMonobehaviour<CTableManager>.Instance.items.ContainsKey(key.Key))
+            if (false == CSingletonMonobehaviour<CTableManager>.Instance.items.ContainsKey(item.Key))
             {
                 continue;   // 아이템 테이블에 없는 인덱스다.
             }
 
-            if (CSingletonMonobehaviour<CTableManager>.Instance.items[key.Key].item_type == type)
+            if (CSingletonMonobehaviour<CTableManager>.Instance.items[item.Key].item_type == type)
             {
                 count++;
             }
@@ -99,14 +99,14 @@ public class CInventory
     public int have_count_of_buy_type(BUY_TYPE type)
     {
         int count = 0;
-        foreach (KeyValuePair<int, short> key in this.items)
+        foreach (KeyValuePair<int, short> item in this.items)
         {
-            if (false == CSingletonMonobehaviour<CTableManager>.Instance.items.ContainsKey(key.Key))
+            if (false == CSingletonMonobehaviour<CTableManager>.Instance.items.ContainsKey(item.Key))
             {
                 continue;   // 아이템 테이블에 없는 인덱스다.
             }
 
-            if (CSingletonMonobehaviour<CTableManager>.Instance.items[key.Key].buy_type == type)
+            if (CSingletonMonobehaviour<CTableManager>.Instance.items[item.Key].buy_type == type)
             {
                 count++;
             }
@@ -187,18 +187,18 @@ public class CInventory
     public int get_highest_level(ITEM_TYPE type)
     {
         int level = 0;
-        foreach (KeyValuePair<int, short> key in this.items)
+        foreach (KeyValuePair<int, short> item in this.items)
         {
-            if (false == CSingletonMonobehaviour<CTableManager>.Instance.items.ContainsKey(key.Key))
+            if (false == CSingletonMonobehaviour<CTableManager>.Instance.items.ContainsKey(item.Key))
             {
                 continue;   // 아이템 테이블에 없는 인덱스다.
             }
 
-            if (CSingletonMonobehaviour<CTableManager>.Instance.items[key.Key].item_type == type)
+            if (CSingletonMonobehaviour<CTableManager>.Instance.items[item.Key].item_type == type)
             {
-                if (level < key.Value)
+                if (level < item.Value)
                 {
-                    level = key.Value;
+                    level = item.Value;
                 }
             }
         }
@@ -215,16 +215,16 @@ public class CInventory
     {
         Dictionary<int, short> list = new Dictionary<int, short>();
         list.Clear();
-        foreach (KeyValuePair<int, short> key in this.items)
+        foreach (KeyValuePair<int, short> item in this.items)
         {
-            if (false == CSingletonMonobehaviour<CTableManager>.Instance.items.ContainsKey(key.Key))
+            if (false == CSingletonMonobehaviour<CTableManager>.Instance.items.ContainsKey(item.Key))
             {
                 continue;   // 아이템 테이블에 없는 인덱스다.
             }
 
-            if (CSingletonMonobehaviour<CTableManager>.Instance.items[key.Key].item_type == type)
+            if (CSingletonMonobehaviour<CTableManager>.Instance.items[item.Key].item_type == type)
             {
-                list[key.Key] = key.Value;
+                list[item.Key] = item.Value;
             }
         }
         return list;
@@ -237,11 +237,11 @@ public class CInventory
     public short get_buff_item_have_count(int idx)
     {
         short count = 0;
-        foreach (KeyValuePair<int, short> key in this.items)
+        foreach (KeyValuePair<int, short> item in this.items)
         {
-            if (key.Key == idx)
+            if (item.Key == idx)
             {
-                count = key.Value;
+                count = item.Value;
                 break;
             }
         }

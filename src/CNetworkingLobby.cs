@@ -283,36 +283,36 @@ public class CNetworkingLobby : MonoBehaviour
 		{
 	        for(int i = 0, size = json_list.Count; i < size; ++i)
 			{
-	            UserRankInfo user_top = new UserRankInfo(json_list[i] as Hashtable);
+	            UserRankInfo user_mine = new UserRankInfo(json_list[i] as Hashtable);
 	            if(mode == SINGLEPLAY_SERVER_GAME_MODE.CLASSIC)
 				{
-	                CSingletonMonobehaviour<CApiUser>.Instance.singleplay_classic.player_mine[i] = user_top;                    
+	                CSingletonMonobehaviour<CApiUser>.Instance.singleplay_classic.player_mine[i] = user_mine;                    
 	            }
 				else if(mode == SINGLEPLAY_SERVER_GAME_MODE.ONEOUT)
 				{
-	                CSingletonMonobehaviour<CApiUser>.Instance.singleplay_oneout.player_mine[i] = user_top;                    
+	                CSingletonMonobehaviour<CApiUser>.Instance.singleplay_oneout.player_mine[i] = user_mine;                    
 	            }
 				else if(mode == SINGLEPLAY_SERVER_GAME_MODE.SPEED)
 				{
-	                CSingletonMonobehaviour<CApiUser>.Instance.singleplay_speed.player_mine[i] = user_top;                    
+	                CSingletonMonobehaviour<CApiUser>.Instance.singleplay_speed.player_mine[i] = user_mine;                    
 	            }
 	            
-	            if(user_top.me == 1)
+	            if(user_mine.me == 1)
 	            {
 	                if(mode == SINGLEPLAY_SERVER_GAME_MODE.CLASSIC)
 				    {
-	                    CSingletonMonobehaviour<CApiUser>.Instance.singleplay_classic_my_rank = user_top.rank;
-	                    CSingletonMonobehaviour<CApiUser>.Instance.singleplay_classic_my_score = user_top.score;
+	                    CSingletonMonobehaviour<CApiUser>.Instance.singleplay_classic_my_rank = user_mine.rank;
+	                    CSingletonMonobehaviour<CApiUser>.Instance.singleplay_classic_my_score = user_mine.score;
 	                }
 				    else if(mode == SINGLEPLAY_SERVER_GAME_MODE.ONEOUT)
 				    {
-	                    CSingletonMonobehaviour<CApiUser>.Instance.singleplay_oneout_my_rank = user_top.rank;
-	                    CSingletonMonobehaviour<CApiUser>.Instance.singleplay_oneout_my_score = user_top.score;
+	                    CSingletonMonobehaviour<CApiUser>.Instance.singleplay_oneout_my_rank = user_mine.rank;
+	                    CSingletonMonobehaviour<CApiUser>.Instance.singleplay_oneout_my_score = user_mine.score;
 	                }
 				    else if(mode == SINGLEPLAY_SERVER_GAME_MODE.SPEED)
 				    {
-	                    CSingletonMonobehaviour<CApiUser>.Instance.singleplay_speed_my_rank = user_top.rank;
-	                    CSingletonMonobehaviour<CApiUser>.Instance.singleplay_speed_my_score = user_top.score;
+	                    CSingletonMonobehaviour<CApiUser>.Instance.singleplay_speed_my_rank = user_mine.rank;
+	                    CSingletonMonobehaviour<CApiUser>.Instance.singleplay_speed_my_score = user_mine.score;
 	                }
 	            }
 	        }

@@ -84,12 +84,12 @@ public class CPhotonNetworkManager : Photon.PunBehaviour
 													(int)CSingleton<CUserManager>.Instance.owner.level,
 													CSingleton<CUserManager>.Instance.owner.item_manager.inventory.get_level(CSingleton<CUserManager>.Instance.owner.item_manager.mount_items [ITEM_TYPE.BALL]),
 													CSingleton<CUserManager>.Instance.owner.item_manager.inventory.get_level(CSingleton<CUserManager>.Instance.owner.item_manager.mount_items [ITEM_TYPE.BLADE])};
-		GameObject obj = PhotonNetwork.Instantiate (network_player.name, Vector3.zero, Quaternion.identity, 0, instantiateData);
+		GameObject player_object = PhotonNetwork.Instantiate (network_player.name, Vector3.zero, Quaternion.identity, 0, instantiateData);
 
 		if (PhotonNetwork.isMasterClient)
 		{
 			var slot_info = MiniJsonExtensions.hashtableFromJson (PhotonNetwork.room.CustomProperties["slot"].ToString());
-			slot_info["0"] = obj.GetPhotonView().ownerId;
+			slot_info["0"] = player_object.GetPhotonView().ownerId;
 
 			ExitGames.Client.Photon.Hashtable newProps = new ExitGames.Client.Photon.Hashtable();
 			newProps["slot"] = MiniJsonExtensions.toJson(slot_info);
@@ -217,10 +217,10 @@ public class CPhotonNetworkManager : Photon.PunBehaviour
 			foreach (DictionaryEntry item in slot_info)
 			{
 				string key = item.Key.ToString ();
-				int view_id = int.Parse (item.Value.ToString ());
+				int owner_id = int.Parse (item.Value.ToString ());
 
 				//슬롯값이 -1이면 empty_key에 추가
-				if (view_id == -1)
+				if (owner_id == -1)
 				{
 					empty_key = key;
 					break;
@@ -229,7 +229,7 @@ public class CPhotonNetworkManager : Photon.PunBehaviour
 				bool exist_in_room = false;
 				foreach (var player in PhotonNetwork.playerList)
 				{
-					if (player.ID == view_id)
+					if (player.ID == owner_id)
 					{
 						exist_in_room = true;
 					}
@@ -295,9 +295,9 @@ public class CPhotonNetworkManager : Photon.PunBehaviour
 				foreach (DictionaryEntry item in slot_info)
 				{
 					string key = item.Key.ToString ();
-					int view_id = int.Parse (item.Value.ToString ());
+					int owner_id = int.Parse (item.Value.ToString ());
 					
-					if (view_id == otherPlayer.ID)
+					if (owner_id == otherPlayer.ID)
 					{
 						exit_key = key;
 						break;
@@ -338,9 +338,9 @@ public class CPhotonNetworkManager : Photon.PunBehaviour
 			foreach (DictionaryEntry item in slot_info)
 			{
 				string key = item.Key.ToString ();
-				int view_id = int.Parse (item.Value.ToString ());
+				int owner_id = int.Parse (item.Value.ToString ());
 				
-				if (view_id == newMasterClient.ID)
+				if (owner_id == newMasterClient.ID)
 				{
 					my_key = key;
 					break;
@@ -355,10 +355,10 @@ public class CPhotonNetworkManager : Photon.PunBehaviour
 				foreach (DictionaryEntry item in slot_info)
 				{
 					string key = item.Key.ToString ();
-					int view_id = int.Parse (item.Value.ToString ());
+					int owner_id = int.Parse (item.Value.ToString ());
 					
 					//슬롯값이 -1이면 empty_key에 추가
-					if (view_id == -1)
+					if (owner_id == -1)
 					{
 						empty_key = key;
 						break;
@@ -367,7 +367,7 @@ public class CPhotonNetworkManager : Photon.PunBehaviour
 					bool exist_in_room = false;
 					foreach (var player in PhotonNetwork.playerList)
 					{
-						if (player.ID == view_id)
+						if (player.ID == owner_id)
 						{
 							exist_in_room = true;
 						}

@@ -127,8 +127,8 @@ public class CTrajectoryLine : MonoBehaviour
 	private static Vector3 closest_point(Vector3 a, Vector3 b, Vector3 p)
 	{
 		Vector3 ab = b - a;
-		float len = Vector3.Dot(ab, ab);
-		float t = (len > 0f) ? Mathf.Clamp01(Vector3.Dot(p - a, ab) / len) : 0f;
+		float length_sq = Vector3.Dot(ab, ab);
+		float t = (length_sq > 0f) ? Mathf.Clamp01(Vector3.Dot(p - a, ab) / length_sq) : 0f;
 		return a + ab * t;
 	}
 }

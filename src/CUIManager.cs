@@ -281,10 +281,8 @@ public class CUIManager : CSingletonMonobehaviour<CUIManager>
 	GameObject find(string name)
 	{
 
-		GameObject obj = root.FindChild(name).gameObject;
+		return root.FindChild(name).gameObject;
 
-
-		return obj;
 	}
 
 	bool is_exist(UI_STATE state)
@@ -322,9 +320,9 @@ public class CUIManager : CSingletonMonobehaviour<CUIManager>
 	/// </summary>
 	public void hide_all ()
 	{
-		foreach (var key in ui_states)
+		foreach (var entry in ui_states)
 		{
-			hide (key.Key);
+			hide (entry.Key);
 		}
 	}
 
@@ -351,9 +349,9 @@ public class CUIManager : CSingletonMonobehaviour<CUIManager>
 		string error = string.Empty;
 
 
-		foreach (var i in path)
+		foreach (var part in path)
 		{
-			error += string.Format ("{0}/", i);
+			error += string.Format ("{0}/", part);
 		}
 
 		return error;

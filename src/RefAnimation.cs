@@ -22,8 +22,7 @@ public class RefAnimation {
 	public RefAnimation(Hashtable row) {
 		anim_type = (ANIMATION_TYPE)CTableManager.find_matched_type(row, "animation_type", ANIMATION_TYPE.NONE);
 		clips = new List<AnimClip>();
-		AnimClip clip = new AnimClip(CTableManager.get_data(row, "female").ToString(), CTableManager.get_data(row, "male").ToString(), CTableManager.get_data(row, "animal").ToString());
-		clips.Add(clip);
+		clips.Add(new AnimClip(CTableManager.get_data(row, "female").ToString(), CTableManager.get_data(row, "male").ToString(), CTableManager.get_data(row, "animal").ToString()));
 	}
 	public ANIMATION_TYPE anim_type { get; private set; }
 	public List<AnimClip> clips { get; private set; }

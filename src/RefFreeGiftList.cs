@@ -27,10 +27,10 @@ public class RefFreeGiftList {
 			total_prob += CSingletonMonobehaviour<CTableManager>.Instance.freegift_list[i].prob;
 		}
 		
-		int random_get_coin = UnityEngine.Random.Range(1, total_prob + 1);
+		int random_prob = UnityEngine.Random.Range(1, total_prob + 1);
 		for (int i = 0, max = CSingletonMonobehaviour<CTableManager>.Instance.freegift_list.Count; i < max; ++i)
 		{
-			if (random_get_coin <= CSingletonMonobehaviour<CTableManager>.Instance.freegift_list[i].probs_by_id)
+			if (random_prob <= CSingletonMonobehaviour<CTableManager>.Instance.freegift_list[i].probs_by_id)
 			{
 				return CSingletonMonobehaviour<CTableManager>.Instance.freegift_list[i].get_coin;
 			}

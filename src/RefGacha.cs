@@ -29,9 +29,9 @@ public class RefGacha {
 		// CHAR, BAT.
 		if(item_type == GACHA_POOL_TYPE.CHAR_BAT) {
 			//! 추첨.
-			int total_prob2 = 0;
-			for(int i = 0, imax = CSingletonMonobehaviour<CTableManager>.Instance.gacha_pool_char_bat.Count; i < imax; ++i) { total_prob2 += CSingletonMonobehaviour<CTableManager>.Instance.gacha_pool_char_bat[i].prob; }
-			int item_prob = UnityEngine.Random.Range(1, (total_prob2 + 1));
+			int pool_total_prob = 0;
+			for(int i = 0, imax = CSingletonMonobehaviour<CTableManager>.Instance.gacha_pool_char_bat.Count; i < imax; ++i) { pool_total_prob += CSingletonMonobehaviour<CTableManager>.Instance.gacha_pool_char_bat[i].prob; }
+			int item_prob = UnityEngine.Random.Range(1, (pool_total_prob + 1));
 			for(int i = 0, imax = CSingletonMonobehaviour<CTableManager>.Instance.gacha_pool_char_bat.Count; i < imax; ++i) {
 				if(item_prob <= CSingletonMonobehaviour<CTableManager>.Instance.gacha_pool_char_bat[i].probs_by_id) { return CSingletonMonobehaviour<CTableManager>.Instance.gacha_pool_char_bat[i].ref_idx; }
 			}
@@ -39,9 +39,9 @@ public class RefGacha {
 		//! ITEM.
 		else if(item_type == GACHA_POOL_TYPE.ITEM) {
 			//! 추첨.
-			int total_prob2 = 0;
-			for(int i = 0, imax = CSingletonMonobehaviour<CTableManager>.Instance.gacha_pool_item.Count; i < imax; ++i) { total_prob2 += CSingletonMonobehaviour<CTableManager>.Instance.gacha_pool_item[i].prob; }
-			int item_prob = UnityEngine.Random.Range(1, (total_prob2 + 1));
+			int pool_total_prob = 0;
+			for(int i = 0, imax = CSingletonMonobehaviour<CTableManager>.Instance.gacha_pool_item.Count; i < imax; ++i) { pool_total_prob += CSingletonMonobehaviour<CTableManager>.Instance.gacha_pool_item[i].prob; }
+			int item_prob = UnityEngine.Random.Range(1, (pool_total_prob + 1));
 			for(int i = 0, imax = CSingletonMonobehaviour<CTableManager>.Instance.gacha_pool_item.Count; i < imax; ++i) {
 				if(item_prob <= CSingletonMonobehaviour<CTableManager>.Instance.gacha_pool_item[i].probs_by_id) { return CSingletonMonobehaviour<CTableManager>.Instance.gacha_pool_item[i].ref_idx; }
 			}

@@ -19,7 +19,7 @@ public class RefLevelItem {
 
 			int req_exp = RefLevelItem.get_require_exp(current_level);
 
-			is_level_up = exp < req_exp ? false : true;
+			is_level_up = exp >= req_exp;
 		}
 
 		return is_level_up;

@@ -119,34 +119,34 @@ public class CCharacter : MonoBehaviour
             CSingletonMonobehaviour<CCharacterResourceManager>.Instance.push(refitem_char.idx, item_character);
         }
 
-        GameObject obj = CSingletonMonobehaviour<CCharacterResourceManager>.Instance.pop(idx);
+        GameObject character_object = CSingletonMonobehaviour<CCharacterResourceManager>.Instance.pop(idx);
             
-        if (obj.name.Contains("Char_m") || obj.name.Contains("char_robot"))
+        if (character_object.name.Contains("Char_m") || character_object.name.Contains("char_robot"))
         {
             bip_type = BIP_TYPE.MAN;
-            rhand_bone = CMirotraUtility.find_about_all_children(obj, "Char_Bip001 R Hand").transform;
-            lhand_bone = CMirotraUtility.find_about_all_children(obj, "Char_Bip001 L Hand").transform;
+            rhand_bone = CMirotraUtility.find_about_all_children(character_object, "Char_Bip001 R Hand").transform;
+            lhand_bone = CMirotraUtility.find_about_all_children(character_object, "Char_Bip001 L Hand").transform;
         }
-        else if (obj.name.Contains("Char_fm"))
+        else if (character_object.name.Contains("Char_fm"))
         {
             bip_type = BIP_TYPE.WOMAN;
-            rhand_bone = CMirotraUtility.find_about_all_children(obj, "Char_Bip001 R Hand").transform;
-            lhand_bone = CMirotraUtility.find_about_all_children(obj, "Char_Bip001 L Hand").transform;
+            rhand_bone = CMirotraUtility.find_about_all_children(character_object, "Char_Bip001 R Hand").transform;
+            lhand_bone = CMirotraUtility.find_about_all_children(character_object, "Char_Bip001 L Hand").transform;
         }
         else
         {
             bip_type = BIP_TYPE.ANIMAL;
-            rhand_bone = CMirotraUtility.find_about_all_children(obj, "Bip001 R Hand").transform;
-            lhand_bone = CMirotraUtility.find_about_all_children(obj, "Bip001 L Hand").transform;
+            rhand_bone = CMirotraUtility.find_about_all_children(character_object, "Bip001 R Hand").transform;
+            lhand_bone = CMirotraUtility.find_about_all_children(character_object, "Bip001 L Hand").transform;
         }
 
-        obj.transform.parent = transform;
-        obj.transform.localPosition = Vector3.zero;
-        obj.transform.localScale = Vector3.one;
-        obj.transform.localRotation = Quaternion.identity;
+        character_object.transform.parent = transform;
+        character_object.transform.localPosition = Vector3.zero;
+        character_object.transform.localScale = Vector3.one;
+        character_object.transform.localRotation = Quaternion.identity;
 
         refitem_char = CSingletonMonobehaviour<CTableManager>.Instance.items[idx];
-        item_character = obj;
+        item_character = character_object;
 
         refresh_animator();
     }
@@ -158,23 +158,23 @@ public class CCharacter : MonoBehaviour
             CSingletonMonobehaviour<CCharacterResourceManager>.Instance.push(refitem_bat.idx, item_bat);
         }
 
-        GameObject obj = CSingletonMonobehaviour<CCharacterResourceManager>.Instance.pop(idx);
+        GameObject bat_object = CSingletonMonobehaviour<CCharacterResourceManager>.Instance.pop(idx);
 
         if (bip_type == BIP_TYPE.ANIMAL)
         {
-            obj.transform.parent = prop_bone2;
+            bat_object.transform.parent = prop_bone2;
         }
         else
         {
-            obj.transform.parent = prop_bone;
+            bat_object.transform.parent = prop_bone;
         }
 
-        obj.transform.localPosition = Vector3.zero;
-        obj.transform.localScale = Vector3.one;
-        obj.transform.localRotation = Quaternion.Euler(0, 90, 90);
+        bat_object.transform.localPosition = Vector3.zero;
+        bat_object.transform.localScale = Vector3.one;
+        bat_object.transform.localRotation = Quaternion.Euler(0, 90, 90);
 
         refitem_bat = CSingletonMonobehaviour<CTableManager>.Instance.items[idx];
-        item_bat = obj;
+        item_bat = bat_object;
 
         refresh_animator();
     }

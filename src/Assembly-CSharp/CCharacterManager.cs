@@ -69,24 +69,24 @@ public class CCharacterManager : CSingletonMonobehaviour<CCharacterManager>
 
     CCharacter create_character(int char_idx, int bat_idx)
     {
-        GameObject obj = character_pool.pop();
+        GameObject character_object = character_pool.pop();
 
         if (char_idx > 0)
         {
-            obj.GetComponent<CCharacter>().attach_character(char_idx);
+            character_object.GetComponent<CCharacter>().attach_character(char_idx);
         }
 
         if (bat_idx > 0)
         {
-            obj.GetComponent<CCharacter>().attach_bat(bat_idx);
+            character_object.GetComponent<CCharacter>().attach_bat(bat_idx);
         }
 
-        obj.gameObject.SetActive(false);
-        obj.gameObject.SetActive(true);
+        character_object.gameObject.SetActive(false);
+        character_object.gameObject.SetActive(true);
         
-        used_objects.Add(obj);
+        used_objects.Add(character_object);
 
-        return obj.GetComponent<CCharacter>();
+        return character_object.GetComponent<CCharacter>();
     }
 
     public void destroy(GameObject obj)

@@ -19,18 +19,18 @@ public class CCharacterResourceManager : CSingletonMonobehaviour<CCharacterResou
 
     void load_all()
     {
-        foreach (var idx in CSingletonMonobehaviour<CTableManager>.Instance.items)
+        foreach (var item in CSingletonMonobehaviour<CTableManager>.Instance.items)
         {
-            RefItem refitem = idx.Value;
-            GameObject obj=null;
+            RefItem refitem = item.Value;
+            GameObject prefab=null;
 
             if (refitem.item_type == ITEM_TYPE.CHARACTER)
             {
-                obj = Resources.Load(String.Format("prefabs/characters/{0}", refitem.resource_name)) as GameObject;
+                prefab = Resources.Load(String.Format("prefabs/characters/{0}", refitem.resource_name)) as GameObject;
             }
             else if (refitem.item_type == ITEM_TYPE.BAT)
             {
-                obj = Resources.Load(String.Format("prefabs/Item/{0}", refitem.resource_name)) as GameObject;
+                prefab = Resources.Load(String.Format("prefabs/Item/{0}", refitem.resource_name)) as GameObject;
             }
             else if (refitem.item_type == ITEM_TYPE.ITEM)
             {
@@ -41,13 +41,13 @@ public class CCharacterResourceManager : CSingletonMonobehaviour<CCharacterResou
                 continue;
             }
 
-            if (obj == null)
+            if (prefab == null)
             {
                 Debug.LogError(String.Format("Invalid resource name. idx {0}   name {1}", refitem.idx,refitem.resource_name));
                 continue;
             }
 
-            CGameObjectpool<GameObject> itempool = new CGameObjectpool<GameObject>(2, obj,
+            CGameObjectpool<GameObject> itempool = new CGameObjectpool<GameObject>(2, prefab,
                                                         new CGameObjectpool<GameObject>.Func((GameObject original) =>
                                                         {
                                                             GameObject tmp_obj = GameObject.Instantiate(original) as GameObject;
@@ -55,7 +55,7 @@ public class CCharacterResourceManager : CSingletonMonobehaviour<CCharacterResou
                                                             tmp_obj.transform.parent = transform;
                                                             return tmp_obj;
                                                         }));
-            item_pool.Add(idx.Key, itempool);
+            item_pool.Add(item.Key, itempool);
         }
     }
 

@@ -13,7 +13,7 @@ public class CPopupInvite : MonoBehaviour {
 	{
 		this.scroll_view = this.transform.FindChild("Scroll view").GetComponent<UIScrollView>();
 		this.root = this.scroll_view.transform.FindChild("UIGrid").GetComponent<UIGrid>();
-		this.wrap_content = this.root.gameObject.AddComponent<CWrapFacebookInvite>() as CWrapFacebookInvite;
+		this.wrap_content = this.root.gameObject.AddComponent<CWrapFacebookInvite>();
 		this.wrap_content.itemSize = (int)this.root.cellHeight;
 		this.original_slot = this.root.transform.FindChild("slot").gameObject;
 		CUIManager.add_button_event(this.transform.FindChild("button").gameObject, this.gameObject, "on_invite");
@@ -38,7 +38,7 @@ public class CPopupInvite : MonoBehaviour {
 
 		int count = friend.Count < this.limit_scroll_length ? friend.Count : this.limit_scroll_length;
 		for (int i = 0; i < count; i++){
-			CFacebookInviteSlot slot = (Instantiate(original_slot) as GameObject).AddComponent<CFacebookInviteSlot>() as CFacebookInviteSlot;
+			CFacebookInviteSlot slot = (Instantiate(original_slot) as GameObject).AddComponent<CFacebookInviteSlot>();
 			slot.transform.parent = this.root.transform;
 			slot.transform.localPosition = new Vector3(0.0f, -i * this.wrap_content.itemSize);
 			slot.transform.localEulerAngles = Vector3.zero;

@@ -17,7 +17,7 @@ public class CPopupPostBox : MonoBehaviour {
 	{
 		this.scroll_view = this.transform.FindChild("Scroll view").GetComponent<UIScrollView>();
 		this.root = this.scroll_view.transform.FindChild("UIGrid").GetComponent<UIGrid>();
-		this.wrap_content = this.root.gameObject.AddComponent<UIWrapContent>() as UIWrapContent;
+		this.wrap_content = this.root.gameObject.AddComponent<UIWrapContent>();
 		this.wrap_content.itemSize = (int)this.root.cellHeight;
 		this.original_slot = this.root.transform.FindChild("slot").gameObject;
 		CUIManager.add_button_event(this.transform.FindChild("button").gameObject, this.gameObject, "on_take_all");
@@ -52,7 +52,7 @@ public class CPopupPostBox : MonoBehaviour {
 
 		int count = request.Count < this.limit_scroll_length ? request.Count : this.limit_scroll_length;
 		for (int i = 0; i < count; i++){
-			CFacebookAppRequestSlot slot = (Instantiate(original_slot) as GameObject).AddComponent<CFacebookAppRequestSlot>() as CFacebookAppRequestSlot;
+			CFacebookAppRequestSlot slot = (Instantiate(original_slot) as GameObject).AddComponent<CFacebookAppRequestSlot>();
 			slot.transform.parent = this.root.transform;
 			slot.transform.localPosition = new Vector3(0.0f, -i * this.wrap_content.itemSize);
 			slot.transform.localEulerAngles = Vector3.zero;
@@ -120,11 +120,11 @@ public class CPopupPostBox : MonoBehaviour {
 	private void on_take_send_item(FB_Result result)
 	{
 		if (result.IsSucceeded){
-			int old_gold = (int)CSingleton<CUserManager>.Instance.owner.gold;
+			int old_gold = CSingleton<CUserManager>.Instance.owner.gold;
 			CSingleton<CUserManager>.Instance.owner.update_gold(200);
 			string save = CSingleton<CUserManager>.Instance.owner.ToString();
 			CSingleton<CSaveFileManager>.Instance.save(save);
-			this.count_coin(old_gold, (int)CSingleton<CUserManager>.Instance.owner.gold, 1.0f);
+			this.count_coin(old_gold, CSingleton<CUserManager>.Instance.owner.gold, 1.0f);
 		}
 
 		this.processing_count--;

@@ -28,8 +28,8 @@ public class CGameTop : MonoBehaviour {
 		this.num_bestscore = this.transform.FindChild ("num_bestscore").GetComponent<UILabel> ();
 		this.num_score = this.transform.FindChild ("num_score").GetComponent<UILabel> ();
 
-		GameObject gameobject = this.transform.FindChild ("homerun").gameObject;
-		this.homerun_count = gameobject.AddComponent<CGameTopCountHomerun> ();
+		GameObject gameObject_homerun_count = this.transform.FindChild ("homerun").gameObject;
+		this.homerun_count = gameObject_homerun_count.AddComponent<CGameTopCountHomerun> ();
 
 		this.bonus_txt = this.transform.FindChild ("txt").GetComponent<UILabel> ();
 

@@ -16,13 +16,13 @@ public class CGameTopCountBall : MonoBehaviour {
 			return;
 		}
 
-		int val = 0;
+		int remain_count = 0;
 		if (CSingletonMonobehaviour<CPlayManager>.Instance.play_type == CPlayManager.PLAY_TYPE.DEFAULT) {
-			val = CSingletonMonobehaviour<CPlayManager>.Instance.Mode_100_ball_MaxPitchingCount - CSingletonMonobehaviour<CPlayManager>.Instance.play_record.pitch_count;
+			remain_count = CSingletonMonobehaviour<CPlayManager>.Instance.Mode_100_ball_MaxPitchingCount - CSingletonMonobehaviour<CPlayManager>.Instance.play_record.pitch_count;
 		} else {
-			val = CSingletonMonobehaviour<CPlayManager>.Instance.Mode_100_ball_MaxBonusPitchingCount - CSingletonMonobehaviour<CPlayManager>.Instance.play_record.bonus_pitch_count;
+			remain_count = CSingletonMonobehaviour<CPlayManager>.Instance.Mode_100_ball_MaxBonusPitchingCount - CSingletonMonobehaviour<CPlayManager>.Instance.play_record.bonus_pitch_count;
 		}
 
-		this.count.text = val.ToString ();
+		this.count.text = remain_count.ToString ();
 	}
 }

@@ -26,27 +26,27 @@ public class CGameTopItems : MonoBehaviour {
 	}
 
 	public void refresh() {
-		bool flag1 = CSingletonMonobehaviour<CPlayManager>.Instance.will_consume_item_idx.Contains(700002);
-		this.item1.icon.gameObject.SetActive(flag1);
-		if (flag1) {
+		bool use_power = CSingletonMonobehaviour<CPlayManager>.Instance.will_consume_item_idx.Contains(700002);
+		this.item1.icon.gameObject.SetActive(use_power);
+		if (use_power) {
 			this.item1.percent.text = string.Format("{0}%", CSingletonMonobehaviour<CConsumableManager>.Instance.get_value(CONSUMABLE_TYPE.POWER).ToString());
 		}
 		
-		bool flag2 = CSingletonMonobehaviour<CPlayManager>.Instance.will_consume_item_idx.Contains(700003);
-		this.item2.icon.gameObject.SetActive(flag2);
-		if (flag2) {
+		bool use_critical_power = CSingletonMonobehaviour<CPlayManager>.Instance.will_consume_item_idx.Contains(700003);
+		this.item2.icon.gameObject.SetActive(use_critical_power);
+		if (use_critical_power) {
 			this.item2.percent.text = string.Format("{0}%", CSingletonMonobehaviour<CConsumableManager>.Instance.get_value(CONSUMABLE_TYPE.CRITICAL_POWER).ToString());
 		}
 		
-		bool flag3 = CSingletonMonobehaviour<CPlayManager>.Instance.will_consume_item_idx.Contains(700001);
-		this.item3.icon.gameObject.SetActive(flag3);
-		if (flag3) {
+		bool use_anger_power = CSingletonMonobehaviour<CPlayManager>.Instance.will_consume_item_idx.Contains(700001);
+		this.item3.icon.gameObject.SetActive(use_anger_power);
+		if (use_anger_power) {
 			this.item3.percent.text = string.Format("{0}%", CSingletonMonobehaviour<CConsumableManager>.Instance.get_value(CONSUMABLE_TYPE.ANGER_POWER).ToString());
 		}
 		
-		bool flag4 = CSingletonMonobehaviour<CPlayManager>.Instance.will_consume_item_idx.Contains(700004);
-		this.item4.icon.gameObject.SetActive(flag4);
-		if (flag4) {
+		bool use_point = CSingletonMonobehaviour<CPlayManager>.Instance.will_consume_item_idx.Contains(700004);
+		this.item4.icon.gameObject.SetActive(use_point);
+		if (use_point) {
 			this.item4.percent.text = string.Format("{0}%", CSingletonMonobehaviour<CConsumableManager>.Instance.get_value(CONSUMABLE_TYPE.POINT).ToString());
 		}
 	}

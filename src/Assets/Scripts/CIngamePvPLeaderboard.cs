@@ -53,8 +53,7 @@ public class CIngamePvPLeaderboard : MonoBehaviour {
     public void update_rank_in_room(int rank) {
         if (tmp_rank == rank)       return;
         tmp_rank = rank;
-        int i = rank - 1;
-        this.rank.spriteName = rank_sprite_name[i];
+        this.rank.spriteName = rank_sprite_name[rank - 1];
         this.rank.MakePixelPerfect();
 
         this.rank.gameObject.SetActive(false);

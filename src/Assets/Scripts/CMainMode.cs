@@ -101,15 +101,13 @@ public class CMainMode : MonoBehaviour {
 			return;
 		}
 		
-		int state = 0;
-		state = CSingletonMonobehaviour<CApiUser>.Instance.state;
+		int state = CSingletonMonobehaviour<CApiUser>.Instance.state;
 		if(state == 1){
 			CPopupHack.show();
 			return;
 		}
 		
-		int flag_number = 0;
-		flag_number = CSingletonMonobehaviour<CApiUser>.Instance.flag_number;
+		int flag_number = CSingletonMonobehaviour<CApiUser>.Instance.flag_number;
 		if(flag_number == 0){
 			CNetworkingFlag.show();
 			return;
@@ -137,9 +135,9 @@ public class CMainMode : MonoBehaviour {
 		private CPlayManager.GAME_MODE	game_mode;
 		
 		public CMainModeButton( Transform target, CPlayManager.GAME_MODE game_mode ){
-			Transform t = target.FindChild("button_item");
-			button = t.GetComponent<UISprite>();
-			score = t.FindChild("score").GetComponent<UILabel>();
+			Transform button_item = target.FindChild("button_item");
+			button = button_item.GetComponent<UISprite>();
+			score = button_item.FindChild("score").GetComponent<UILabel>();
 			this.game_mode = game_mode;
 			initialize();
 		}

@@ -80,8 +80,8 @@ public class CMainOption : MonoBehaviour {
 	
 	private void on_sound(){
 		CSingleton<CUserManager>.Instance.owner.update_option_sound( CSingleton<CUserManager>.Instance.owner.option_sound );
-		string text = CSingleton<CUserManager>.Instance.owner.ToString();
-		CSingleton<CSaveFileManager>.Instance.save( text );
+		string json = CSingleton<CUserManager>.Instance.owner.ToString();
+		CSingleton<CSaveFileManager>.Instance.save( json );
 		
 		if( CSingleton<CUserManager>.Instance.owner.option_sound ) {
 			CSingletonMonobehaviour<CSoundManager>.Instance.set_bgm_volume(1f);
@@ -98,8 +98,8 @@ public class CMainOption : MonoBehaviour {
 	
 	private void on_quality(){
 		CSingleton<CUserManager>.Instance.owner.update_option_low_quality( CSingleton<CUserManager>.Instance.owner.option_low_quality );
-		string text = CSingleton<CUserManager>.Instance.owner.ToString();
-		CSingleton<CSaveFileManager>.Instance.save( text );
+		string json = CSingleton<CUserManager>.Instance.owner.ToString();
+		CSingleton<CSaveFileManager>.Instance.save( json );
 		
 		if( CSingleton<CUserManager>.Instance.owner.option_low_quality ) {
 			CSingletonMonobehaviour<CQualityManager>.Instance.initialize(true);
@@ -175,8 +175,8 @@ public class CMainOption : MonoBehaviour {
 	
 	private void on_vibe(){
 		CSingleton<CUserManager>.Instance.owner.update_option_vibe();
-		string text = CSingleton<CUserManager>.Instance.owner.ToString();
-		CSingleton<CSaveFileManager>.Instance.save( text );
+		string json = CSingleton<CUserManager>.Instance.owner.ToString();
+		CSingleton<CSaveFileManager>.Instance.save( json );
 		
 		transform.FindChild("button_vibe").FindChild("check_perfect").gameObject.SetActive(false);
 		transform.FindChild("button_vibe").FindChild("check_all").gameObject.SetActive(false);

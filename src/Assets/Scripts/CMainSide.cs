@@ -80,8 +80,8 @@ public class CMainSide : MonoBehaviour {
 		}
 		
 		CSingleton<CUserManager>.Instance.owner.game_like = true;
-		string text = CSingleton<CUserManager>.Instance.owner.ToString();
-		CSingleton<CSaveFileManager>.Instance.save( text );
+		string json = CSingleton<CUserManager>.Instance.owner.ToString();
+		CSingleton<CSaveFileManager>.Instance.save( json );
 		rateus.gameObject.SetActive( false );
 	}
 	

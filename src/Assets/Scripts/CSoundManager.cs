@@ -80,11 +80,11 @@ public class  CSoundManager : CSingletonMonobehaviour<CSoundManager> {
 	{
         string sound_path = string.Format("sound/{0}/{1}", sound_type.ToString(), clip_name);
 
-        UnityEngine.Object obj = Resources.Load(sound_path);
-        if (obj == null)
+        UnityEngine.Object asset = Resources.Load(sound_path);
+        if (asset == null)
             return;
 
-        AudioClip audio = obj as AudioClip;
+        AudioClip audio = asset as AudioClip;
         effect_sound.Add(clip_name, new EffectSound(audio, is_loop));
 
 		if (sound_type == SOUND_TYPE.FX)
@@ -123,11 +123,11 @@ public class  CSoundManager : CSingletonMonobehaviour<CSoundManager> {
 		if (!is_exist(id)) 
 		{
             string sound_path = string.Format("sound/new/{0}", id);
-            UnityEngine.Object obj = Resources.Load(sound_path);
-            if (obj == null)
+            UnityEngine.Object asset = Resources.Load(sound_path);
+            if (asset == null)
                 return;
 
-            AudioClip audio = obj as AudioClip;
+            AudioClip audio = asset as AudioClip;
             effect_sound.Add(id, new EffectSound(audio, false));
 			fx_sound_list.Add(effect_sound[id]);
 			effect_sound[id].source.volume = effect_volume;

@@ -96,10 +96,10 @@ public static class CSoundUtility
      */
 	public static void set_speed(string id, float speed)
 	{
-		AudioSource s = get_source (id);
+		AudioSource source = get_source (id);
 
-		if (s != null)
-			s.pitch = speed;
+		if (source != null)
+			source.pitch = speed;
 	}
 
 	/*!

@@ -135,25 +135,25 @@ public class CTableManager : CSingletonMonobehaviour<CTableManager> {
 		for(int i = 0, imax = table.Count; i < imax; i++)
 		{
             Hashtable 	hash = table [i] as Hashtable;
-			RefItem ref_open_table = new RefItem (hash);
+			RefItem ref_item = new RefItem (hash);
 			
 			int idx = int.Parse(get_data (table [i] as Hashtable, "idx").ToString ());
-			items.Add (idx, ref_open_table);
+			items.Add (idx, ref_item);
 				
 			// Make shop data.
-			if (CSingleton<CUserManager>.Instance.owner.item_manager.inventory.have(ref_open_table.idx) || ref_open_table.available)
+			if (CSingleton<CUserManager>.Instance.owner.item_manager.inventory.have(ref_item.idx) || ref_item.available)
 			{
-				if(ref_open_table.item_type == ITEM_TYPE.CHARACTER)
+				if(ref_item.item_type == ITEM_TYPE.CHARACTER)
 				{
-					shop_character.Add(ref_open_table);
+					shop_character.Add(ref_item);
 				}
-				else if(ref_open_table.item_type == ITEM_TYPE.BAT)
+				else if(ref_item.item_type == ITEM_TYPE.BAT)
 				{
-					shop_bat.Add(ref_open_table);
+					shop_bat.Add(ref_item);
 				}
-				else if(ref_open_table.item_type == ITEM_TYPE.ITEM)
+				else if(ref_item.item_type == ITEM_TYPE.ITEM)
 				{
-					shop_item.Add(ref_open_table);
+					shop_item.Add(ref_item);
 				}
 			}
 		}
@@ -348,8 +348,8 @@ public class CTableManager : CSingletonMonobehaviour<CTableManager> {
 		for(int i = 0, imax = table.Count; i < imax; i++)
 		{
             Hashtable hash = table [i] as Hashtable;
-			RefLevel ref_open_table = new RefLevel (hash);
-			levels.Add (ref_open_table);
+			RefLevel ref_level = new RefLevel (hash);
+			levels.Add (ref_level);
 		}
 	}
 
@@ -537,8 +537,8 @@ public class CTableManager : CSingletonMonobehaviour<CTableManager> {
 
 	public static Enum find_matched_type(Hashtable table, string key, Enum default_type)
 	{
-		string val = get_data(table, key).ToString();
-		if(val.Length > 0)
+		string type_name = get_data(table, key).ToString();
+		if(type_name.Length > 0)
 		{
 			Array enum_types = Enum.GetValues(default_type.GetType());
 			Enum temp_enum;
@@ -547,7 +547,7 @@ public class CTableManager : CSingletonMonobehaviour<CTableManager> {
 			{
 				temp_enum = (Enum)enum_types.GetValue(i);
 
-				if(temp_enum.ToString() == val)
+				if(temp_enum.ToString() == type_name)
 				{
 					return temp_enum;
 				}

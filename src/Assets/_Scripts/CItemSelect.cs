@@ -180,7 +180,7 @@ public class CItemSelect : MonoBehaviour
 			int option_exp = CSingleton<CUserManager>.Instance.owner.item_manager.item_option_container.get_option(idx, "exp");
 			int exp_require = RefLevelItem.get_require_exp(lv);
 			
-			exp_level_slider.value = (float)option_exp / (float)exp_require;
+			exp_level_slider.value = (float)option_exp / exp_require;
 			exp_level_txt.text = string.Format("{0:N0}/{1:N0}", option_exp, exp_require);
 		}
 
@@ -264,8 +264,8 @@ public class CItemSelect : MonoBehaviour
 		product_type_levelup = transform.FindChild("levelup").GetComponent<UISprite>();
 		bar_level = transform.FindChild("bar_level");
 
-		Transform box_s = transform.FindChild("Scroll Zone");
-		box_s.GetComponent<BoxCollider>().size = new Vector3(800, 800);
+		Transform scroll_zone = transform.FindChild("Scroll Zone");
+		scroll_zone.GetComponent<BoxCollider>().size = new Vector3(800, 800);
 
 		slots_character = new List<CCoverFlowSlot>();
 		slots_bat = new List<CCoverFlowSlot>();
@@ -918,16 +918,16 @@ public class CItemSelect : MonoBehaviour
 		{
 			for (int i = 0, count = list.Count; i < count; ++i)
 			{
-				GameObject instance_bullet = (GameObject)Instantiate (original_slot);
-				instance_bullet.transform.SetParent(scroll_root);
+				GameObject instance_slot = (GameObject)Instantiate (original_slot);
+				instance_slot.transform.SetParent(scroll_root);
 				
-				instance_bullet.transform.localPosition = new Vector3(200.0f * i, 0.0f, 0.0f);
-				instance_bullet.transform.localEulerAngles = Vector3.zero;
-				instance_bullet.transform.localScale = Vector3.one;
-				instance_bullet.name = string.Format("char_{0}", i);
-				instance_bullet.SetActive(true);
+				instance_slot.transform.localPosition = new Vector3(200.0f * i, 0.0f, 0.0f);
+				instance_slot.transform.localEulerAngles = Vector3.zero;
+				instance_slot.transform.localScale = Vector3.one;
+				instance_slot.name = string.Format("char_{0}", i);
+				instance_slot.SetActive(true);
 				
-				CCoverFlowSlot slot = instance_bullet.GetComponent<CCoverFlowSlot>();
+				CCoverFlowSlot slot = instance_slot.GetComponent<CCoverFlowSlot>();
 				Vector3 coin_offset = new Vector3(0.0f, -40.0f, 0.0f);
 				Vector3 name_offset = new Vector3(0.0f, -90.0f, 0.0f);
 				Vector3 scale = new Vector3(200.0f, 200.0f, 200.0f);
@@ -946,7 +946,7 @@ public class CItemSelect : MonoBehaviour
 
 				CItemSelectHUD select_hud = ((GameObject)Instantiate(original_level)).AddComponent<CItemSelectHUD>();
 
-				select_hud.transform.SetParent(instance_bullet.transform);
+				select_hud.transform.SetParent(instance_slot.transform);
 				
 				select_hud.transform.localPosition = new Vector3(0.0f, 128.0f, 0.0f);
 				select_hud.transform.localEulerAngles = Vector3.zero;
@@ -968,16 +968,16 @@ public class CItemSelect : MonoBehaviour
 		{
 			for (int i = 0, count = list.Count; i < count; ++i)
 			{
-				GameObject instance_bullet = (GameObject)Instantiate (original_slot);
-				instance_bullet.transform.SetParent(scroll_root);
+				GameObject instance_slot = (GameObject)Instantiate (original_slot);
+				instance_slot.transform.SetParent(scroll_root);
 				
-				instance_bullet.transform.localPosition = new Vector3(200.0f * i, 0.0f, 0.0f);
-				instance_bullet.transform.localEulerAngles = Vector3.zero;
-				instance_bullet.transform.localScale = Vector3.one;
-				instance_bullet.name = string.Format("bat_{0}", i);
-				instance_bullet.SetActive(true);
+				instance_slot.transform.localPosition = new Vector3(200.0f * i, 0.0f, 0.0f);
+				instance_slot.transform.localEulerAngles = Vector3.zero;
+				instance_slot.transform.localScale = Vector3.one;
+				instance_slot.name = string.Format("bat_{0}", i);
+				instance_slot.SetActive(true);
 				
-				CCoverFlowSlot slot = instance_bullet.GetComponent<CCoverFlowSlot>();
+				CCoverFlowSlot slot = instance_slot.GetComponent<CCoverFlowSlot>();
 
 				slot.set_offset(new Vector3(-145.0f, -177.0f, -70.0f), new Vector3(10.0f, 35.0f, -13.0f), new Vector3(272.0f, 272.0f, 272.0f));
 
@@ -988,7 +988,7 @@ public class CItemSelect : MonoBehaviour
 
 				CItemSelectHUD select_hud = ((GameObject)Instantiate(original_level)).AddComponent<CItemSelectHUD>();
 				
-				select_hud.transform.SetParent(instance_bullet.transform);
+				select_hud.transform.SetParent(instance_slot.transform);
 				
 				select_hud.transform.localPosition = new Vector3(0.0f, 140.0f, 32.0f);
 				select_hud.transform.localEulerAngles = Vector3.zero;

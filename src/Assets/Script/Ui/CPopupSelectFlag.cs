@@ -17,9 +17,9 @@ public class CPopupSelectFlag : MonoBehaviour {
 	public void refresh()
 	{
 		int code = CUIManager.Instance.get_component<CNetworkingFlag>().select_nation_code;
-		RefNationFlag r = CTableManager.Instance.nation_flag[code];
-		this.flag.spriteName = r.resource_name;
-		this.name.text = r.text;
+		RefNationFlag nation_flag = CTableManager.Instance.nation_flag[code];
+		this.flag.spriteName = nation_flag.resource_name;
+		this.name.text = nation_flag.text;
 	}
 	
 	public static void show()

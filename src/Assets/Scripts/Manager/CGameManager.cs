@@ -38,7 +38,7 @@ public class CGameManager : CSingletonMonobehaviour<CGameManager>
 		yield return new WaitForEndOfFrame();
 
 		// 지역화(다국어)
-		TextAsset languages = (TextAsset)Resources.Load<TextAsset>("tables/Localization");
+		TextAsset languages = Resources.Load<TextAsset>("tables/Localization");
 		Localization.LoadCSV(languages);		
 
 		CSingletonMonobehaviour<CLoadingScreen>.Instance.update_progress(0.1f);
@@ -128,8 +128,8 @@ public class CGameManager : CSingletonMonobehaviour<CGameManager>
         yield return new WaitForEndOfFrame();
 
         // 점수에 따른 보너스 아이템들 리소스 크리에이트
-        CBonusObjectManager g_CBonusObjectManager = CSingletonMonobehaviour<CPlayManager>.Instance.GetComponent<CBonusObjectManager>();
-        g_CBonusObjectManager.load();
+        CBonusObjectManager bonus_object_manager = CSingletonMonobehaviour<CPlayManager>.Instance.GetComponent<CBonusObjectManager>();
+        bonus_object_manager.load();
 
         CSingletonMonobehaviour<CLoadingScreen>.Instance.update_progress(0.46f);
         yield return new WaitForEndOfFrame();
@@ -153,7 +153,7 @@ public class CGameManager : CSingletonMonobehaviour<CGameManager>
         while (progress_it.MoveNext())
         {
             progress_result = (int)progress_it.Current;
-            var progress_normal = ((float)progress_result / 50f) * 0.5f;
+            var progress_normal = (progress_result / 50f) * 0.5f;
             progress_normal += start_progress;
             CSingletonMonobehaviour<CLoadingScreen>.Instance.update_progress(progress_normal);
             yield return new WaitForEndOfFrame();
@@ -330,9 +330,8 @@ public class CGameManager : CSingletonMonobehaviour<CGameManager>
 
     public void request_account_permission(string[] need_permissions, System.Action<ResultEventArgs> callback_result, System.Action callback_no_denined_permissions)
     {
-        string[] deninedList = new string[0];
         permission.OnResultAction = callback_result;
-        deninedList = permission.DeninedPermissions(need_permissions);
+        string[] deninedList = permission.DeninedPermissions(need_permissions);
         if (deninedList != null && deninedList.Length > 0)
         {
             foreach (string p in deninedList)
@@ -414,9 +413,7 @@ public class CGameManager : CSingletonMonobehaviour<CGameManager>
         if (!string.IsNullOrEmpty(CSingletonMonobehaviour<CPlayFabManager>.Instance.latest_version))
         {
             int latest_version = int.Parse(CSingletonMonobehaviour<CPlayFabManager>.Instance.latest_version);
-            int my_version = 0;
-
-            my_version = cso_game_settings.bundle_code_android;
+            int my_version = cso_game_settings.bundle_code_android;
 
             // 우선 체크예정 : 모바일
             if (my_version < latest_version)

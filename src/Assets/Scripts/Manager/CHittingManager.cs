@@ -221,8 +221,7 @@ public class CHittingManager : CSingletonMonobehaviour<CHittingManager>
                 z = Random.Range(o, p);
             }
         }
-        float result = (z * 10f * this.base_horizontal_angle) * hitter_direction;
-        return result;
+        return (z * 10f * this.base_horizontal_angle) * hitter_direction;
     }
 
 	public float get_power(HIT_TIMING hit_timing)

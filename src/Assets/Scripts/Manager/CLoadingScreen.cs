@@ -10,8 +10,8 @@ public class CLoadingScreen : CSingletonMonobehaviour<CLoadingScreen>
 
 	public static void create_ui()
 	{
-		GameObject obj = new GameObject("loading_screen");
-		obj.AddComponent<CLoadingScreen>();
+		GameObject loading_screen = new GameObject("loading_screen");
+		loading_screen.AddComponent<CLoadingScreen>();
 	}
 
 	void Awake()

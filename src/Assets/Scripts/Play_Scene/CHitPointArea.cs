@@ -28,11 +28,11 @@ public class CHitPointArea : MonoBehaviour
 
 		while (true)
 		{
-			var val = 1f - ball.position.z / distance;
+			var progress = 1f - ball.position.z / distance;
 
-			update_aim_scale(val);
+			update_aim_scale(progress);
 
-			if (val >= 1f)
+			if (progress >= 1f)
 			{
 				break;
 			}
@@ -41,9 +41,9 @@ public class CHitPointArea : MonoBehaviour
 		}
 	}
 
-	void update_aim_scale(float val)
+	void update_aim_scale(float progress)
 	{
-		var scale = Mathf.Lerp(from, to, val);
+		var scale = Mathf.Lerp(from, to, progress);
 
 		aim_transform.localScale = new Vector3(scale, scale, 1f);
 	}

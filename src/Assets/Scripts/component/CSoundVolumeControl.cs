@@ -14,7 +14,7 @@ public class CSoundVolumeControl : MonoBehaviour
     //------------------------------------------
     void Awake()
     {
-        scroll = base.transform.GetComponent<UIScrollBar>();
+        scroll = transform.GetComponent<UIScrollBar>();
 
         
         EventDelegate.Add(scroll.onChange, on_set_volume);

@@ -80,15 +80,15 @@ public class CPopupCloudUpload : MonoBehaviour
     {
         Hashtable data = (Hashtable)json_data.jsonDecode ();
         
-        CUserItemManager iteM = new CUserItemManager ();
-        iteM.clear ();
+        CUserItemManager server_items = new CUserItemManager ();
+        server_items.clear ();
 
         Hashtable table = (Hashtable)data["user_inventory"];
         foreach(DictionaryEntry item in table)
         {
             int key = int.Parse(item.Key.ToString());
             short value = short.Parse(item.Value.ToString ());
-            iteM.inventory.items[key] = value;
+            server_items.inventory.items[key] = value;
         }
         
         server.level.text = int.Parse(data["level"].ToString()).ToString("N0");
@@ -97,8 +97,8 @@ public class CPopupCloudUpload : MonoBehaviour
         server.homerun.text = int.Parse(data["total_homerun"].ToString()).ToString("N0");
         server.combo.text = int.Parse(data["best_combo"].ToString()).ToString("N0");
         server.coin.text = int.Parse (data ["gold"].ToString ()).ToString ("N0");
-        server.characters.text = iteM.inventory.have_count(ITEM_TYPE.CHAR).ToString("N0");
-        server.bats.text = iteM.inventory.have_count(ITEM_TYPE.BAT).ToString ("N0");
+        server.characters.text = server_items.inventory.have_count(ITEM_TYPE.CHAR).ToString("N0");
+        server.bats.text = server_items.inventory.have_count(ITEM_TYPE.BAT).ToString ("N0");
     }
 
     public static void show()

@@ -58,8 +58,6 @@ public class CPopupContinue : MonoBehaviour
     
     public void refresh()
     {
-        bool is_one_out = CSingletonMonobehaviour<CPlayManager>.Instance.mode == CPlayManager.GAME_MODE.ONE_OUT ? true : false;
-        
         if(CSingleton<CUserManager>.Instance.owner.item_manager.inventory.have (idx))
         {
             number.text = CSingleton<CUserManager>.Instance.owner.item_manager.inventory.items[idx].ToString();

@@ -153,8 +153,8 @@ public class ConsumeItemSlot
         
         CSingleton<CUserManager>.Instance.owner.item_manager.decrease_item( idx );
        // ----- 슬롯 모드에서 착용할 경우 저장이 안된다는 에러수정건
-       string user_data_list = CSingleton<CUserManager>.Instance.owner.ToString();
-       CSingleton<CSaveFileManager>.Instance.save( user_data_list );
+       string user_data = CSingleton<CUserManager>.Instance.owner.ToString();
+       CSingleton<CSaveFileManager>.Instance.save( user_data );
     }
     
 

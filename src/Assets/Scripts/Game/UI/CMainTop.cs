@@ -57,7 +57,7 @@ public class CMainTop : MonoBehaviour {
         var max         = level.exp_max - level.exp_min;
         num_lv          .text = level.level.ToString();
         num_exp         .text = string.Format( "{0}/{1}", value.ToString( "N0" ), max.ToString( "N0" ) );
-        this.level      .value = ( float )value / ( float )max;
+        this.level      .value = ( float )value / max;
         num_coin        .text = CSingleton<CUserManager>.Instance.owner.gold.ToString( "N0" );
 		
 

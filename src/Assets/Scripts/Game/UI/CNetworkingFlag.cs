@@ -41,10 +41,10 @@ public class CNetworkingFlag : MonoBehaviour
     #region data func
     public void update_panel()
     {
-        var num = COUNT_PER_PAGE * current_page_num;
-        var begin = num - 19;
+        var last_nation_code = COUNT_PER_PAGE * current_page_num;
+        var begin = last_nation_code - 19;
         var idx = 0;
-        for ( ; begin <= num; begin++ )
+        for ( ; begin <= last_nation_code; begin++ )
         {
             nations[idx].refresh( begin );
             idx++;

@@ -115,21 +115,21 @@ public class CCoverFlowSlot : UIWidget
 	{
 		ref_item_ = item;
 		
-		GameObject obj = null;
+		GameObject item_object = null;
 
 		if(ref_item.item_type == ITEM_TYPE.CHARACTER)
 		{
-			obj = CSingletonMonobehaviour<CCharacterManager>.Instance.create_character(ref_item_.idx).gameObject;
+			item_object = CSingletonMonobehaviour<CCharacterManager>.Instance.create_character(ref_item_.idx).gameObject;
 		}
 		else if(item.item_type == ITEM_TYPE.BAT)
 		{
-			obj = CSingletonMonobehaviour<CCharacterManager>.Instance.create_bat(ref_item_.idx).gameObject;
+			item_object = CSingletonMonobehaviour<CCharacterManager>.Instance.create_bat(ref_item_.idx).gameObject;
 		}
 
-		obj.transform.parent = transform.FindChild("offset");
-		obj.transform.localPosition = Vector3.zero;
-		obj.transform.localEulerAngles = Vector3.zero;
-		obj.transform.localScale = Vector3.one;
+		item_object.transform.parent = transform.FindChild("offset");
+		item_object.transform.localPosition = Vector3.zero;
+		item_object.transform.localEulerAngles = Vector3.zero;
+		item_object.transform.localScale = Vector3.one;
 		
 		GameObject obj_shadow = (GameObject)GameObject.Instantiate(shadow);
 		obj_shadow.transform.parent = transform;
@@ -137,13 +137,13 @@ public class CCoverFlowSlot : UIWidget
 		obj_shadow.transform.localEulerAngles = Vector3.zero;
 		obj_shadow.transform.localScale = new Vector3(136f, 1f, 136f);
 
-		Transform[] list = obj.GetComponentsInChildren<Transform>();
+		Transform[] list = item_object.GetComponentsInChildren<Transform>();
 		foreach(Transform t in list)
 		{
 			t.gameObject.layer = (int)LAYER_NAME.IGNORE_RAYCAST_EFFECT;
 		}
 
-		character_ = obj.GetComponent<CCharacter>();
+		character_ = item_object.GetComponent<CCharacter>();
 	}
 
 	public void set_enable(bool flag)

@@ -262,14 +262,14 @@ public class CGame : MonoBehaviour
 	
 	public void show_adpoint_effect(int coin, Color color, Transform hud_point, string sound_clip_name)
 	{
-		GameObject obj = CSingletonMonobehaviour<CMultipleUIObjectManager>.Instance.pop("adcoin");
-		obj.GetComponent<CObjectHUD>().set_transform(hud_point);
-		obj.SetActive(false);
-		obj.SetActive(true);
+		GameObject ad_coin = CSingletonMonobehaviour<CMultipleUIObjectManager>.Instance.pop("adcoin");
+		ad_coin.GetComponent<CObjectHUD>().set_transform(hud_point);
+		ad_coin.SetActive(false);
+		ad_coin.SetActive(true);
 		
-		UILabel text = obj.GetComponentInChildren<UILabel>();
-		text.text = CMirotraUtility.convert_to_comma(coin);
-		text.color = color;
+		UILabel coin_label = ad_coin.GetComponentInChildren<UILabel>();
+		coin_label.text = CMirotraUtility.convert_to_comma(coin);
+		coin_label.color = color;
 		
 		if(string.IsNullOrEmpty(sound_clip_name) == false)
 		{

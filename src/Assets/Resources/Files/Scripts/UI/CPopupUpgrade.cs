@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class CPopupUpgrade : MonoBehaviour {
 #region Private Variables
-	private UILabel	bin_no;
+	private UILabel	big_no;
 	private UILabel	small_no;
 #endregion	
 	
@@ -10,7 +10,7 @@ public class CPopupUpgrade : MonoBehaviour {
 	{
 		Transform		root = transform.FindChild( "levelup" );
 	
-		bin_no					= root.FindChild( "big_no" ).GetComponent<UILabel>();
+		big_no					= root.FindChild( "big_no" ).GetComponent<UILabel>();
 		small_no				= root.FindChild( "small_no" ).GetComponent<UILabel>();
 
 		CUIManager.add_button_event( root.FindChild( "button_ok" ).gameObject,		gameObject, "on_ok" );
@@ -20,12 +20,12 @@ public class CPopupUpgrade : MonoBehaviour {
 
 	public void refresh()
 	{
-		int			user_rune = (int)CSingleton<CUserManager>.Instance.owner.rune;
+		int			user_rune = CSingleton<CUserManager>.Instance.owner.rune;
 		
 		int			user_rune_big = user_rune / 4;
 		int			user_rune_small = user_rune % 4;
 		
-		bin_no.text			= user_rune_big.ToString("N0");
+		big_no.text			= user_rune_big.ToString("N0");
 		small_no.text		= user_rune_small.ToString("N0");
 	}
 

@@ -117,18 +117,16 @@ public class CScreenshot : MonoBehaviour {
 
 			int						mount_item_idx_character	= CSingleton<CUserManager>.Instance.owner.item_manager.mount_items[ ITEM_TYPE.CHARACTER ];
 			int						mount_item_idx_bat			= CSingleton<CUserManager>.Instance.owner.item_manager.mount_items[ ITEM_TYPE.BAT ];
-			int						item_power1		= RefItem.get_power( mount_item_idx_character );
-			int						item_power2		= RefItem.get_power( mount_item_idx_bat );
-			int						power_			= level_ref.power + item_power1 + item_power2;
+			int						character_power	= RefItem.get_power( mount_item_idx_character );
+			int						bat_power		= RefItem.get_power( mount_item_idx_bat );
+			int						total_power		= level_ref.power + character_power + bat_power;
 
-			power.text		=	power_.ToString( "N0" );
+			power.text		=	total_power.ToString( "N0" );
 			critical.text	= 	string.Format( "{0}%", level_ref.critical_ratio.ToString( "F1" ) );
 
-			int						mount_item_idx_chara	= CSingleton<CUserManager>.Instance.owner.item_manager.mount_items[ ITEM_TYPE.CHARACTER ];
-			info_character.refresh( mount_item_idx_chara );
+			info_character.refresh( mount_item_idx_character );
 
-			int						mount_item_idx_bat2		= CSingleton<CUserManager>.Instance.owner.item_manager.mount_items[ ITEM_TYPE.BAT ];
-			info_bat.refresh( mount_item_idx_bat2 );
+			info_bat.refresh( mount_item_idx_bat );
 		}
 	}
 

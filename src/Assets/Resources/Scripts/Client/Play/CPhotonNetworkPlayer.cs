@@ -53,7 +53,6 @@ public class CPhotonNetworkPlayer : Photon.MonoBehaviour
                 string json = PhotonNetwork.room.CustomProperties["slot"].ToString();
                 Hashtable slot = json.hashtableFromJson();
                 foreach (DictionaryEntry item in slot) {
-                    string key = item.Key.ToString();
                     int value = int.Parse(item.Value.ToString());
                     if (value == photonView.ownerId) {
                         wait = false;
@@ -84,16 +83,16 @@ public class CPhotonNetworkPlayer : Photon.MonoBehaviour
         string key_slot = string.Empty;
 
         string json = PhotonNetwork.room.CustomProperties["slot"].ToString();
-        Hashtable hash = json.hashtableFromJson();
-        foreach (DictionaryEntry item in hash) {
-            string k = item.Key.ToString();
-            int v = int.Parse(item.Value.ToString());
-            if (v == photonView.ownerId) {
-                key_slot = k;
+        Hashtable slots = json.hashtableFromJson();
+        foreach (DictionaryEntry item in slots) {
+            string key = item.Key.ToString();
+            int owner_id = int.Parse(item.Value.ToString());
+            if (owner_id == photonView.ownerId) {
+                key_slot = key;
                 break;
             }
         }
-        if (hash.ContainsKey(key_slot)) {
+        if (slots.ContainsKey(key_slot)) {
             slot = int.Parse(key_slot);
         }
 

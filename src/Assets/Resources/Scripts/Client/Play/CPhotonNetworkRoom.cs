@@ -80,7 +80,7 @@ public class CPhotonNetworkRoom : Photon.PunBehaviour
                 if (PlayerCount == 3) {
                     double time = (double)PhotonNetwork.room.CustomProperties["time"];
                     double elapse = PhotonNetwork.time - time;
-                    int diff = (int)Instance.ChangeMaxPlayerCount - (int)elapse;
+                    int diff = Instance.ChangeMaxPlayerCount - (int)elapse;
                     if (diff <= 0) {
                         PhotonNetwork.room.MaxPlayers = 2;
                         player_count = 2;

@@ -16,12 +16,11 @@ public class CItemPrize : MonoBehaviour {
 			power.GetComponent<UILocalize>().enabled = false;
 		}
 		public void refresh(int idx) {
-			string 	n = CSingletonMonobehaviour<CTableManager>.Instance.items[idx].name;
-			name.text = n;
+			name.text = CSingletonMonobehaviour<CTableManager>.Instance.items[idx].name;
 			string 	lev = CSingleton<CUserManager>.Instance.owner.item_manager.inventory.items[idx].ToString();
-			string	p = RefItem.get_power(idx).ToString();
+			string	power_value = RefItem.get_power(idx).ToString();
 			level.text = "LV " + lev;
-			power.text = Localization.Get("item_prize_power") + " [ffde00]+" + p + "[-]";
+			power.text = Localization.Get("item_prize_power") + " [ffde00]+" + power_value + "[-]";
 		}
 		public void set_visible(bool flag) {
 			name.transform.parent.gameObject.SetActive(flag);
