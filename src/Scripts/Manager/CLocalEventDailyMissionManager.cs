@@ -80,8 +80,8 @@ public class DailyMissionData
 public class CLocalEventDailyMissionManager : CSingletonMonobehaviour<CLocalEventDailyMissionManager>
 {
 	// 모든 미션 완료 보상 (CPopupDaily 표시값)
-	const int ALL_CLEAR_REWARD_COIN = 6000;
-	const int ALL_CLEAR_REWARD_RUNE = 2;
+	public const int ALL_CLEAR_REWARD_COIN = 6000;
+	public const int ALL_CLEAR_REWARD_RUNE = 2;
 
 	DailyMissionData data;
 

@@ -119,8 +119,8 @@ public class CPopupDaily : MonoBehaviour
         coin_no = transform.FindChild ("coin_no").GetComponent<UILabel> ();
         rock_no = transform.FindChild ("rock_no").GetComponent<UILabel> ();
         
-        coin_no.text = 6000.ToString ("N0");
-        rock_no.text = 2.ToString ("N0");
+        coin_no.text = CLocalEventDailyMissionManager.ALL_CLEAR_REWARD_COIN.ToString ("N0");
+        rock_no.text = CLocalEventDailyMissionManager.ALL_CLEAR_REWARD_RUNE.ToString ("N0");
     }
 
     public void refresh()
