@@ -127,10 +127,10 @@ public class CPhotonNetworkManager : Photon.PunBehaviour
 				prob_speed = int.Parse (CSingletonMonobehaviour<CPlayFabManager>.Instance.world_speed_prob);
 			}
 			
-			int length = prob_classic + prob_speed;
-			int weight = Random.Range (1, length + 1);
+			int total_prob = prob_classic + prob_speed;
+			int random_prob = Random.Range (1, total_prob + 1);
 			
-			if (weight <= prob_classic)
+			if (random_prob <= prob_classic)
 			{
 				room_type = 0;
 			} else
